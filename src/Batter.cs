@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component, kept as a marker on the batter object.
+/// </summary>
+public class Batter : MonoBehaviour {
+}
