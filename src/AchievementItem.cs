@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using challenge;
-using chance.cyvera.services;
 
 /// <summary>
 /// One row of the achievements overlay, bound to challenge slot m_index; the row stays in place and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using AppAdvisory.CarPool;
 
 /// <summary>
 /// Builds the boost shop list: one SliderContentBoost per boost number, then reorders the children

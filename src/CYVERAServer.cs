@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Xml;
 using card;
 using boost;
-using Reef.DiskImage;
 using challenge;
 using LitJson;
-using QuickMethod;
 
 public class CYVERAServer
 {
@@ -961,7 +959,7 @@ public class CYVERAServer
 	/// The callbacks and flags are kept in statics until the progress check answers. The force flag
 	/// makes a detected conflict upload anyway instead of asking the player.
 	/// </summary>
-	public static void TryToUpload(System.Action p_successCallback, System.Action p_failedCallback, bool p_bWillShowSyncMessage, bool p_bWillForceUpload = false)
+	public static void TryToUpload(System.Action p_successCallback = null, System.Action p_failedCallback = null, bool p_bWillShowSyncMessage = true, bool p_bWillForceUpload = false)
 	{
 		m_syncSuccessCallback = p_successCallback;
 		m_syncFailedCallback = p_failedCallback;
@@ -1012,7 +1010,7 @@ public class CYVERAServer
 		}
 	}
 
-	public static void TryToDownload(System.Action p_successCallback, System.Action p_failedCallback, bool p_bWillShowSyncMessage, bool p_bWillForceDownload = false)
+	public static void TryToDownload(System.Action p_successCallback = null, System.Action p_failedCallback = null, bool p_bWillShowSyncMessage = true, bool p_bWillForceDownload = false)
 	{
 		m_syncSuccessCallback = p_successCallback;
 		m_syncFailedCallback = p_failedCallback;
@@ -1388,7 +1386,7 @@ public class CYVERAServer
 	/// An existing Facebook session skips the Facebook prompt and goes straight to server
 	/// validation.
 	/// </summary>
-	public static void Login(System.Action p_loginSuccessCallback, System.Action p_loginFailedCallback, bool p_bIsManualLogin = true)
+	public static void Login(System.Action p_loginSuccessCallback = null, System.Action p_loginFailedCallback = null, bool p_bIsManualLogin = true)
 	{
 		m_bIsManualLogin = p_bIsManualLogin;
 
@@ -2349,7 +2347,7 @@ public class CYVERAServer
 		UnsetProcessBusy ();
 	}
 
-	public static bool DeclineChallenge(int p_iChallengeID, bool p_bNeedsLoading)
+	public static bool DeclineChallenge(int p_iChallengeID, bool p_bNeedsLoading = true)
 	{
 		if(p_bNeedsLoading)
 			BaseCanvas<LoadingOverlay>.Instance.Open();

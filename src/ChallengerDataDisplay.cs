@@ -47,7 +47,7 @@ public class ChallengerDataDisplay : MonoBehaviour {
         m_objScoreLabel.SetActive(true);
         m_textScore.gameObject.SetActive(true);
 
-        if (p_mpChallenge.GetChallengeType() == MultiplayerChallengeType.eINCOMING_CHALLENGE)
+        if (p_mpChallenge.GetChallengeType() == MultiplayerChallengeType.eTYPE_Incoming)
         {
             PlayerName = p_mpChallenge.GetChallengerName();
             m_textScore.text = p_mpChallenge.GetOpponentScore().ToString();

@@ -113,7 +113,7 @@ public class EventChallengeOverlay : BaseAnimatedOverlay<EventChallengeOverlay>
             return;
         }
 
-        ChallengeEventType  eType       = EventData.p_eType;
+        LevelChallengeData.TargetType  eType       = EventData.p_eType;
         
         if (eType < 0)
         {

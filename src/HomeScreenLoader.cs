@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using StadiumMap;
 
 /// <summary>
 /// Builds the home screen: overlays, title, onboarding state and title music.

@@ -151,7 +151,7 @@ public class PlayGames : MonoBehaviour
         pgLeaderboard.userScope = (p_bFriends == true) ? UserScope.FriendsOnly : UserScope.Global;
         pgLeaderboard.timeScope = TimeScope.AllTime;
         // Uses Unity's from and count meaning: from 0, count 10, across all time.
-        pgLeaderboard.range = new Range(0, 10);
+        pgLeaderboard.range = new UnityEngine.SocialPlatforms.Range(0, 10);
 
         // Retrieve leaderboard and scores with query parameters.
         pgLeaderboard.LoadScores((bool result) =>

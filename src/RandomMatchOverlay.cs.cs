@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Constants = Torlavan.CYVERA.Constants;
 
 public class RandomMatchOverlay : BaseAnimatedOverlay<RandomMatchOverlay>
 {

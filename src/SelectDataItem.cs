@@ -22,7 +22,7 @@ public class SelectDataItem : MonoBehaviour
     private Text m_txtBucks = null;
 
     [SerializeField]
-    private CloudConflictOverlay.SelectDataType m_type = CloudConflictOverlay.SelectDataType.LocalData;
+    private CloudConflictOverlay.SelectDataType m_type = CloudConflictOverlay.SelectDataType.Local;
 
     public void SetContent(string p_date, string p_stage, int p_cardCount, int p_coinCount, int p_buckCount)
     {

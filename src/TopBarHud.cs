@@ -93,8 +93,8 @@ public class TopBarHud : BaseCanvas<TopBarHud>
         // During the cards/boosts tutorial (strictly between None and End) any requested layout
         // becomes NoBack.
         if (MonoManager<CardsBoostsTutorialMngr>.Instance != null 
-            && (MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep > CardsBoostsTutorialStep.None 
-                && MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep < CardsBoostsTutorialStep.End))
+            && (MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep > CardsBoostsTutorialSteps.None 
+                && MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep < CardsBoostsTutorialSteps.End))
         {
             p_type = TopBarHudType.NoBack;
         }
@@ -220,7 +220,7 @@ public class TopBarHud : BaseCanvas<TopBarHud>
 			}
 			BaseCanvas<TopBarHud>.Instance.ShowFor(TopBarHudType.Transition);
 			Profile.SetGameMode(GameMode.SinglePlayer);
-			BaseEventListener<MainMenuEventListener>.Instance.SetStadium((int)Stadium.BigshotBall);
+			BaseEventListener<MainMenuEventListener>.Instance.SetStadium((int)Stadiums.NYC);
 		}
 		else
 		{

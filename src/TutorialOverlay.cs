@@ -31,6 +31,8 @@ public class TutorialOverlay : BaseAnimatedOverlay<TutorialOverlay>
 
     float m_fPrevTime = 0;
 
+    public enum Type { EndGame1 = 9 }
+
     public int TutorialPage { get; set; }
 
     public int TutorialMaxPage

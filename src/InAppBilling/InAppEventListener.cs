@@ -95,7 +95,7 @@ namespace InAppBilling
                 shopStruct.FormattedPrice = googleInfo.price;
                 // priceAmountMicros is in millionths of the currency unit, so 0.99 arrives as
                 // 990000.
-                shopStruct.Price = googleInfo.priceAmountMicros;
+                shopStruct.Price = googleInfo.priceAmountMicros.ToString();
                 shopStruct.ImgPath = string.Empty;
                 shopStruct.Amount = 0;
 

@@ -155,15 +155,15 @@ public class Database
 		Dictionary<string,Dictionary<string,string>> boostsDictionary = new Dictionary<string,Dictionary<string,string>>();
 		
 		for (int i = 0; i < boosts.Count; i++) {
-			JsonData boost = JsonMapper.ToObject(boosts[i].ToJson());		
+			JsonData boostJson = JsonMapper.ToObject(boosts[i].ToJson());		
 
 			Dictionary<string,string> insideDataDict = new Dictionary<string, string>();
-			string number = boost["id"].ToString ();
-			string name = boost["name"].ToString();
-			string coins_one = boost["coins_one"].ToString();
-			string coins_five = boost["coins_five"].ToString();
-			string bucks_one = boost["bucks_one"].ToString();
-			string bucks_five = boost["bucks_five"].ToString();
+			string number = boostJson["id"].ToString ();
+			string name = boostJson["name"].ToString();
+			string coins_one = boostJson["coins_one"].ToString();
+			string coins_five = boostJson["coins_five"].ToString();
+			string bucks_one = boostJson["bucks_one"].ToString();
+			string bucks_five = boostJson["bucks_five"].ToString();
 			
 			insideDataDict.Add ("name",name);
 			insideDataDict.Add ("coins_one",coins_one);
@@ -359,7 +359,7 @@ public class Database
 				return;
 			}
 
-			l_pBoostInfo.m_uiNumOwned = (uint)amount[i];
+			l_pBoostInfo.m_uiNumOwned = amount[i];
 			
 			D.assert(l_pBoostInfo != null);
 			D.assert(m_pmapBoostInfo != null);
@@ -527,7 +527,7 @@ public class Database
 		
 		BoostInfo l_pBoostInfo = GetBoostInfo_Internal(p_iBoostNum);
 		D.assert(l_pBoostInfo != null);
-		l_pBoostInfo.m_uiNumOwned +=(uint)p_iNumToAdd;
+		l_pBoostInfo.m_uiNumOwned +=p_iNumToAdd;
 		SaveMngr.Instance.SavePlayerData();
 	}
 	

@@ -46,7 +46,7 @@ namespace challenge
 
         /// <summary>
         /// A finished challenge as kept in the session history. The constructor asserts a positive
-        /// id, a positive value and a reward type strictly between RT_INVALID and RT_MAX.
+        /// id, a positive value and a reward type strictly between RT_INVALID and NUM_REWARD_TYPES.
         /// </summary>
         public struct CompletedChallenge
         {
@@ -62,7 +62,7 @@ namespace challenge
                 D.assert(p_iVal > 0);
                 m_iRewardValue = p_iVal;
 
-                D.assert(p_eType > LevelChallengeData.RewardType.RT_INVALID && p_eType < LevelChallengeData.RewardType.RT_MAX);
+                D.assert(p_eType > LevelChallengeData.RewardType.RT_INVALID && p_eType < LevelChallengeData.RewardType.NUM_REWARD_TYPES);
                 m_eRewardType = p_eType;
             }
         }
@@ -622,7 +622,7 @@ namespace challenge
 
                         else
                         {
-                            D.assert(type > Data.ChallengeType.CT_INVALID && type < Data.ChallengeType.CT_MAX);
+                            D.assert(type > Data.ChallengeType.CT_INVALID && type < Data.ChallengeType.NUM_CHALLENGE_TYPES);
                         }
                     }
                 }
@@ -740,7 +740,7 @@ namespace challenge
 
         public bool UpdateLevelChallengeProgress(int p_iVal, LevelChallengeData.TargetType p_eType, LevelChallengeData.TargetMode p_eMode, bool p_bOverrideExistingValue = true)
         {
-            if ((p_eMode > LevelChallengeData.TargetMode.TM_INVALID && p_eMode < LevelChallengeData.TargetMode.TM_MAX))
+            if ((p_eMode > LevelChallengeData.TargetMode.TM_INVALID && p_eMode < LevelChallengeData.TargetMode.NUM_TARGET_MODES))
             {
                 bool bCompletedChallenge = false;
 
@@ -779,7 +779,7 @@ namespace challenge
                         }
                         else
                         {
-                            D.assert(p_eType > LevelChallengeData.TargetType.TT_INVALID && p_eType < LevelChallengeData.TargetType.TT_MAX);
+                            D.assert(p_eType > LevelChallengeData.TargetType.TT_INVALID && p_eType < LevelChallengeData.TargetType.NUM_TARGET_TYPES);
 
                             bLevelCompletedAnyChallenge = cp.Update(p_iVal, p_eType, p_eMode, p_bOverrideExistingValue);
                         }
@@ -821,7 +821,7 @@ namespace challenge
 
         public void ResetLevelChallengeProgress(LevelChallengeData.TargetType p_eType, LevelChallengeData.TargetMode p_eMode)
         {
-            if ((p_eMode > LevelChallengeData.TargetMode.TM_INVALID && p_eMode < LevelChallengeData.TargetMode.TM_MAX))
+            if ((p_eMode > LevelChallengeData.TargetMode.TM_INVALID && p_eMode < LevelChallengeData.TargetMode.NUM_TARGET_MODES))
             {
                 for (int i = 0; i < CHALLENGE_NUM_ACTIVE_AT_ONCE; i++)
                 {

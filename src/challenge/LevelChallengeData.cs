@@ -124,6 +124,7 @@ namespace challenge
             TT_TRAVEL,
             TT_UFO_HIT,
             TT_HOMERUN,
+            TT_DISTANCE,
             /// <summary>
             /// A count of the target types. It is never mapped from a key.
             /// </summary>

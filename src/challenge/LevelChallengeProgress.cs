@@ -97,10 +97,10 @@ namespace challenge
         
         // Update activeWeek data
         public static bool Update(WeeklyChallengeData p_week, int p_iVal, int p_iTarget, LevelChallengeData.TargetType p_eType, 
-                                    LevelChallengeData.TargetMode p_eMode, out WeeklyChallengeData p_outWeek, bool p_bOverrideExistingValue)
+                                    LevelChallengeData.TargetMode p_eMode, out WeeklyChallengeData p_outWeek, bool p_bOverrideExistingValue = true)
         {
             // Out of bounds
-            if (p_eMode <= LevelChallengeData.TargetMode.TM_INVALID || p_eMode >= LevelChallengeData.TargetMode.TM_MAX)
+            if (p_eMode <= LevelChallengeData.TargetMode.TM_INVALID || p_eMode >= LevelChallengeData.TargetMode.NUM_TARGET_MODES)
             {
                 // An out-of-range mode leaves the weekly data unchanged and reports no completion.
                 p_outWeek = p_week;
@@ -147,10 +147,10 @@ namespace challenge
         /// Returns true only when at least one target matched and every matching target is at its
         /// goal; a matching target still short of it makes the whole call false.
         /// </summary>
-        public bool Update(int p_iVal, LevelChallengeData.TargetType p_eType, LevelChallengeData.TargetMode p_eMode, bool p_bOverrideExistingValue)
+        public bool Update(int p_iVal, LevelChallengeData.TargetType p_eType, LevelChallengeData.TargetMode p_eMode, bool p_bOverrideExistingValue = true)
         {
             // Out of bounds
-            if (p_eMode <= LevelChallengeData.TargetMode.TM_INVALID || p_eMode >= LevelChallengeData.TargetMode.TM_MAX)
+            if (p_eMode <= LevelChallengeData.TargetMode.TM_INVALID || p_eMode >= LevelChallengeData.TargetMode.NUM_TARGET_MODES)
                 return false;
 
             bool isDesiredChallenge = false;

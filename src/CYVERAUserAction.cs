@@ -1,0 +1,5 @@
+public enum CYVERAUserAction
+{
+    CYVERA_LOGIN = 0,
+    CYVERA_REGISTER,
+}

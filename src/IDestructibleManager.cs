@@ -1,0 +1,7 @@
+/// <summary>
+/// A manager that can be torn down.
+/// </summary>
+public interface IDestructibleManager
+{
+    void Destroy();
+}

@@ -1,0 +1,5 @@
+public enum MultiplayerChallengeType
+{
+    eTYPE_Incoming = 0,
+    eTYPE_Outgoing,
+}

@@ -1,0 +1,5 @@
+public enum PackGuaranteeType
+{
+    PGT_CARD = 0,
+    PGT_BOOST,
+}

@@ -1,0 +1,6 @@
+public enum ScaleType
+{
+    FitContainer = 0,
+    FitContainerHeight,
+    FitContainerWidth,
+}

@@ -1,0 +1,5 @@
+public enum ServerStatus
+{
+    IDLE = 0,
+    BUSY,
+}

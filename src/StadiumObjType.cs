@@ -1,0 +1,6 @@
+public enum StadiumObjType
+{
+    Scenery = 0,
+    Ground,
+    Wall,
+}

@@ -1,0 +1,28 @@
+using System;
+using challenge;
+
+/// <summary>
+/// The weekly event challenge. A class: the challenge code relies on sharing one instance.
+/// </summary>
+public class WeeklyChallengeData
+{
+    /// <summary>
+    /// The server's id of this event; 0 or less means no event.
+    /// </summary>
+    public int iUniqueID;
+    /// <summary>
+    /// The challenge type id, cast to p_eType.
+    /// </summary>
+    public int iChallengeID;
+    public LevelChallengeData.TargetType p_eType;
+    public LevelChallengeData.TargetMode p_eMode;
+    public int iTargetValue;
+    public int iCurrentValue;
+    public string strDescription;
+    public string strCards;
+    public string strBooster;
+    public int iCoins;
+    public int iBucks;
+    public DateTime iDeadline;
+    public DateTime iTime;
+}
