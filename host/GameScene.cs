@@ -1,0 +1,74 @@
+// The start: builds the game scene as the Unity editor would have laid it out (flow.md, "What the
+// first scene must contain"), only with what the code looks for. Tests build it the same way.
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class GameScene
+{
+	// Sizes of the serialized lists and arrays that the code indexes by position (flow.md, section 4).
+	static readonly (string, int)[] s_placeholderSizes =
+	{
+		("ScoreBoard.m_listStars", 3), ("Ball.m_ballSprites", 3), ("TutorialOverlay.m_sprites", 10),
+		("CardsAndBoostsOverlay.m_lCardView", 3), ("CardPackOpenOverlay.m_cards", 3),
+		("CardPackOpenOverlay.m_cardPacks", 3), ("CardPackOpenOverlay.m_cardBacks", 3),
+		("CardBackInfoOverlay.m_hightLightPositions", 3), ("HitFeedbackCanvas.m_listBatGood", 4),
+		("HitFeedbackCanvas.m_listBatBad", 4), ("AchievementItem.m_iconReward", 2),
+		("ChallengeNotifCanvas.m_listObjChallenges", 4), ("StarDisplayMngr.m_listStarImages", 3),
+		("BgmTitleMngr/AudioSource", 2), ("BgmTitleMngr.m_listMusic", 2),
+		("BgmGameMngr/AudioSource", 3), ("BgmGameMngr.m_listMusic", 3), ("ImageRefMngr.m_references", 4),
+		("SfxMngr.m_listHit", 9), ("SfxMngr.m_listPitch", 3), ("SfxMngr.m_listCountdown", 2),
+		("SfxMngr.m_listFireworks", 2),
+	};
+
+	/// <summary>Registers the game scene as the one scene every load asks for, and loads it.</summary>
+	public static void Start()
+	{
+		foreach (var (key, size) in s_placeholderSizes)
+			Player.PlaceholderSizes[key] = size;
+		Player.RegisterScene(null, Build);
+		Player.LoadScene(null);
+	}
+
+	public static void Build()
+	{
+		var flurry = new GameObject("FlurryManager");
+		flurry.AddComponent<FlurryManager>();
+		new GameObject("CYVERAResponseListener").AddComponent<CYVERAResponseListener>();
+
+		var cam = new GameObject("Main Camera");
+		cam.SetActive(false);
+		cam.tag = "MainCamera";
+		var camera = cam.AddComponent<Camera>();
+		camera.orthographic = true;
+		foreach (Behaviour b in new Behaviour[] { cam.AddComponent<CamLookAtBall>(), cam.AddComponent<PinchCamera>(), cam.AddComponent<CamZoomFromScore>() })
+			b.enabled = false;
+		cam.SetActive(true);
+
+		var loading = new GameObject("LoadingScreenMngr");
+		loading.SetActive(false);
+		loading.AddComponent<Canvas>();
+		new GameObject("LoadScreen").transform.SetParent(loading.transform, false);
+		new GameObject("SkyBackground").transform.SetParent(loading.transform, false);
+		var mngr = loading.AddComponent<LoadingScreenMngr>();
+		SetField(mngr, "m_imgCyveraLogo", Logo(loading, "CyveraLogo"));
+		SetField(mngr, "m_imgRaltaraLogo", Logo(loading, "RaltaraLogo"));
+
+		var loop = new GameObject("GameLoopMngr");
+		loop.SetActive(false);
+		loop.AddComponent<GameLoopMngr>().m_loadingScreenMngr = loading;
+		loop.SetActive(true);
+	}
+
+	static Image Logo(GameObject p_parent, string p_name)
+	{
+		var go = new GameObject(p_name);
+		go.transform.SetParent(p_parent.transform, false);
+		return go.AddComponent<Image>();
+	}
+
+	static void SetField(object p_target, string p_name, object p_value)
+	{
+		p_target.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(p_target, p_value);
+	}
+}
