@@ -26,6 +26,11 @@ public static class GameScene
 	{
 		foreach (var (key, size) in s_placeholderSizes)
 			Player.PlaceholderSizes[key] = size;
+		// The stadium strip scrolls the stadium panels.
+		Player.PlaceholderLinks["ScrollRect.m_content"] = "StadiumSelectMngr";
+		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
+		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
+		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}

@@ -16,14 +16,26 @@ public static class Program
 		GameScene.Start();
 		var clock = Stopwatch.StartNew();
 		double dLast = 0;
+		bool bLoaded = false;
 		while (!bStop && !Player.QuitRequested && Time.time < fLimit)
 		{
 			double dNow = clock.Elapsed.TotalSeconds;
 			Player.Step((float)Math.Min(dNow - dLast, 0.1));
 			dLast = dNow;
+			// Says which screen the game shows whenever a new one has loaded.
+			if (GameLoopMngr.Instance != null && GameLoopMngr.Instance.Loaded != bLoaded && (bLoaded = GameLoopMngr.Instance.Loaded))
+				Console.WriteLine("[host] screen loaded: " + ScreenName());
 			Thread.Sleep(16);
 		}
 		Player.Reset();
 		return 0;
+	}
+
+	static string ScreenName()
+	{
+		foreach (var type in new[] { typeof(GameDataLoader), typeof(HomeScreenLoader), typeof(GameScreenLoader), typeof(SplashScreenLoader) })
+			if (UnityEngine.Object.FindObjectOfType(type) != null)
+				return type.Name + (BaseCanvas<TitleOverlay>.Instance != null && BaseCanvas<TitleOverlay>.Instance.IsOpen ? " (title screen open)" : "");
+		return "?";
 	}
 }

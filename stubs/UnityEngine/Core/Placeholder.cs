@@ -29,7 +29,27 @@ namespace UnityEngine
 		// types get blanks, of [Serializable] classes new filled instances; arrays and lists are never null and get
 		// Player.PlaceholderSizes elements (default 0), blank where the element type allows.
 		// The size key is "ConcreteType.field", else "DeclaringType.field" (generic arity left out).
-		internal static void Fill(Component p_c, int p_depth) { FillObject(p_c, p_c.gameObject, p_depth); }
+		internal static void Fill(Component p_c, int p_depth)
+		{
+			FillObject(p_c, p_c.gameObject, p_depth);
+			// Player.PlaceholderLayout "Type.field" -> "otherField/name" puts a field's blank under the object of another
+			// field (or, with no field before the '/', under the owner) as an ordinary child with that name: a template
+			// the real prefab holds in its container.
+			for (Type t = p_c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					string place;
+					if (!Player.PlaceholderLayout.TryGetValue(t.Name.Split('`')[0] + "." + f.Name, out place)) continue;
+					string[] parts = place.Split('/');
+					Component target = AsComponent(f.GetValue(p_c));
+					Component parent = parts[0].Length == 0 ? p_c : AsComponent(t.GetField(parts[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_c));
+					if (target == null || parent == null) continue;
+					target.transform.SetParent(parent.transform, false);
+					target.gameObject.name = parts[1];
+				}
+		}
+
+		private static Component AsComponent(object p_o) { return p_o is GameObject ? ((GameObject)p_o).transform : p_o as Component; }
 
 		private static void FillObject(object p_target, GameObject p_owner, int p_depth)
 		{
@@ -47,7 +67,9 @@ namespace UnityEngine
 					{
 						if (v == null || (v is Object && (Object)v == null))
 						{
-							object blank = Blank(ft, f.Name, p_owner, p_depth);
+							string link;
+							object blank = Player.PlaceholderLinks.TryGetValue(concrete + f.Name, out link) ? Linked(ft, link, p_owner) : null;
+							if (blank == null) blank = Blank(ft, f.Name, p_owner, p_depth);
 							if (blank != null) f.SetValue(p_target, blank);
 						}
 						continue;
@@ -72,6 +94,17 @@ namespace UnityEngine
 						if (list[i] == null || (list[i] is Object && (Object)list[i] == null)) list[i] = Blank(et, f.Name + i, p_owner, p_depth);
 				}
 			}
+		}
+
+		// Player.PlaceholderLinks points a field at the object, among the owner and its parents, that carries the named
+		// component, as the real prefab's reference does.
+		private static object Linked(Type p_type, string p_component, GameObject p_owner)
+		{
+			for (Transform t = p_owner.transform; t != null; t = t.parent)
+				foreach (Component c in t.gameObject.m_components)
+					if (c.GetType().Name == p_component)
+						return p_type == typeof(GameObject) ? (object)c.gameObject : typeof(Transform).IsAssignableFrom(p_type) ? c.transform : p_type.IsInstanceOfType(c) ? c : null;
+			return null;
 		}
 
 		private static object Blank(Type p_type, string p_name, GameObject p_owner, int p_depth)

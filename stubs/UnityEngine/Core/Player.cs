@@ -39,6 +39,8 @@ namespace UnityEngine
 		public static string LastOpenedURL { get; internal set; }
 		public static List<Exception> Exceptions { get; } = new List<Exception>();
 		public static Dictionary<string, int> PlaceholderSizes { get; } = new Dictionary<string, int>();
+		public static Dictionary<string, string> PlaceholderLinks { get; } = new Dictionary<string, string>();
+		public static Dictionary<string, string> PlaceholderLayout { get; } = new Dictionary<string, string>();
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
 
