@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.IO;
 using LitJson;
 
 /// <summary>
@@ -32,18 +31,11 @@ public class LevelRewardMngr
 	/// </summary>
 	public void LoadLevelRewardData()
 	{
-		string strPath = SaveConstants.APP_DATAPATH + SaveConstants.SAVE_LEVEL_REWARD_DATA;
-		string strData;
-		if(!SaveUtils.ValidateHash(SaveConstants.PK_HASHKEY_LEVELREWARD, strPath))
+		bool bRestored;
+		string strData = SaveUtils.LoadOrRestore(SaveConstants.SaveDataTypes.LevelRewards, SaveConstants.SAVE_LEVEL_REWARD_DATA, SaveConstants.PK_HASHKEY_LEVELREWARD, SaveConstants.LOCALFILE_LEVELREWARD, out bRestored);
+		if(bRestored)
 		{
-			TextAsset txt = Resources.Load<TextAsset>(SaveConstants.LOCALFILE_LEVELREWARD);
-			strData = txt.text;
-			SaveUtils.SaveData(SaveConstants.SaveDataTypes.LevelRewards, strData);
 			SaveMngr.Instance.SetLevelRewardVersion("1.0");
-		}
-		else
-		{
-			strData = File.ReadAllText(strPath);
 		}
 
 		m_mapRewards.Clear();

@@ -88,6 +88,21 @@ public static class SaveUtils
 	}
 
 	/// <summary>
+	/// The saved copy of a data set when its hash holds; otherwise the bundled copy, written in its
+	/// place, with p_bRestored set so the caller can reset that data's version.
+	/// </summary>
+	public static string LoadOrRestore(SaveConstants.SaveDataTypes p_dataType, string p_path, string p_strPlayerPrefKey, string p_localFile, out bool p_bRestored)
+	{
+		string strPath = SaveConstants.APP_DATAPATH + p_path;
+		p_bRestored = !ValidateHash(p_strPlayerPrefKey, strPath);
+		if (!p_bRestored)
+			return File.ReadAllText(strPath);
+		string strData = Resources.Load<TextAsset>(p_localFile).text;
+		SaveData(p_dataType, strData);
+		return strData;
+	}
+
+	/// <summary>
 	/// Takes a full path, unlike the private SaveData, which prefixes the data path itself.
 	/// </summary>
 	public static string LoadDecodedData(string p_path)

@@ -149,19 +149,14 @@ public class SaveMngr
 	/// </summary>
 	public void LoadStadiumData()
 	{
-		string strPath = SaveConstants.APP_DATAPATH + SaveConstants.SAVE_STADIUM_DATA;
-		if (!SaveUtils.ValidateHash(SaveConstants.PK_HASHKEY_STADIUM, strPath))
+		bool bRestored;
+		string strData = SaveUtils.LoadOrRestore(SaveConstants.SaveDataTypes.Stadiums, SaveConstants.SAVE_STADIUM_DATA, SaveConstants.PK_HASHKEY_STADIUM, SaveConstants.LOCALFILE_STADIUM, out bRestored);
+		if (bRestored)
 		{
-			TextAsset txt = Resources.Load<TextAsset>(SaveConstants.LOCALFILE_STADIUM);
-			if (txt == null)
-			{
-				return;
-			}
-			SaveUtils.SaveData(SaveConstants.SaveDataTypes.Stadiums, txt.text);
 			SetStadiumDataVer(Constants.DEFAULT_DATA_VERSION);
 		}
 
-		JsonData stadiums = JsonMapper.ToObject(File.ReadAllText(strPath))["stadiums"];
+		JsonData stadiums = JsonMapper.ToObject(strData)["stadiums"];
 		for (int i = 0; i < stadiums.Count; ++i)
 		{
 			int iIndex = Convert.ToInt32(stadiums[i]["stadium"].ToString()) - 1;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.IO;
 using LitJson;
 
 /// <summary>
@@ -32,18 +31,11 @@ public class StadiumDataMngr
 	/// </summary>
 	public void Load()
 	{
-		string strPath = SaveConstants.APP_DATAPATH + SaveConstants.SAVE_STAR_RATING_DATA;
-		string strData;
-		if(!SaveUtils.ValidateHash(SaveConstants.PK_HASHKEY_STARRATING, strPath))
+		bool bRestored;
+		string strData = SaveUtils.LoadOrRestore(SaveConstants.SaveDataTypes.StarRating, SaveConstants.SAVE_STAR_RATING_DATA, SaveConstants.PK_HASHKEY_STARRATING, SaveConstants.LOCALFILE_STARRATING, out bRestored);
+		if(bRestored)
 		{
-			TextAsset txt = Resources.Load<TextAsset>(SaveConstants.LOCALFILE_STARRATING);
-			strData = txt.text;
-			SaveUtils.SaveData(SaveConstants.SaveDataTypes.StarRating, strData);
 			SaveMngr.Instance.SetStarRatingVersion("1.0");
-		}
-		else
-		{
-			strData = File.ReadAllText(strPath);
 		}
 
 		m_mapScores.Clear();
