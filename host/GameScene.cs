@@ -31,6 +31,34 @@ public static class GameScene
 		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
 		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
 		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";
+		// The project's 2D physics setting: the pitch arcs are worked out for this gravity (Ball.SetParabolicVelocity).
+		Physics2D.gravity = new Vector2(0f, -Constants.GRAVITY);
+		// What the game screen's prefabs hold: the ball's body, the level bounds, the ground and wall, the stadium objects.
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/Ball"] = go => { go.tag = "Ball"; go.AddComponent<Rigidbody2D>(); go.AddComponent<CircleCollider2D>().radius = 0.35f; go.AddComponent<Ball>(); };
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/ScoreBoard"] = go => go.AddComponent<ScoreBoard>();
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/TimeScaleController"] = go => go.AddComponent<TimeScaleController>();
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/DistanceDisplay"] = go =>
+		{
+			go.AddComponent<Canvas>().worldCamera = Child(go, "HudCamera", 0f, 0f).AddComponent<Camera>();
+			go.AddComponent<BallDistanceDisplay>();
+		};
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/SwipeLine"] = go => go.AddComponent<SwipeLineController>();
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/LevelBounds"] = go =>
+		{
+			go.tag = "LevelBounds";
+			Child(go, "MinBound", 0f, 0f);
+			Child(go, "MaxBound", 110f, 60f);
+			GameObject wall = Child(go, "Wall", 50f, 30f);
+			wall.AddComponent<BoxCollider2D>().size = new Vector2(1f, 60f);
+			wall.AddComponent<WallObject>();
+		};
+		Player.PlaceholderPrefabs["Prefabs/Stadiums/"] = go =>
+		{
+			GameObject ground = Child(go, "Ground", 55f, -1f);
+			ground.AddComponent<BoxCollider2D>().size = new Vector2(130f, 2f);
+			ground.AddComponent<GroundObject>();
+		};
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/StadiumObjects/"] = go => { go.AddComponent<BoxCollider2D>(); go.AddComponent<SceneryObject>(); };
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}
@@ -63,6 +91,14 @@ public static class GameScene
 		loop.SetActive(false);
 		loop.AddComponent<GameLoopMngr>().m_loadingScreenMngr = loading;
 		loop.SetActive(true);
+	}
+
+	static GameObject Child(GameObject p_parent, string p_name, float p_x, float p_y)
+	{
+		var go = new GameObject(p_name);
+		go.transform.SetParent(p_parent.transform, false);
+		go.transform.localPosition = new Vector3(p_x, p_y, 0f);
+		return go;
 	}
 
 	static Image Logo(GameObject p_parent, string p_name)

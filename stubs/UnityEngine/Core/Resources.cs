@@ -78,6 +78,8 @@ namespace UnityEngine
 				{
 					GameObject go = Placeholder.NewBlank(last, 0);
 					go.m_asset = true;
+					Action<GameObject> fill;
+					if (Player.PlaceholderPrefabs.TryGetValue(p_path, out fill) || Player.PlaceholderPrefabs.TryGetValue(p_path.Substring(0, p_path.LastIndexOf('/') + 1), out fill)) fill(go);
 					s_cache["prefab:" + p_path] = prefab = go;
 				}
 				result = p_type == typeof(Object) || p_type == typeof(GameObject) ? prefab : ((GameObject)prefab).GetComponent(p_type);
