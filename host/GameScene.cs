@@ -58,6 +58,7 @@ public static class GameScene
 			ground.AddComponent<BoxCollider2D>().size = new Vector2(130f, 2f);
 			ground.AddComponent<GroundObject>();
 		};
+		Player.PlaceholderPrefabs["Prefabs/Canvas/EndGameRewardOverlay"] = go => Child(go, "AdsSubOverlay", 0f, 0f).AddComponent<AdsSubOverlay>();
 		Player.PlaceholderPrefabs["Prefabs/GameScreen/StadiumObjects/"] = go => { go.AddComponent<BoxCollider2D>(); go.AddComponent<SceneryObject>(); };
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
