@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 
@@ -22,19 +25,33 @@ public class PlayGameTests
 		Object.FindObjectOfType<GameSelectMngr>().OnClickSelectBtn();
 		Player.RunSeconds(1f);
 		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
-		Boot.RunUntil(() => BaseCanvas<PlayOverlay>.Instance != null && BaseCanvas<PlayOverlay>.Instance.IsOpen, 30);
+		s_pages.Clear();
+		Run(() => BaseCanvas<PlayOverlay>.Instance != null && BaseCanvas<PlayOverlay>.Instance.IsOpen, 30);
+	}
+
+	// Tutorial pages seen (a first game shows them and waits, time stopped, for Next on each).
+	static List<int> s_pages = new List<int>();
+
+	static void Run(System.Func<bool> p_done, float p_maxSeconds)
+	{
+		Boot.RunUntil(() =>
+		{
+			TutorialOverlay tut = BaseCanvas<TutorialOverlay>.Instance;
+			if (tut != null && tut.IsOpen && Time.timeScale == 0f) { s_pages.Add(Profile.GetInGameTutorialCurrentPage()); tut.OnClickNext(); }
+			return p_done();
+		}, p_maxSeconds);
 	}
 
 	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or none: a
 	// strike), the tally and a tap to go on.
 	static void Pitch(bool p_bSwing)
 	{
-		Boot.RunUntil(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 5);
+		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
 		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Transform ball = Ball.Instance.transform;
 		if (p_bSwing)
 		{
-			Boot.RunUntil(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
+			Run(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
 			Vector3 at = ball.position;
 			Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
 			Player.Step(1f / 60f);
@@ -42,20 +59,21 @@ public class PlayGameTests
 			Player.Step(1f / 60f);
 			Input.SetMouse(Vector3.zero, false);
 		}
-		Boot.RunUntil(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
+		Run(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
 		Assert.Equal(p_bSwing ? GameState.BattedBall : GameState.PitchedBall, Game.GetPrevGameState());
-		Player.RunSeconds(2.5f);
+		Run(() => Time.timeScale > 0f, 5);
 		BaseCanvas<ContinueOverlay>.Instance.OnClickContinue();
+		Run(() => !BaseCanvas<ContinueOverlay>.Instance.IsOpen, 5);
 	}
 
-	static int PlayNine()
+	static int PlayNine(int p_iSwingEvery = 3)
 	{
 		// Each inning's score as it stands when the inning ends (StandbyContinue).
 		int total = 0;
 		InGameEventListener.UpdateGameScreenDelegate tally = s => { if (s == (int)GameState.StandbyContinue) total += NonMonoManager<ScoreMngr>.Instance.TotalScorePerInning(); };
 		InGameEventListener.updateGameState += tally;
 		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
-		for (int i = 0; i < 9; i++) Pitch(i % 3 == 0);
+		for (int i = 0; i < 9; i++) Pitch(i % p_iSwingEvery == 0);
 		InGameEventListener.updateGameState -= tally;
 		Assert.True(BaseCanvas<BuyMorePitchOverlay>.Instance.IsOpen);
 		return total;
@@ -100,6 +118,103 @@ public class PlayGameTests
 		Boot.RunUntil(() => BaseCanvas<PlayOverlay>.Instance.IsOpen, 10);
 		Assert.Equal(2, Mngr.CurrentGamePerStage);
 		Assert.Equal(0, NonMonoManager<ScoreMngr>.Instance.TotalScore());
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void AnExtraPitchCostsItsBucksAndWithTooFewTheShopIsOffered()
+	{
+		ToGame();
+		PlayNine(9);
+		BuyMorePitchOverlay buy = BaseCanvas<BuyMorePitchOverlay>.Instance;
+		Assert.Equal(1, Mngr.ExtraPitchPrice);
+
+		// No bucks: the shop is offered, and a yes opens it (the store itself may then report it can't be reached).
+		Assert.Equal(0, Wallet.Bucks);
+		buy.BuyExtraPitch();
+		ConfirmationOverlay offer = BaseCanvas<ConfirmationOverlay>.Instance;
+		Assert.True(offer.IsOpen);
+		Assert.Equal("Not Enough MLBucks", ((Text)typeof(ConfirmationOverlay).GetField("m_txtTitle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(offer)).text);
+		offer.OnClickYes();
+		Assert.True(BaseCanvas<ShopOverlay>.Instance.gameObject.activeSelf);
+		Player.RunSeconds(0.5f);
+		Assert.True(buy.IsOpen);
+		Assert.Equal(9, Mngr.CurrentPitch);
+		if (BaseCanvas<ShopOverlay>.Instance.IsOpen) BaseCanvas<ShopOverlay>.Instance.OnClickBack();
+		if (BaseCanvas<PromptOverlay>.Instance.IsOpen) BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+
+		// With bucks, one buys one more pitch; the next offer costs double.
+		Wallet.AddPlayerBucks(5);
+		buy.BuyExtraPitch();
+		Assert.Equal(4, Wallet.Bucks);
+		Assert.False(buy.IsOpen);
+		Assert.Equal(8, Mngr.CurrentPitch);
+		Pitch(true);
+		Assert.Equal(9, Mngr.CurrentPitch);
+		Assert.True(buy.IsOpen);
+		Assert.Equal(2, Mngr.ExtraPitchPrice);
+		buy.Skip();
+		Player.RunSeconds(0.5f);
+		Assert.True(BaseCanvas<AchievementsOverlay>.Instance.IsOpen);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void PauseStopsTimeResumeRestartsItAndQuitConsumesTheBoost()
+	{
+		ToGame();
+		int boostNo = boost.Database.Instance().GetAllBoostInfo().Keys.First();
+		boost.Database.Instance().AddAnotherCopy(boostNo, 2);
+		boost.Database.Instance().EquipBoost(boostNo);
+		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
+		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
+		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
+		Run(() => Ball.Instance.GetComponent<Renderer>().enabled, 2);
+		Player.RunSeconds(0.1f);
+
+		// Pause: time stops, the ball hangs where it is, the pause panel is up with its sliders.
+		BaseCanvas<TopBarHud>.Instance.OnClickPause();
+		Vector3 at = Ball.Instance.transform.position;
+		Player.RunSeconds(1f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(GameState.Paused, Game.GetGameState());
+		Assert.Equal(at, Ball.Instance.transform.position);
+		AchievementsOverlay pause = BaseCanvas<AchievementsOverlay>.Instance;
+		Assert.True(pause.IsOpen);
+		Slider sfx = (Slider)typeof(AchievementsOverlay).GetField("m_sliderSfx", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pause);
+		sfx.value = 0.25f;
+		pause.OnSliderSfx(0.25f);
+		Assert.Equal(0.25f, MonoManager<SfxMngr>.Instance.GetVolume());
+
+		// Resume: the pitch goes on.
+		pause.OnClickResume();
+		Player.RunSeconds(0.1f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(GameState.PitchedBall, Game.GetGameState());
+		Assert.NotEqual(at, Ball.Instance.transform.position);
+
+		// Quit: confirmed, the equipped boost is used up and the game goes back to stadium selection.
+		BaseCanvas<TopBarHud>.Instance.OnClickPause();
+		pause.OnClickQuit();
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Run(() => BaseCanvas<StadiumSelectOverlay>.Instance != null && BaseCanvas<StadiumSelectOverlay>.Instance.IsOpen, 30);
+		Assert.Equal(1, (int)boost.Database.Instance().GetBoostInfo(boostNo).m_uiNumOwned);
+		Assert.Null(BaseEventListener<InGameEventListener>.Instance);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void AFirstGameShowsTheTutorialPagesAndMarksThemDone()
+	{
+		ToGame(false);
+		PlayNine(9);
+		BaseCanvas<BuyMorePitchOverlay>.Instance.Skip();
+		Run(() => s_pages.Contains(9), 5);
+
+		// Pages 1-2 on arrival, 3 and 4-5 as the camera pans out, 7-8 after the first hit (6 is the miss page), 9 at the end.
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 7, 8, 9 }, s_pages);
+		Assert.Equal(10, Profile.GetInGameTutorialCurrentPage());
+		Assert.True(UserSettingsManager.Instance.IsTutorialDone);
 		Assert.Empty(Player.Exceptions);
 	}
 }
