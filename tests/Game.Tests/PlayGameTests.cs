@@ -42,25 +42,22 @@ public class PlayGameTests
 		}, p_maxSeconds);
 	}
 
-	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or none: a
-	// strike), the tally and a tap to go on.
-	static void Pitch(bool p_bSwing)
+	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or one well
+	// below it: a strike), the tally and a tap to go on.
+	static void Pitch(bool p_bHit)
 	{
 		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
 		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Transform ball = Ball.Instance.transform;
-		if (p_bSwing)
-		{
-			Run(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
-			Vector3 at = ball.position;
-			Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
-			Player.Step(1f / 60f);
-			Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(1.5f, 1.5f)), true);
-			Player.Step(1f / 60f);
-			Input.SetMouse(Vector3.zero, false);
-		}
+		Run(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
+		Vector3 at = ball.position + (p_bHit ? Vector3.zero : new Vector3(0f, -3f));
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
+		Player.Step(1f / 60f);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(1.5f, 1.5f)), true);
+		Player.Step(1f / 60f);
+		Input.SetMouse(Vector3.zero, false);
 		Run(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
-		Assert.Equal(p_bSwing ? GameState.BattedBall : GameState.PitchedBall, Game.GetPrevGameState());
+		Assert.Equal(p_bHit ? GameState.BattedBall : GameState.PitchedBall, Game.GetPrevGameState());
 		Run(() => Time.timeScale > 0f, 5);
 		BaseCanvas<ContinueOverlay>.Instance.OnClickContinue();
 		Run(() => !BaseCanvas<ContinueOverlay>.Instance.IsOpen, 5);
