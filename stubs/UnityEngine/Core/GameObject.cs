@@ -93,11 +93,13 @@ namespace UnityEngine
 			return null;
 		}
 
-		// On a placeholder a concrete component asked for and missing is added blank.
+		// On a placeholder a concrete component asked for and missing is added blank, unless the object holds another kind
+		// of the same game base class (a prefab is one kind of it, as a stadium object is scenery, ground or wall).
 		internal Component GetOrAddBlank(Type p_type)
 		{
 			Component c = FindComponent(p_type);
-			if (c == null && IsPlaceholder && Placeholder.CanAdd(p_type)) c = AddComponent(p_type);
+			Type kind = p_type.BaseType;
+			if (c == null && IsPlaceholder && Placeholder.CanAdd(p_type) && (kind.Assembly == typeof(GameObject).Assembly || FindComponent(kind) == null)) c = AddComponent(p_type);
 			return c;
 		}
 
