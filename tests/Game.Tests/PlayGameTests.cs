@@ -63,14 +63,15 @@ public class PlayGameTests
 		Run(() => !BaseCanvas<ContinueOverlay>.Instance.IsOpen, 5);
 	}
 
-	static int PlayNine(int p_iSwingEvery = 3)
+	// Nine pitches, hitting every p_iHitEvery-th from the first (0: none).
+	static int PlayNine(int p_iHitEvery)
 	{
 		// Each inning's score as it stands when the inning ends (StandbyContinue).
 		int total = 0;
 		InGameEventListener.UpdateGameScreenDelegate tally = s => { if (s == (int)GameState.StandbyContinue) total += NonMonoManager<ScoreMngr>.Instance.TotalScorePerInning(); };
 		InGameEventListener.updateGameState += tally;
 		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
-		for (int i = 0; i < 9; i++) Pitch(i % p_iSwingEvery == 0);
+		for (int i = 0; i < 9; i++) Pitch(p_iHitEvery > 0 && i % p_iHitEvery == 0);
 		InGameEventListener.updateGameState -= tally;
 		Assert.True(BaseCanvas<BuyMorePitchOverlay>.Instance.IsOpen);
 		return total;
@@ -80,7 +81,7 @@ public class PlayGameTests
 	public void AWholeGameIsScoredStarredSavedAndRewarded()
 	{
 		ToGame();
-		int total = PlayNine();
+		int total = PlayNine(3);
 		Assert.True(total > 0);
 		Assert.Equal(total, NonMonoManager<ScoreMngr>.Instance.TotalScore());
 		int coins = Wallet.Coins;
@@ -119,10 +120,10 @@ public class PlayGameTests
 	}
 
 	[Fact]
-	public void AnExtraPitchCostsItsBucksAndWithTooFewTheShopIsOffered()
+	public void AnExtraPitchCostsItsBucksWithTooFewTheShopIsOfferedAndSkippingShortOfTheTargetLoses()
 	{
 		ToGame();
-		PlayNine(9);
+		PlayNine(0);
 		BuyMorePitchOverlay buy = BaseCanvas<BuyMorePitchOverlay>.Instance;
 		Assert.Equal(1, Mngr.ExtraPitchPrice);
 
@@ -146,13 +147,31 @@ public class PlayGameTests
 		Assert.Equal(4, Wallet.Bucks);
 		Assert.False(buy.IsOpen);
 		Assert.Equal(8, Mngr.CurrentPitch);
-		Pitch(true);
+		Pitch(false);
 		Assert.Equal(9, Mngr.CurrentPitch);
 		Assert.True(buy.IsOpen);
 		Assert.Equal(2, Mngr.ExtraPitchPrice);
+
+		// Skipping ends the game; short of the target it is lost: no stars, the next game stays locked, no level reward,
+		// and Retry goes back through the loadout to a fresh game.
 		buy.Skip();
 		Player.RunSeconds(0.5f);
-		Assert.True(BaseCanvas<AchievementsOverlay>.Instance.IsOpen);
+		Assert.Equal(EndGameType.EGT_LOSE_GAME, Mngr.endGame);
+		Assert.Equal(0, SaveMngr.Instance.GetSpecificGameData(1, 1).iStars);
+		Assert.False(SaveMngr.Instance.IsGameUnlock(1, 2));
+		int coins = Wallet.Coins;
+		BaseCanvas<AchievementsOverlay>.Instance.OnClickNext();
+		Player.RunSeconds(2f);
+		BaseCanvas<EndGameOverlay>.Instance.OnClickNext();
+		Player.RunSeconds(3f);
+		Assert.Equal(coins, Wallet.Coins);
+		Assert.Equal(4, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
+		BaseCanvas<EndGameRewardOverlay>.Instance.OnClickRetry();
+		Assert.True(BaseCanvas<CardsAndBoostsOverlay>.Instance.IsOpen);
+		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
+		Run(() => BaseCanvas<PlayOverlay>.Instance.IsOpen, 10);
+		Assert.Equal(1, Mngr.CurrentGamePerStage);
+		Assert.Equal(0, Mngr.CurrentPitch);
 		Assert.Empty(Player.Exceptions);
 	}
 
