@@ -32,14 +32,16 @@ public class PlayGameTests
 	// Tutorial pages seen (a first game shows them and waits, time stopped, for Next on each).
 	static List<int> s_pages = new List<int>();
 
+	// Steps frames (no server here, so no waiting on replies) until p_done, tapping Next on each tutorial page.
 	static void Run(System.Func<bool> p_done, float p_maxSeconds)
 	{
-		Boot.RunUntil(() =>
+		for (float t = 0; !p_done(); t += 1f / 60f)
 		{
+			Assert.True(t < p_maxSeconds, "condition not met in time");
 			TutorialOverlay tut = BaseCanvas<TutorialOverlay>.Instance;
 			if (tut != null && tut.IsOpen && Time.timeScale == 0f) { s_pages.Add(Profile.GetInGameTutorialCurrentPage()); tut.OnClickNext(); }
-			return p_done();
-		}, p_maxSeconds);
+			Player.Step(1f / 60f);
+		}
 	}
 
 	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or one well
