@@ -115,7 +115,7 @@ public class PlayGameTests
 
 		if (AdsSubOverlay.Instance.IsOpen) AdsSubOverlay.Instance.OnClickSkip();
 		BaseCanvas<EndGameRewardOverlay>.Instance.OnClickNext();
-		Boot.RunUntil(() => BaseCanvas<PlayOverlay>.Instance.IsOpen, 10);
+		Run(() => BaseCanvas<PlayOverlay>.Instance.IsOpen, 10);
 		Assert.Equal(2, Mngr.CurrentGamePerStage);
 		Assert.Equal(0, NonMonoManager<ScoreMngr>.Instance.TotalScore());
 		Assert.Empty(Player.Exceptions);
