@@ -40,6 +40,7 @@ public static class GameScene
 		var flurry = new GameObject("FlurryManager");
 		flurry.AddComponent<FlurryManager>();
 		new GameObject("CYVERAResponseListener").AddComponent<CYVERAResponseListener>();
+		new GameObject("AndroidNotificationHandler").AddComponent<AndroidNotificationHandler>();
 
 		var cam = new GameObject("Main Camera");
 		cam.SetActive(false);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AndroidNotificationHandler : MonoBehaviour
 {
-    private void OnStart()
+    private void Start()
     {
         CancelNotifications();
     }

@@ -366,7 +366,7 @@ public class TitleOverlay : BaseOverlay<TitleOverlay>
 			return;
 		}
 		
-		if (ShouldTriggerBackButton())
+		if (ShouldTriggerBackButton(false))
 		{
 			BaseCanvas<ConfirmationOverlay>.Instance.Open(
 				"Quit Game?",

@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ServicesTests
+{
+	static T Get<T>(object p_o, string p_field)
+	{
+		return (T)p_o.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_o);
+	}
+
+	[Fact]
+	public void AReportedScoreComesBackOnTheLeaderboardAndPagingMovesOneStadium()
+	{
+		PlayGamesPlatform.Reset();
+		Boot.ToTitle(Boot.NewDataFolder());
+		Assert.True(GameServiceHelper.IsAuthenticated());
+		// The end of a game saves the stadium's best score and reports it (GameMngr).
+		SaveMngr.Instance.SetStadium(1, 1, 12345, 300, 2);
+		NonMonoManager<GameMngr>.Instance.ReportAchievementAndLeaderboard();
+		PlayGamesPlatform.Scores["LEADERBOARD_ID_01"]["rival"] = 20000;
+		PlayGamesPlatform.Scores["LEADERBOARD_ID_02"] = new Dictionary<string, long> { { "rival", 500 } };
+		PlayGamesPlatform.PlayerNames["rival"] = "Rival";
+
+		var title = BaseCanvas<TitleOverlay>.Instance;
+		title.OnClickLeaderboards();
+		var lb = BaseCanvas<LeaderboardOverlay>.Instance;
+		Assert.True(lb.IsOpen);
+		lb.OnClickWorld();
+		Player.Run(3);
+		var rows = Get<List<LbRankItem>>(lb, "m_listRank");
+		Assert.Equal("Rival", Get<Text>(rows[0], "m_txtName").text);
+		Assert.Equal("12,345", Get<Text>(rows[1], "m_txtScore").text);
+		Assert.Equal("2", Get<Text>(Get<LbRankItem>(lb, "m_rankLocal"), "m_txtRank").text);
+		Assert.False(BaseCanvas<LoadingOverlay>.Instance.IsOpen);
+
+		lb.OnClickRight();
+		Assert.Equal(Constants.STADIUM_NAME[1], Get<Text>(lb, "m_txtStadiumName").text);
+		lb.OnClickWorld();
+		Player.Run(3);
+		Assert.Equal("500", Get<Text>(rows[0], "m_txtScore").text);
+		Assert.Equal("", Get<Text>(rows[1], "m_txtScore").text);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void SettingsOpenFromTheTopBarAndShowTheCreditsFile()
+	{
+		Boot.ToTitle(Boot.NewDataFolder());
+		BaseCanvas<TopBarHud>.Instance.OnClickSettings();
+		var settings = BaseCanvas<SettingsOverlay>.Instance;
+		Assert.True(settings.IsOpen);
+		Assert.Equal("Not logged in", Get<Text>(settings, "m_txtAccount").text);
+		settings.OnClickCredits();
+		var credits = BaseCanvas<CreditsOverlay>.Instance;
+		Assert.True(credits.IsOpen);
+		string text = Get<GameObject>(credits, "m_goTxtCredits").GetComponent<Text>().text;
+		Assert.StartsWith("<b><size=60><color=#8B6ACB>Programming</color></size></b>\nThe development team\n", text);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void TheRatePromptOnTheFifthWinSetsTheRatedFlagAndPaysTheReward()
+	{
+		Boot.ToTitle(Boot.NewDataFolder());
+		BaseEventListener<MainMenuEventListener>.Instance.PlayBall();
+		Boot.RunUntil(() => BaseCanvas<EndGameOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
+		// The game screen's own faults belong to the game's jobs; only this job's path is checked.
+		Player.Exceptions.Clear();
+		// The server's reply to the rating reward request (sent with the data version check).
+		CYVERAResponseListener.AddResponse("{\"coins\":150}", "download_rating_reward", 200, true);
+		Player.Run(1);
+		int iCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins;
+
+		var end = BaseCanvas<EndGameOverlay>.Instance;
+		for (int i = 0; i < 4; i++) end.ShowRateThisApp();
+		Player.RunSeconds(3f);
+		Assert.False(BaseCanvas<RateOverlay>.Instance.IsOpen);
+		end.ShowRateThisApp();
+		Player.RunSeconds(3f);
+		var rate = BaseCanvas<RateOverlay>.Instance;
+		Assert.True(rate.IsOpen);
+		rate.OnClickRate();
+		Assert.True(Profile.HasRated());
+		Assert.Equal(Constants.APP_STORE_URL, Player.LastOpenedURL);
+		Assert.Equal(iCoins + 150, NonMonoManager<PlayerDataMngr>.Instance.Coins);
+		Assert.DoesNotContain(Player.Exceptions, e => e.StackTrace.Contains("Rate"));
+	}
+
+	[Fact]
+	public void BackOnTheIdleTitleQuitsAfterTheConfirmation()
+	{
+		AndroidLocalNotification.Notifications.Clear();
+		Boot.ToTitle(Boot.NewDataFolder());
+		// The title logo clip's end event makes the title idle.
+		var logo = Get<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator").gameObject;
+		logo.GetComponent<TitleAnimEventTrigger>();
+		logo.SendMessage("TitleLogoZoomInEnd");
+		Input.SetKeyDown(KeyCode.Escape);
+		Player.Run(1);
+		var confirm = BaseCanvas<ConfirmationOverlay>.Instance;
+		Assert.True(confirm.IsOpen);
+		Assert.False(Player.QuitRequested);
+		confirm.OnClickYes();
+		Assert.True(Player.QuitRequested);
+		Assert.Equal(3, AndroidLocalNotification.Notifications.Count);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void PausingTheAppSchedulesTheRemindersAndResumingCancelsThem()
+	{
+		// Reminders left by the last session's quit are cancelled when the game starts.
+		AndroidLocalNotification.SendNotification(2, 1, "", "", new Color32());
+		Boot.ToTitle(Boot.NewDataFolder());
+		Assert.Empty(AndroidLocalNotification.Notifications);
+		Player.SendApplicationPause(true);
+		Assert.Equal(new long[] { 3 * 86400, 6 * 86400, 9 * 86400 }, AndroidLocalNotification.Notifications.OrderBy(n => n.Key).Select(n => n.Value.Delay));
+		Player.SendApplicationPause(false);
+		Assert.Empty(AndroidLocalNotification.Notifications);
+		Assert.Empty(Player.Exceptions);
+	}
+}
