@@ -14,10 +14,16 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void AReportedScoreComesBackOnTheLeaderboardAndPagingMovesOneStadium()
+	public void SignInAndAReportedScoreComesBackOnTheLeaderboardPagedByStadium()
 	{
 		PlayGamesPlatform.Reset();
 		Boot.ToTitle(Boot.NewDataFolder());
+		var title = BaseCanvas<TitleOverlay>.Instance;
+		Assert.True(GameServiceHelper.IsAuthenticated());
+		title.OnClickGPlayGames();
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Assert.False(GameServiceHelper.IsAuthenticated());
+		title.OnClickAchievements();
 		Assert.True(GameServiceHelper.IsAuthenticated());
 		// The end of a game saves the stadium's best score and reports it (GameMngr).
 		SaveMngr.Instance.SetStadium(1, 1, 12345, 300, 2);
@@ -26,7 +32,6 @@ public class ServicesTests
 		PlayGamesPlatform.Scores["LEADERBOARD_ID_02"] = new Dictionary<string, long> { { "rival", 500 } };
 		PlayGamesPlatform.PlayerNames["rival"] = "Rival";
 
-		var title = BaseCanvas<TitleOverlay>.Instance;
 		title.OnClickLeaderboards();
 		var lb = BaseCanvas<LeaderboardOverlay>.Instance;
 		Assert.True(lb.IsOpen);
@@ -78,17 +83,18 @@ public class ServicesTests
 
 		var end = BaseCanvas<EndGameOverlay>.Instance;
 		for (int i = 0; i < 4; i++) end.ShowRateThisApp();
-		Player.RunSeconds(3f);
+		Player.RunSeconds(2f);
 		Assert.False(BaseCanvas<RateOverlay>.Instance.IsOpen);
 		end.ShowRateThisApp();
-		Player.RunSeconds(3f);
+		Player.RunSeconds(2f);
 		var rate = BaseCanvas<RateOverlay>.Instance;
 		Assert.True(rate.IsOpen);
 		rate.OnClickRate();
 		Assert.True(Profile.HasRated());
 		Assert.Equal(Constants.APP_STORE_URL, Player.LastOpenedURL);
 		Assert.Equal(iCoins + 150, NonMonoManager<PlayerDataMngr>.Instance.Coins);
-		Assert.DoesNotContain(Player.Exceptions, e => e.StackTrace.Contains("Rate"));
+		Assert.True(Get<GameObject>(end, "m_btnNext").activeSelf);
+		Assert.DoesNotContain(Player.Exceptions, e => e.ToString().Contains("Rate"));
 	}
 
 	[Fact]
