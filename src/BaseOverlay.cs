@@ -108,7 +108,7 @@ public abstract class BaseOverlay<T> : BaseCanvas<T>, ICanvasInteractable where 
     /// Back fires only for an open, idle overlay that is an overlay of this kind on top of the
     /// stack; with the in-game check, the top bar must exist and have its back button enabled.
     /// </summary>
-    protected bool ShouldTriggerBackButton(bool bCheckInGameButton = true)
+    protected bool ShouldTriggerBackButton(bool bCheckInGameButton = false)
     {
         if (!m_bIsOpen) return false;
         if (m_bIsBusy) return false;

@@ -366,7 +366,7 @@ public class TitleOverlay : BaseOverlay<TitleOverlay>
 			return;
 		}
 		
-		if (ShouldTriggerBackButton(false))
+		if (ShouldTriggerBackButton())
 		{
 			BaseCanvas<ConfirmationOverlay>.Instance.Open(
 				"Quit Game?",
