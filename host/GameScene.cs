@@ -28,6 +28,8 @@ public static class GameScene
 			Player.PlaceholderSizes[key] = size;
 		// The stadium strip scrolls the stadium panels.
 		Player.PlaceholderLinks["ScrollRect.m_content"] = "StadiumSelectMngr";
+		// The title logo's clip ends in its animation event.
+		Player.AnimationEvents["LogoZoomIn"] = "TitleAnimEventTrigger.TitleLogoZoomInEnd";
 		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
 		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
 		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";

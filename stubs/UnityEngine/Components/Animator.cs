@@ -1,7 +1,8 @@
 // Stands in for Unity's Animator (no controller or clips here): it keeps its parameters and current state;
 // the state's normalizedTime runs from 0 to 1 over one clip length (1 second of scaled time at speed 1)
 // and on past 1, restarting on Play and on SetTrigger. Animation events are calls by name that the host
-// or a test makes.
+// or a test makes; Player.AnimationEvents lets the host say which parameter's clip ends in which
+// "Component.Method" call on the animator's object, made when that clip has played once.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,9 +39,29 @@ namespace UnityEngine
 			m_baseTime = Time.time;
 		}
 
+		private readonly List<KeyValuePair<float, string>> m_events = new List<KeyValuePair<float, string>>();
+
 		public void SetBool(string p_name, bool p_value)
 		{
+			if (p_value && !GetBool(p_name)) QueueEvent(p_name);
 			m_bools[p_name] = p_value;
+		}
+
+		private void QueueEvent(string p_name)
+		{
+			string call;
+			if (Player.AnimationEvents.TryGetValue(p_name, out call)) m_events.Add(new KeyValuePair<float, string>(Time.time + CLIP_LENGTH / m_speed, call));
+		}
+
+		private void Update()
+		{
+			for (int i = 0; i < m_events.Count; i++)
+			{
+				if (m_events[i].Key > Time.time) continue;
+				string[] call = m_events[i].Value.Split('.');
+				m_events.RemoveAt(i--);
+				if (gameObject.GetComponent(Player.FindType(call[0])) != null) gameObject.SendMessage(call[1]);
+			}
 		}
 
 		// Triggers read as bools too, as in Unity.
@@ -52,6 +73,7 @@ namespace UnityEngine
 
 		public void SetTrigger(string p_name)
 		{
+			QueueEvent(p_name);
 			m_bools[p_name] = true;
 			Restart(0f);
 		}

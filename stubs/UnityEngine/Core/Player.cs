@@ -41,6 +41,7 @@ namespace UnityEngine
 		public static Dictionary<string, int> PlaceholderSizes { get; } = new Dictionary<string, int>();
 		public static Dictionary<string, string> PlaceholderLinks { get; } = new Dictionary<string, string>();
 		public static Dictionary<string, string> PlaceholderLayout { get; } = new Dictionary<string, string>();
+		public static Dictionary<string, string> AnimationEvents { get; } = new Dictionary<string, string>();
 		// What a placeholder prefab holds beyond blanks (components, tags, children), by Resources path or folder ("dir/").
 		public static Dictionary<string, Action<GameObject>> PlaceholderPrefabs { get; } = new Dictionary<string, Action<GameObject>>();
 		public static event Action<LogType, string> LogMessage;
