@@ -60,6 +60,8 @@ public static class GameScene
 			ground.AddComponent<BoxCollider2D>().size = new Vector2(130f, 2f);
 			ground.AddComponent<GroundObject>();
 		};
+		// The billing listener sits on the shop manager's prefab (flow.md, section 1).
+		Player.PlaceholderPrefabs["Prefabs/Managers/ShopIAPMngr"] = go => go.AddComponent<InAppBilling.InAppEventListener>();
 		Player.PlaceholderPrefabs["Prefabs/Canvas/EndGameRewardOverlay"] = go => Child(go, "AdsSubOverlay", 0f, 0f).AddComponent<AdsSubOverlay>();
 		Player.PlaceholderPrefabs["Prefabs/GameScreen/StadiumObjects/"] = go => { go.AddComponent<BoxCollider2D>(); go.AddComponent<SceneryObject>(); };
 		Player.RegisterScene(null, Build);

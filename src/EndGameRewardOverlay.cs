@@ -23,8 +23,6 @@ public class EndGameRewardOverlay : BaseAnimatedOverlay<EndGameRewardOverlay>
     protected override void Awake()
     {
         base.Awake();
-        // The ad offer is a child of this overlay; nothing else makes it.
-        new GameObject("AdsSubOverlay", typeof(AdsSubOverlay)).transform.SetParent(transform, false);
 
         // Group 0 is the template itself and group 1 its clone; Open relies on exactly these two,
         // achievement in 0 and level reward in 1.

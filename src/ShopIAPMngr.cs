@@ -10,8 +10,7 @@ public class ShopIAPMngr : MonoManager<ShopIAPMngr>
 	{
 		base.Awake();
 		// The billing listener is initialised before any product request can be made through this
-		// manager. Its event handlers live on this object: nothing else adds them.
-		gameObject.AddComponent<InAppEventListener>();
+		// manager.
 		InAppBilling.InAppEventListener.init();
 
 		m_pDictShopItems = new Dictionary<string, ShopItem.ShopItemStruct>();
