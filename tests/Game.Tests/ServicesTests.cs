@@ -74,8 +74,6 @@ public class ServicesTests
 		Boot.ToTitle(Boot.NewDataFolder());
 		BaseEventListener<MainMenuEventListener>.Instance.PlayBall();
 		Boot.RunUntil(() => BaseCanvas<EndGameOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
-		// The game screen's own faults belong to the game's jobs; only this job's path is checked.
-		Player.Exceptions.Clear();
 		// The server's reply to the rating reward request (sent with the data version check).
 		CYVERAResponseListener.AddResponse("{\"coins\":150}", "download_rating_reward", 200, true);
 		Player.Run(1);
@@ -94,7 +92,7 @@ public class ServicesTests
 		Assert.Equal(Constants.APP_STORE_URL, Player.LastOpenedURL);
 		Assert.Equal(iCoins + 150, NonMonoManager<PlayerDataMngr>.Instance.Coins);
 		Assert.True(Get<GameObject>(end, "m_btnNext").activeSelf);
-		Assert.DoesNotContain(Player.Exceptions, e => e.ToString().Contains("Rate"));
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]

@@ -72,9 +72,12 @@ public class ShopAndAdsTests
 	[Fact]
 	public void WatchedVideoDoublesTheEndGameRewards()
 	{
-		Boot.ToTitle(Boot.NewDataFolder());
-		// A player past the in-game tutorial picks the first stadium and plays.
+		// A returning player, past the in-game tutorial, picks the first stadium and plays.
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
 		UserSettingsManager.Instance.IsTutorialDone = true;
+		SaveMngr.Instance.SaveUserSettings();
+		Boot.ToTitle(dir);
 		Profile.SetGameMode(GameMode.SinglePlayer);
 		BaseEventListener<MainMenuEventListener>.Instance.SetStadium(0);
 		BaseEventListener<MainMenuEventListener>.Instance.PlayBall();
@@ -98,7 +101,6 @@ public class ShopAndAdsTests
 		AdsSubOverlay.Instance.OnClickWatch();
 		Player.RunSeconds(2f);
 		Assert.Equal(coins + 2 * reward, NonMonoManager<PlayerDataMngr>.Instance.Coins);
-		// The game screen's own faults belong to the game job; none may come from the rewards or ads.
-		Assert.DoesNotContain(Player.Exceptions, e => e.StackTrace.Contains("EndGameReward") || e.StackTrace.Contains("Ads"));
+		Assert.Empty(Player.Exceptions);
 	}
 }
