@@ -63,4 +63,99 @@ public class StadiumSelectTests
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrentStadium"));
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrentMapLevel"));   // games 6-10 are map level 1
 	}
+
+	// The end of a game of stadium 1 (GameMngr.EndGame after the last pitch) scoring p_iScore.
+	static EndGameType EndGameOfStadium1(int p_iGame, int p_iScore)
+	{
+		Game.CurrentStage = 0;
+		Game.CurrentGamePerStage = p_iGame;
+		Game.TargetScore = StadiumDataMngr.Instance.GetScoreData(1, p_iGame, StarType.eONE);
+		Game.CurrentPitch = Game.MaxPitch;
+		ScoreMngr.Instance.ResetTotalScore();
+		ScoreMngr.Instance.ClearScore();
+		ScoreMngr.Instance.AddToScore(p_iScore);
+		ScoreMngr.Instance.RecoredScorePerInning();
+		return Game.EndGame();
+	}
+
+	[Fact]
+	public void AStadiumUnlocksOnlyWithTheStarsAndTheUnlockIsSaved()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		// Stadium 1 played to game 11 with 28 stars; stadium 2 needs 30.
+		for (int g = 1; g <= 10; g++) SaveMngr.Instance.SetStadium(1, g, 1000, 300, g == 1 ? 1 : 3);
+		SaveMngr.Instance.SetStadium(1, 11, 0, 0, 0);
+		SaveMngr.Instance.SaveProgress();
+		Boot.ToTitle(dir);
+
+		// One star more (29) leaves stadium 2 locked: no unlock offered, only the purchase.
+		Assert.Equal(EndGameType.EGT_NEXT_GAME, EndGameOfStadium1(11, StadiumDataMngr.Instance.GetScoreData(1, 11, StarType.eONE)));
+		Assert.False(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
+		Boot.ToTitle(dir);
+		GameSelectMngr panel = OpenStadiumSelect(1);
+		Assert.False(panel.UnlockButton.gameObject.activeSelf);
+		Assert.True(panel.BuyButton.gameObject.activeSelf);
+		Assert.Contains("requires 30 stars", panel.LockMsg.transform.FindChild("txtReqStars").GetComponent<Text>().text);
+
+		// The thirtieth star opens it; the panel offers the unlock.
+		EndGameOfStadium1(12, StadiumDataMngr.Instance.GetScoreData(1, 12, StarType.eONE));
+		Assert.True(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
+		Boot.ToTitle(dir);
+		panel = OpenStadiumSelect(1);
+		Assert.True(panel.UnlockButton.gameObject.activeSelf);
+		Assert.False(panel.SelectButton.gameObject.activeSelf);
+
+		panel.OnClickUnlockBtn();
+		Assert.Equal(1, SaveMngr.Instance.StadiumClaimed);
+		Player.RunSeconds(2f);
+		Assert.True(panel.SelectButton.gameObject.activeSelf);
+		Assert.True(panel.GameSelectContainer.GetComponentsInChildren<Toggle>()[0].interactable);
+		// The unlock clip's closing event frees the screen.
+		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
+		Assert.False(Field<bool>(BaseCanvas<StadiumSelectOverlay>.Instance, "m_bIsBusy"));
+		Assert.Empty(Player.Exceptions);
+
+		Boot.ToTitle(dir);
+		Assert.Equal(1, SaveMngr.Instance.StadiumClaimed);
+		Assert.True(OpenStadiumSelect(1).SelectButton.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BuyingAStadiumChargesItsPriceOrOffersTheShop()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		GameSelectMngr panel = OpenStadiumSelect(1);
+		PlayerDataMngr player = NonMonoManager<PlayerDataMngr>.Instance;
+		string price = panel.BuyButton.transform.FindChild("price").GetComponent<Text>().text;
+		Assert.Equal("70", price);
+		ConfirmationOverlay confirm = BaseCanvas<ConfirmationOverlay>.Instance;
+
+		player.ForceSetBucks(69);
+		panel.OnClickBuy();
+		confirm.OnClickYes();
+		Assert.Equal(69, player.Bucks);
+		Assert.False(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
+		
+		Assert.True(confirm.IsOpen);
+		Assert.Equal("Not Enough MLBucks", Field<Text>(confirm, "m_txtTitle").text);
+		confirm.OnClickYes();   // to the shop
+		Player.RunSeconds(1f);
+
+		player.ForceSetBucks(100);
+		panel.OnClickBuy();
+		confirm.OnClickYes();
+		Assert.Equal(30, player.Bucks);
+		Assert.Equal(1, SaveMngr.Instance.StadiumClaimed);
+		Player.RunSeconds(2f);
+		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
+		Assert.True(panel.SelectButton.gameObject.activeSelf);
+		Assert.Empty(Player.Exceptions);
+
+		Boot.ToTitle(dir);
+		Assert.Equal(30, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
+		Assert.True(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
+		Assert.Equal(1, SaveMngr.Instance.StadiumClaimed);
+	}
 }
