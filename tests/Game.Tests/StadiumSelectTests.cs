@@ -64,12 +64,13 @@ public class StadiumSelectTests
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrentMapLevel"));   // games 6-10 are map level 1
 	}
 
-	// The end of a game of stadium 1 (GameMngr.EndGame after the last pitch) scoring p_iScore.
-	static EndGameType EndGameOfStadium1(int p_iGame, int p_iScore)
+	// The end of game p_iGame of stadium p_iStage (0-based), as GameMngr.EndGame runs it after the last pitch, scoring one star.
+	static EndGameType EndGameWithOneStar(int p_iStage, int p_iGame)
 	{
-		Game.CurrentStage = 0;
+		Game.CurrentStage = p_iStage;
 		Game.CurrentGamePerStage = p_iGame;
-		Game.TargetScore = StadiumDataMngr.Instance.GetScoreData(1, p_iGame, StarType.eONE);
+		Game.TargetScore = StadiumDataMngr.Instance.GetScoreData(p_iStage + 1, p_iGame, StarType.eONE);
+		int p_iScore = Game.TargetScore;
 		Game.CurrentPitch = Game.MaxPitch;
 		ScoreMngr.Instance.ResetTotalScore();
 		ScoreMngr.Instance.ClearScore();
@@ -90,7 +91,7 @@ public class StadiumSelectTests
 		Boot.ToTitle(dir);
 
 		// One star more (29) leaves stadium 2 locked: no unlock offered, only the purchase.
-		Assert.Equal(EndGameType.EGT_NEXT_GAME, EndGameOfStadium1(11, StadiumDataMngr.Instance.GetScoreData(1, 11, StarType.eONE)));
+		Assert.Equal(EndGameType.EGT_NEXT_GAME, EndGameWithOneStar(0, 11));
 		Assert.False(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
 		Boot.ToTitle(dir);
 		GameSelectMngr panel = OpenStadiumSelect(1);
@@ -99,7 +100,7 @@ public class StadiumSelectTests
 		Assert.Contains("requires 30 stars", panel.LockMsg.transform.FindChild("txtReqStars").GetComponent<Text>().text);
 
 		// The thirtieth star opens it; the panel offers the unlock.
-		EndGameOfStadium1(12, StadiumDataMngr.Instance.GetScoreData(1, 12, StarType.eONE));
+		EndGameWithOneStar(0, 12);
 		Assert.True(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
 		Boot.ToTitle(dir);
 		panel = OpenStadiumSelect(1);
@@ -157,5 +158,31 @@ public class StadiumSelectTests
 		Assert.Equal(30, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
 		Assert.True(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
 		Assert.Equal(1, SaveMngr.Instance.StadiumClaimed);
+	}
+
+	[Fact]
+	public void AStadiumPlayedToItsLastGameOpensOnThatGame()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		// Stadiums 1 and 2 (bought) played to game 20 with one star each, too few to open the next.
+		for (int s = 1; s <= 2; s++)
+			for (int g = 1; g <= 20; g++) SaveMngr.Instance.SetStadium(s, g, 1000, 300, g < 20 ? 1 : 0);
+		SaveMngr.Instance.StadiumClaimed = 1;
+		SaveMngr.Instance.SaveProgress();
+		SaveMngr.Instance.SaveMiscData();
+		Boot.ToTitle(dir);
+
+		// Game 20 won: the stadium's saved game is one past its last.
+		for (int s = 0; s <= 1; s++)
+		{
+			Assert.Equal(EndGameType.EGT_NEXT_STAGE, EndGameWithOneStar(s, 20));
+			Boot.ToTitle(dir);
+			OpenStadiumSelect(s).OnClickSelectBtn();
+			Assert.Empty(Player.Exceptions);
+			Assert.Equal(s, Game.CurrentStage);
+			Assert.Equal(20, Game.CurrentGamePerStage);
+			Assert.Equal(3, PlayerPrefs.GetInt("CurrentMapLevel"));
+		}
 	}
 }
