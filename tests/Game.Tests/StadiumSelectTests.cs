@@ -70,11 +70,10 @@ public class StadiumSelectTests
 		Game.CurrentStage = p_iStage;
 		Game.CurrentGamePerStage = p_iGame;
 		Game.TargetScore = StadiumDataMngr.Instance.GetScoreData(p_iStage + 1, p_iGame, StarType.eONE);
-		int p_iScore = Game.TargetScore;
 		Game.CurrentPitch = Game.MaxPitch;
 		ScoreMngr.Instance.ResetTotalScore();
 		ScoreMngr.Instance.ClearScore();
-		ScoreMngr.Instance.AddToScore(p_iScore);
+		ScoreMngr.Instance.AddToScore(Game.TargetScore);
 		ScoreMngr.Instance.RecoredScorePerInning();
 		return Game.EndGame();
 	}
@@ -129,8 +128,7 @@ public class StadiumSelectTests
 		Boot.ToTitle(dir);
 		GameSelectMngr panel = OpenStadiumSelect(1);
 		PlayerDataMngr player = NonMonoManager<PlayerDataMngr>.Instance;
-		string price = panel.BuyButton.transform.FindChild("price").GetComponent<Text>().text;
-		Assert.Equal("70", price);
+		Assert.Equal("70", panel.BuyButton.transform.FindChild("price").GetComponent<Text>().text);
 		ConfirmationOverlay confirm = BaseCanvas<ConfirmationOverlay>.Instance;
 
 		player.ForceSetBucks(69);
@@ -138,7 +136,6 @@ public class StadiumSelectTests
 		confirm.OnClickYes();
 		Assert.Equal(69, player.Bucks);
 		Assert.False(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
-		
 		Assert.True(confirm.IsOpen);
 		Assert.Equal("Not Enough MLBucks", Field<Text>(confirm, "m_txtTitle").text);
 		confirm.OnClickYes();   // to the shop
