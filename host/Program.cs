@@ -1,5 +1,6 @@
 // Runs the game: builds the first scene and steps frames in real time until Application.Quit,
-// Ctrl+C, or the number of game seconds given on the command line.
+// Ctrl+C, or the number of game seconds given on the command line. With --server it first starts the
+// game server stand-in on a free loopback port and points the game at it (GAME_SERVER_URL, GAME_ACCOUNT_URL).
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -9,6 +10,15 @@ public static class Program
 {
 	public static int Main(string[] p_args)
 	{
+		GameServer server = null;
+		if (Array.IndexOf(p_args, "--server") >= 0)
+		{
+			server = GameServer.Start(GameServer.FreePort());
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", server.AccountUrl);
+			Console.WriteLine("[host] game server stand-in on " + server.Url);
+			p_args = Array.FindAll(p_args, a => a != "--server");
+		}
 		float fLimit = p_args.Length > 0 && float.TryParse(p_args[0], out var f) ? f : float.PositiveInfinity;
 		bool bStop = false;
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; bStop = true; };
@@ -28,6 +38,7 @@ public static class Program
 			Thread.Sleep(16);
 		}
 		Player.Reset();
+		server?.Stop();
 		return 0;
 	}
 

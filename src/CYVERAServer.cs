@@ -139,7 +139,7 @@ public class CYVERAServer
 
 	public static void StartServer()
 	{
-		CYVERAServer.Initialize(CYVERA_SERVER, CYVERA_API_KEY, CYVERA_API_SECRET);
+		CYVERAServer.Initialize(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? CYVERA_SERVER, CYVERA_API_KEY, CYVERA_API_SECRET);
 	}
 
 	/// <summary>
@@ -819,37 +819,39 @@ public class CYVERAServer
 		switch(p_userAction)
 		{
 			case CYVERAUserAction.CYVERA_REGISTER:
-				strExtension = ":ns:identityPoint_create_request";
+				strExtension = "ns:identityPoint_create_request";
 				strUrl = CYVERA_REGISTER_URL;
 				strTag = "cyvera_register";
 			break;
 			case CYVERAUserAction.CYVERA_LOGIN:
-				strExtension = ":ns:identityPoint_identify_request";
+				strExtension = "ns:identityPoint_identify_request";
 				strUrl = CYVERA_LOGIN_URL;
 				strTag = "cyvera_login";
 			break;
 		}
 
+		// Prefixed names with their namespaces: the envelope Mono built from ":prefix:name" (which .NET refuses).
+		const string s_strSoapNS = "http://services.registration.example/registration/types/1.6";
 		XmlDocument loginXML = new XmlDocument();
 
-		XmlElement soapEnvelope = loginXML.CreateElement(":soapenv:Envelope");
+		XmlElement soapEnvelope = loginXML.CreateElement("soapenv:Envelope", "http://schemas.xmlsoap.org/soap/envelope/");
 		soapEnvelope.SetAttribute("xmlns:ns", "http://services.registration.example/registration/types/1.6");
 		soapEnvelope.SetAttribute("xmlns:soapenv", "http://schemas.xmlsoap.org/soap/envelope/");
 
-		XmlElement soapBody = loginXML.CreateElement(":soapenv:Body");
+		XmlElement soapBody = loginXML.CreateElement("soapenv:Body", "http://schemas.xmlsoap.org/soap/envelope/");
 
-		XmlElement popupIdentify = loginXML.CreateElement(strExtension);
+		XmlElement popupIdentify = loginXML.CreateElement(strExtension, s_strSoapNS);
 
-		XmlElement popupEmailPassText = loginXML.CreateElement(":ns:identification");
+		XmlElement popupEmailPassText = loginXML.CreateElement("ns:identification", s_strSoapNS);
 		popupEmailPassText.SetAttribute("type","email-password");
 
-		XmlElement emailXMLNode = loginXML.CreateElement(":ns:email");
+		XmlElement emailXMLNode = loginXML.CreateElement("ns:email", s_strSoapNS);
 
-		XmlElement emailAddy = loginXML.CreateElement(":ns:address");
+		XmlElement emailAddy = loginXML.CreateElement("ns:address", s_strSoapNS);
 		emailAddy.InnerText = p_email;
 		emailXMLNode.AppendChild(emailAddy);
 
-		XmlElement passwordXMLNode = loginXML.CreateElement(":ns:password");
+		XmlElement passwordXMLNode = loginXML.CreateElement("ns:password", s_strSoapNS);
 		passwordXMLNode.InnerText = p_password;
 
 		popupEmailPassText.AppendChild(emailXMLNode);
@@ -864,8 +866,8 @@ public class CYVERAServer
 		// the group id as given.
 		if(p_bWillSubscribe)
 		{
-			XmlElement subscriptionXMLNode = loginXML.CreateElement(":ns:subscription");
-			XmlElement optInGroupXMLNode = loginXML.CreateElement(":ns:optinGroup");
+			XmlElement subscriptionXMLNode = loginXML.CreateElement("ns:subscription", s_strSoapNS);
+			XmlElement optInGroupXMLNode = loginXML.CreateElement("ns:optinGroup", s_strSoapNS);
 			optInGroupXMLNode.SetAttribute("id","458");
 
 			subscriptionXMLNode.AppendChild(optInGroupXMLNode);
@@ -882,7 +884,7 @@ public class CYVERAServer
 		ClearHeader();
 		AddHeaders("SOAPAction", strUrl);
 
-		SendRequest("https://secure.identity.example/pubajaxws/services/IdentityPointService", "POST", GetHeaders(), strTag, soapEnvelope.OuterXml);
+		SendRequest(Environment.GetEnvironmentVariable("GAME_ACCOUNT_URL") ?? "https://secure.identity.example/pubajaxws/services/IdentityPointService", "POST", GetHeaders(), strTag, soapEnvelope.OuterXml);
 	}
 
 	private static void CYVERARegisterCallback(string p_response)
