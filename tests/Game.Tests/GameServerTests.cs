@@ -76,4 +76,94 @@ public class GameServerTests
 		}
 		finally { Offline(server); }
 	}
+
+	// Boots online to the idle title and logs in with Facebook from the title's button.
+	static GameServer LoggedIn(string p_dir, GameServer p_server = null)
+	{
+		GameServer server = p_server ?? Online();
+		Facebook.FB.Reset();
+		Boot.ToTitle(p_dir);
+		TitleIntroEnds();
+		BaseCanvas<TitleOverlay>.Instance.OnClickFacebook();
+		Boot.RunUntil(() => CYVERAServer.IsLogin && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+		return server;
+	}
+
+	[Fact]
+	public void FacebookLoginCreatesTheUserKeepsTheTokenAndSendsIt()
+	{
+		GameServer server = LoggedIn(Boot.NewDataFolder());
+		try
+		{
+			Assert.Empty(Player.Exceptions);
+			GameServer.User user = Assert.Single(server.Users);
+			Assert.Equal(Facebook.FB.LocalUser.Id, user.FacebookId);
+			Assert.Equal(SaveMngr.Instance.GetUsername(), user.FirstName);
+			Assert.Equal(user.Token, SaveMngr.Instance.ReefToken);
+			Assert.Equal(user.Uuid, SaveMngr.Instance.ReefUUID);
+			Assert.Contains("POST /user/create_user.json", server.Requests.Select(r => r.Split(' ')[0] + " " + r.Split(' ')[1]));
+			// The sync after a manual login found no backup and uploaded, with the token.
+			Assert.Equal(SaveMngr.Instance.GetCurrency(Currency.eCOINS), (int)user.Progress["currency"]["coins"]);
+		}
+		finally { Offline(server); }
+	}
+
+	[Fact]
+	public void CloudProgressGoesUpComesBackAndAConflictKeepsTheChosenSide()
+	{
+		// One device makes progress and logs in: the sync finds no backup and uploads it.
+		string dir = Boot.NewDataFolder();
+		GameServer server = Online();
+		try
+		{
+			Facebook.FB.Reset();
+			Boot.ToTitle(dir);
+			UserSettingsManager.Instance.IsOnboardingDone = true;	// else the next boot's onboarding takes the cards back
+			SaveMngr.Instance.SaveUserSettings();
+			int iCoins = SaveMngr.Instance.GetCurrency(Currency.eCOINS) + 250;
+			SaveMngr.Instance.AddCurrency(Currency.eCOINS, 250);
+			card.Database.Instance().AddCard(5);
+			boost.Database.Instance().AddAnotherCopy(2, 3);
+			SaveMngr.Instance.SetStadium(1, 1, 900, 420, 3);
+			SaveMngr.Instance.SetStadium(1, 2, 0, 0, 0);
+			SaveMngr.Instance.SavePlayerData();
+			SaveMngr.Instance.SaveProgress();
+			LoggedIn(dir, server);
+			var up = server.Users[0].Progress;
+			Assert.Equal(iCoins, (int)up["currency"]["coins"]);
+			Assert.Contains(up["card"].AsArray(), i => (string)i["item_id"] == "5" && (string)i["quantity"] == "1");
+			Assert.Contains(up["booster"].AsArray(), i => (string)i["item_id"] == "2" && (string)i["quantity"] != "0");
+			Assert.Equal("900,0", (string)up["progress"][0]["score_per_game"]);
+			Assert.Equal(4, up["settings"].AsArray().Count);
+
+			// A fresh install logs in to the same account: the progress differs, the player goes on
+			// to the conflict overlay and keeps the server's side.
+			LoggedIn(Boot.NewDataFolder(), server);
+			Boot.RunUntil(() => BaseCanvas<ConfirmationOverlay>.Instance.IsOpen, 5f);
+			BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+			Player.RunSeconds(0.5f);
+			Assert.True(BaseCanvas<CloudConflictOverlay>.Instance.IsOpen);
+			BaseCanvas<CloudConflictOverlay>.Instance.SelectData(CloudConflictOverlay.SelectDataType.Server);
+			Player.RunSeconds(0.5f);
+			// The restore reloads the screen.
+			Boot.RunUntil(() => GameLoopMngr.Instance.Loaded && BaseCanvas<CloudOverlay>.Instance != null && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+			Assert.Equal(iCoins, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+			Assert.NotNull(card.Database.Instance().GetCard(5));
+			Assert.Equal(900, SaveMngr.Instance.GetSpecificGameData(1, 1).iScore);
+			Assert.Equal(2, SaveMngr.Instance.GetCurrentStadiumData(1).iGame);
+
+			// Local progress moves on; a backup from the cloud screen conflicts and keeps the local side.
+			NonMonoManager<PlayerDataMngr>.Instance.AddPlayerCoins(40);
+			BaseCanvas<SettingsOverlay>.Instance.OnClickSync();
+			BaseCanvas<CloudOverlay>.Instance.UploadToCloud();
+			Boot.RunUntil(() => BaseCanvas<CloudConflictOverlay>.Instance.IsOpen, 5f);
+			BaseCanvas<CloudConflictOverlay>.Instance.SelectData(CloudConflictOverlay.SelectDataType.Local);
+			Player.RunSeconds(0.5f);
+			Boot.RunUntil(() => !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+			Assert.Equal(iCoins + 40, (int)server.Users[0].Progress["currency"]["coins"]);
+			Assert.Equal(iCoins + 40, NonMonoManager<PlayerDataMngr>.Instance.Coins);
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Offline(server); }
+	}
 }
