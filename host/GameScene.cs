@@ -11,7 +11,7 @@ public static class GameScene
 	{
 		("ScoreBoard.m_listStars", 3), ("Ball.m_ballSprites", 3), ("TutorialOverlay.m_sprites", 10),
 		("CardsAndBoostsOverlay.m_lCardView", 3), ("CardPackOpenOverlay.m_cards", 3),
-		("CardPackOpenOverlay.m_cardPacks", 3), ("CardPackOpenOverlay.m_cardBacks", 3),
+		("CardPackOpenOverlay.m_cardPacks", 3), ("CardPackOpenOverlay.m_cardBacks", 3), ("CardPackOpenOverlay.m_lBIsCardLevelUp", 3),
 		("CardBackInfoOverlay.m_hightLightPositions", 3), ("HitFeedbackCanvas.m_listBatGood", 4),
 		("HitFeedbackCanvas.m_listBatBad", 4), ("AchievementItem.m_iconReward", 2),
 		("ChallengeNotifCanvas.m_listObjChallenges", 4), ("StarDisplayMngr.m_listStarImages", 3),
@@ -31,6 +31,9 @@ public static class GameScene
 		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
 		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
 		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";
+		// Each of the gift overlay's item templates says which kind of gift it shows.
+		foreach (GiftType type in new[] { GiftType.Buck, GiftType.Booster, GiftType.Pack })
+			Player.PlaceholderValues["m_templateGift" + (type == GiftType.Pack ? "Cardpack" : type.ToString()) + "/GiftItem.m_type"] = type;
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}

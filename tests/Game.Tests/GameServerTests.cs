@@ -166,4 +166,42 @@ public class GameServerTests
 		}
 		finally { Offline(server); }
 	}
+
+	[Fact]
+	public void GiftsAreListedAndEachClaimGrantsItAndTellsTheServer()
+	{
+		string dir = Boot.NewDataFolder();
+		GameServer server = LoggedIn(dir);
+		try
+		{
+			var ids = server.AddGiftBundle("Welcome back", "Thanks for playing", (0, 1, "300"), (1, 1, "7"), (2, 2, "3"), (3, 1, "0")).Gifts.Select(g => g.Id).ToList();
+			// The next start logs in again by itself (Facebook still signed in) and fetches the gifts.
+			Boot.ToTitle(dir);
+			TitleIntroEnds();
+			Boot.RunUntil(() => GiftManager.Instance.Bundles.Count == 1, 5f);
+			int iCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins, iBucks = NonMonoManager<PlayerDataMngr>.Instance.Bucks;
+			int iCards = SaveMngr.Instance.GetCards().Values.Sum();
+			Field<GiftCheck>(BaseCanvas<TopBarHud>.Instance, "m_btnGift").OnClickGift();
+			GiftOverlay overlay = BaseCanvas<GiftOverlay>.Instance;
+			Assert.Equal("Welcome back", Field<UnityEngine.UI.Text>(overlay, "m_textTitle").text);
+
+			var items = new[] { Field<GiftItem>(overlay, "m_giftCoin"), Field<GiftItem>(overlay, "m_giftBuck") }
+				.Concat(Field<System.Collections.Generic.List<GiftItem>>(overlay, "m_listGiftBooster")).Concat(Field<System.Collections.Generic.List<GiftItem>>(overlay, "m_listGiftCardpack")).ToList();
+			Assert.Equal(4, items.Count(i => i.State == GiftItem.GiftState.Active));
+			foreach (GiftItem item in items)
+			{
+				item.OnClickClaim();
+				Boot.RunUntil(() => item.State == GiftItem.GiftState.Claimed, 5f);
+				if (item.Type != GiftType.Pack) BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+			}
+			Assert.Equal(iCoins + 300, NonMonoManager<PlayerDataMngr>.Instance.Coins);
+			Assert.Equal(iBucks + 7, NonMonoManager<PlayerDataMngr>.Instance.Bucks);
+			Assert.Equal(2, SaveMngr.Instance.GetBoosters()[3]);
+			Assert.True(SaveMngr.Instance.GetCards().Values.Sum() > iCards);
+			Assert.Equal(ids, server.ClaimedGifts);
+			Assert.Empty(server.Gifts);
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Offline(server); }
+	}
 }

@@ -32,6 +32,10 @@ namespace UnityEngine
 		internal static void Fill(Component p_c, int p_depth)
 		{
 			FillObject(p_c, p_c.gameObject, p_depth);
+			// Player.PlaceholderValues "objectName/Type.field" -> value: a plain value the real prefab sets on that object's component.
+			string own = p_c.gameObject.name + "/" + p_c.GetType().Name + ".";
+			foreach (var kv in Player.PlaceholderValues)
+				if (kv.Key.StartsWith(own)) p_c.GetType().GetField(kv.Key.Substring(own.Length), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(p_c, kv.Value);
 			// Player.PlaceholderLayout "Type.field" -> "otherField/name" puts a field's blank under the object of another
 			// field (or, with no field before the '/', under the owner) as an ordinary child with that name: a template
 			// the real prefab holds in its container.

@@ -41,6 +41,7 @@ namespace UnityEngine
 		public static Dictionary<string, int> PlaceholderSizes { get; } = new Dictionary<string, int>();
 		public static Dictionary<string, string> PlaceholderLinks { get; } = new Dictionary<string, string>();
 		public static Dictionary<string, string> PlaceholderLayout { get; } = new Dictionary<string, string>();
+		public static Dictionary<string, object> PlaceholderValues { get; } = new Dictionary<string, object>();
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
 
