@@ -204,4 +204,49 @@ public class GameServerTests
 		}
 		finally { Offline(server); }
 	}
+
+	[Fact]
+	public void AccountLoginAndRegisterReachTheServiceAndEmptyFieldsAreRefused()
+	{
+		GameServer server = Online();
+		try
+		{
+			Boot.ToTitle(Boot.NewDataFolder());
+			TitleIntroEnds();
+			BaseCanvas<TitleOverlay>.Instance.OnClickCYVERA();
+			CYVERALoginOverlay overlay = BaseCanvas<CYVERALoginOverlay>.Instance;
+			Assert.True(overlay.IsOpen);
+			var email = Field<UnityEngine.UI.Text>(overlay, "m_txtUsername");
+			var password = Field<UnityEngine.UI.InputField>(overlay, "m_txtPassword");
+			string Answer(System.Action p_action)
+			{
+				p_action();
+				Boot.RunUntil(() => !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 5f);
+				string message = Field<UnityEngine.UI.Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text;
+				BaseCanvas<PromptOverlay>.Instance.Close();
+				return message;
+			}
+
+			int iSent = server.Requests.Count;
+			email.text = "";
+			password.text = "secret";
+			Assert.Equal("E-mail address field must not be empty.", Answer(overlay.Register));
+			email.text = "player@example.com";
+			password.text = "";
+			Assert.Equal("Password field must not be empty.", Answer(overlay.Login));
+			Assert.Equal(iSent, server.Requests.Count);
+
+			password.text = "secret";
+			Assert.StartsWith("You've successfully registered", Answer(overlay.Register));
+			Assert.Equal("secret", server.Accounts["player@example.com"]);
+			Assert.Equal("player@example.com", UserSettingsManager.Instance.CYVERAEmail);
+			password.text = "wrong";
+			Assert.StartsWith("Incorrect e-mail/password", Answer(overlay.Login));
+			password.text = "secret";
+			Assert.StartsWith("You've successfully signed-in", Answer(overlay.Login));
+			Assert.Contains(server.Requests, r => r.Contains("<ns:identityPoint_identify_request><ns:identification type=\"email-password\"><ns:email><ns:address>player@example.com</ns:address>"));
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Offline(server); }
+	}
 }
