@@ -18,16 +18,17 @@ public class GameServerTests
 		Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", dead + "account");
 	}
 
-	// The stand-in on a free loopback port, the game pointed at it.
+	// The stand-in on a free loopback port, the game pointed at it; Facebook signed out as on a new device.
 	static GameServer Online()
 	{
+		Facebook.FB.Reset();
 		GameServer server = GameServer.Start(GameServer.FreePort());
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", server.AccountUrl);
 		return server;
 	}
 
-	static void Offline(GameServer p_server) { p_server.Stop(); NoFixedAddress(); }
+	static void Offline(GameServer p_server) { p_server.Stop(); NoFixedAddress(); Facebook.FB.Reset(); }
 
 	// The title intro's animation event, on the panel the clip animates; then the idle title's
 	// checks (app version, weekly event, gifts or login) run until the loading overlay closes.
@@ -116,7 +117,6 @@ public class GameServerTests
 		GameServer server = Online();
 		try
 		{
-			Facebook.FB.Reset();
 			Boot.ToTitle(dir);
 			UserSettingsManager.Instance.IsOnboardingDone = true;	// else the next boot's onboarding takes the cards back
 			SaveMngr.Instance.SaveUserSettings();
