@@ -37,8 +37,15 @@ public class GameServerTests
 		var anim = (Animator)typeof(TitleOverlay).GetField("m_animPanelAnimator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BaseCanvas<TitleOverlay>.Instance);
 		anim.GetComponent<TitleAnimEventTrigger>();
 		anim.gameObject.SendMessage("TitleLogoZoomInEnd");
-		Player.RunSeconds(1f);
-		Boot.RunUntil(() => !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+		Settle(1.5f);
+	}
+
+	// Runs at least the given game time, then until no loading overlay is up: replies that come late
+	// would otherwise step into the next request chain.
+	static void Settle(float p_fSeconds)
+	{
+		float fEnd = Time.time + p_fSeconds;
+		Boot.RunUntil(() => Time.time > fEnd && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
 	}
 
 	static T Field<T>(object p_obj, string p_strName) { return (T)p_obj.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_obj); }
@@ -146,7 +153,8 @@ public class GameServerTests
 			BaseCanvas<CloudConflictOverlay>.Instance.SelectData(CloudConflictOverlay.SelectDataType.Server);
 			Player.RunSeconds(0.5f);
 			// The restore reloads the screen.
-			Boot.RunUntil(() => GameLoopMngr.Instance.Loaded && BaseCanvas<CloudOverlay>.Instance != null && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+			Boot.RunUntil(() => GameLoopMngr.Instance.Loaded && BaseCanvas<CloudOverlay>.Instance != null, 10f);
+			Settle(2.5f);
 			Assert.Equal(iCoins, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
 			Assert.NotNull(card.Database.Instance().GetCard(5));
 			Assert.Equal(900, SaveMngr.Instance.GetSpecificGameData(1, 1).iScore);
