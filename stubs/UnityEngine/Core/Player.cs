@@ -44,6 +44,7 @@ namespace UnityEngine
 		public static Dictionary<string, string> AnimationEvents { get; } = new Dictionary<string, string>();
 		// What a placeholder prefab holds beyond blanks (components, tags, children), by Resources path or folder ("dir/").
 		public static Dictionary<string, Action<GameObject>> PlaceholderPrefabs { get; } = new Dictionary<string, Action<GameObject>>();
+		public static Dictionary<string, object> PlaceholderValues { get; } = new Dictionary<string, object>();
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
 
