@@ -19,6 +19,7 @@ public static class GameScene
 		("BgmGameMngr/AudioSource", 3), ("BgmGameMngr.m_listMusic", 3), ("ImageRefMngr.m_references", 4),
 		("SfxMngr.m_listHit", 9), ("SfxMngr.m_listPitch", 3), ("SfxMngr.m_listCountdown", 2),
 		("SfxMngr.m_listFireworks", 2),
+		("CardPackOpenOverlay.m_lBIsCardLevelUp", 3),
 	};
 
 	/// <summary>Registers the game scene as the one scene every load asks for, and loads it.</summary>
@@ -31,6 +32,13 @@ public static class GameScene
 		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
 		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
 		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";
+		// Parts the overlay prefabs carry: the card list's scroll snap, the boost list (first child: the onboarding's
+		// stand-in for boost 1), which points back at its overlay.
+		Player.PlaceholderParts["CardCollectionOverlay"] = "CardCollectionScrollSnap";
+		Player.PlaceholderParts["SelectBoostsOverlay"] = "BoostList/BoostShopManager";
+		Player.PlaceholderLinks["BoostShopManager.m_PanelSelectBoostRef"] = "SelectBoostsOverlay";
+		Player.PlaceholderLayout["BoostShopManager.m_fakeTutorialBoost"] = "/TutorialBoost";
+		Player.PlaceholderValues["BoostShopManager.m_fakeTutorialBoost.m_BoosterIndex"] = "1";
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}

@@ -374,11 +374,11 @@ public class SaveMngr
 
 	public int GetEquipCard(int p_iSlot) { return m_player.equipCards[p_iSlot]; }
 	public void EquipCard(int p_iSlot, int p_iCardID) { m_player.equipCards[p_iSlot] = p_iCardID; }
-	public void UnequipCard(int p_iSlot) { m_player.equipCards[p_iSlot] = 0; }
+	public void UnequipCard(int p_iSlot) { m_player.equipCards[p_iSlot] = 0; SavePlayerData(); }
 	public void UnequipCards() { Array.Clear(m_player.equipCards, 0, m_player.equipCards.Length); }
 	public int GetEquipBooster() { return m_player.equipBooster; }
-	public void EquipBooster(int p_iBoostNum) { m_player.equipBooster = p_iBoostNum; }
-	public void UnequipBooster() { m_player.equipBooster = 0; }
+	public void EquipBooster(int p_iBoostNum) { m_player.equipBooster = p_iBoostNum; SavePlayerData(); }
+	public void UnequipBooster() { m_player.equipBooster = 0; SavePlayerData(); }
 	public int GetCardSlots() { return m_player.cardSlots; }
 	public void SetCardSlots(int p_iSlots) { m_player.cardSlots = p_iSlots; }
 #endregion CURRENCY, CARDS, BOOSTERS

@@ -75,6 +75,7 @@ namespace UnityEngine
 			foreach (RequireComponent req in p_type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type r in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (r != null && FindComponent(r) == null) AddComponent(r);
+			if (IsPlaceholder) Placeholder.AddParts(this, p_type, false);
 			Component c;
 			try { c = (Component)Activator.CreateInstance(p_type, true); }
 			catch (System.Reflection.TargetInvocationException e) { Player.ReportException(e.InnerException); return null; }
@@ -83,6 +84,7 @@ namespace UnityEngine
 			Player.s_components.Add(c);
 			if (IsPlaceholder) Placeholder.Fill(c, m_placeholder);
 			c.Refresh();
+			if (IsPlaceholder) Placeholder.AddParts(this, p_type, true);
 			return c;
 		}
 

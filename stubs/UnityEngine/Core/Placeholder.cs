@@ -49,6 +49,23 @@ namespace UnityEngine
 				}
 		}
 
+		// Player.PlaceholderParts "Type" -> "Part,child/Part": components the real prefab carries along with that one, on the
+		// same object (added before it, so they wake first) or on a named child (added after it, so they wake after it, and
+		// only once it is active: a prefab's children do not wake while the root deactivates itself in Awake).
+		internal static void AddParts(GameObject p_go, Type p_type, bool p_children)
+		{
+			string parts;
+			if (!Player.PlaceholderParts.TryGetValue(p_type.Name, out parts)) return;
+			foreach (string part in parts.Split(','))
+			{
+				int slash = part.LastIndexOf('/');
+				if (slash >= 0 != p_children) continue;
+				GameObject go = slash < 0 ? p_go : p_go.transform.Find(part.Substring(0, slash)).gameObject;
+				Type t = Player.FindType(part.Substring(slash + 1));
+				if (go.FindComponent(t) == null) go.AddComponent(t);
+			}
+		}
+
 		private static Component AsComponent(object p_o) { return p_o is GameObject ? ((GameObject)p_o).transform : p_o as Component; }
 
 		private static void FillObject(object p_target, GameObject p_owner, int p_depth)
@@ -70,6 +87,10 @@ namespace UnityEngine
 							string link;
 							object blank = Player.PlaceholderLinks.TryGetValue(concrete + f.Name, out link) ? Linked(ft, link, p_owner) : null;
 							if (blank == null) blank = Blank(ft, f.Name, p_owner, p_depth);
+							// Player.PlaceholderValues "Type.field.member" -> value: a number the real prefab sets on that blank.
+							foreach (KeyValuePair<string, string> kv in Player.PlaceholderValues)
+								if (blank != null && kv.Key.StartsWith(concrete + f.Name + "."))
+									blank.GetType().GetField(kv.Key.Substring(concrete.Length + f.Name.Length + 1)).SetValue(blank, int.Parse(kv.Value));
 							if (blank != null) f.SetValue(p_target, blank);
 						}
 						continue;

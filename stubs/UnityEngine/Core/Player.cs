@@ -41,6 +41,8 @@ namespace UnityEngine
 		public static Dictionary<string, int> PlaceholderSizes { get; } = new Dictionary<string, int>();
 		public static Dictionary<string, string> PlaceholderLinks { get; } = new Dictionary<string, string>();
 		public static Dictionary<string, string> PlaceholderLayout { get; } = new Dictionary<string, string>();
+		public static Dictionary<string, string> PlaceholderParts { get; } = new Dictionary<string, string>();
+		public static Dictionary<string, string> PlaceholderValues { get; } = new Dictionary<string, string>();
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
 
