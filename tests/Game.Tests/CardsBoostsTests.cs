@@ -100,4 +100,62 @@ public class CardsBoostsTests
 		Assert.False(boost.Database.Instance().IsBoostEquipped());
 		Assert.Equal(0, SaveMngr.Instance.GetEquipBooster());
 	}
+
+	[Fact]
+	public void CardInfoOpensForTheCardTapped()
+	{
+		ToTitleOnboarded(() => card.Database.Instance().AddCard(3));
+		OpenLoadout().CallbackAddCard(0);
+		Player.RunSeconds(0.5f);
+		BaseCanvas<CardCollectionOverlay>.Instance.GetComponentsInChildren<CardView>().First(v => v.m_CardIndex == 3).ShowInfo();
+		Player.RunSeconds(0.5f);
+
+		Assert.Empty(Player.Exceptions);
+		Assert.True(BaseCanvas<CardBackInfoOverlay>.Instance.IsOpen);
+		Assert.Equal("Crowd Pleaser", Field<Text>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_txtCardName").text);
+		Assert.Equal(3, Field<CardView>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_cardView").m_CardIndex);
+	}
+
+	static SliderContentCardPack ShopPack(int p_index)
+	{
+		return BaseCanvas<CardPackShopOverlay>.Instance.m_PackContainer.GetComponentsInChildren<SliderContentCardPack>().First(p => p.CardPackIndex == p_index);
+	}
+
+	[Fact]
+	public void BuyingAPackTakesItsPriceAndOpensThreeCardsByItsRules()
+	{
+		ToTitleOnboarded(() => { PlayerDataMngr.Instance.AddPlayerCoins(1600); SaveMngr.Instance.AddCurrency(Currency.eCOINS); });
+		int coins = PlayerDataMngr.Instance.Coins;
+		BaseCanvas<TopBarHud>.Instance.OnClickCards();
+		Player.RunSeconds(0.5f);
+		Assert.True(BaseCanvas<CardPackShopOverlay>.Instance.IsOpen);
+
+		// Not enough bucks for the gold pack: the code offers the shop and sells nothing.
+		Tap(Field<Button>(ShopPack(3), "m_btnBuy"));
+		Assert.Equal("Not Enough MLBucks", Field<Text>(BaseCanvas<ConfirmationOverlay>.Instance, "m_txtTitle").text);
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickNo();
+		Assert.Equal(0, PlayerDataMngr.Instance.Bucks);
+		Assert.Empty(card.Database.Instance().GetCards());
+
+		// The bronze pack: 1500 coins, three cards with at least one uncommon.
+		Tap(Field<Button>(ShopPack(1), "m_btnBuy"));
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Player.RunSeconds(0.5f);
+		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+		Player.RunSeconds(0.5f);
+		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
+		Assert.True(open.IsOpen);
+		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
+			open.OnCardOpen(back.GetComponent<Button>());
+		for (int i = 0; i < 6 && open.IsOpen; i++) { open.OnClickNext(); Player.RunSeconds(2.5f); }
+
+		Assert.Empty(Player.Exceptions);
+		Assert.False(open.IsOpen);
+		Assert.Equal(coins - 1500, PlayerDataMngr.Instance.Coins);
+		Assert.Equal(coins - 1500, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+		var cards = card.Database.Instance().GetCards().Values;
+		Assert.Equal(3, cards.Sum(c => c.GetNumCopiesOwned()));
+		Assert.Contains(cards, c => c.GetCardInfo().GetRarityInfo().GetTypeID() >= 1);
+		Assert.Equal(3, SaveMngr.Instance.GetCards().Values.Sum());
+	}
 }
