@@ -39,6 +39,7 @@ public static class GameScene
 		Player.PlaceholderLinks["BoostShopManager.m_PanelSelectBoostRef"] = "SelectBoostsOverlay";
 		Player.PlaceholderLayout["BoostShopManager.m_fakeTutorialBoost"] = "/TutorialBoost";
 		Player.PlaceholderValues["BoostShopManager.m_fakeTutorialBoost.m_BoosterIndex"] = "1";
+		Player.PlaceholderLayout["SliderContentBoost.m_txtNumOwned"] = "/Owned/txtNumOwned";
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}

@@ -40,7 +40,7 @@ public class CardsBoostsTests
 		return BaseCanvas<CardsAndBoostsOverlay>.Instance;
 	}
 
-	static void Tap(Component p_c) { p_c.GetComponent<Button>().onClick.Invoke(); Player.RunSeconds(0.5f); foreach (var e in Player.Exceptions) Console.WriteLine(e); }
+	static void Tap(Component p_c) { p_c.GetComponent<Button>().onClick.Invoke(); Player.RunSeconds(0.5f); }
 
 	[Fact]
 	public void LoadoutEquipsAndUnequipsCardsAndABoostAndBuysASlot()
@@ -157,5 +157,47 @@ public class CardsBoostsTests
 		Assert.Equal(3, cards.Sum(c => c.GetNumCopiesOwned()));
 		Assert.Contains(cards, c => c.GetCardInfo().GetRarityInfo().GetTypeID() >= 1);
 		Assert.Equal(3, SaveMngr.Instance.GetCards().Values.Sum());
+	}
+
+	[Fact]
+	public void BuyingOneAndFiveBoostsTakesTheirPriceAndTheEquippedOneIsUsedUp()
+	{
+		string dir = ToTitleOnboarded(() => { PlayerDataMngr.Instance.AddPlayerCoins(1300); SaveMngr.Instance.AddCurrency(Currency.eCOINS); });
+		int coins = PlayerDataMngr.Instance.Coins;
+		OpenLoadout().CallbackAddBooster();
+		Player.RunSeconds(0.5f);
+		var steady = BaseCanvas<SelectBoostsOverlay>.Instance.GetComponentsInChildren<SliderContentBoost>().First(b => b.m_BoosterIndex == 2);
+		Tap(steady.GetComponentInChildren<BoostView>());
+		var purchase = BaseCanvas<PurchaseBoosterOverlay>.Instance;
+		Assert.True(purchase.IsOpen);
+
+		purchase.OnClickBuy(1);
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Player.RunSeconds(0.5f);
+		Assert.True(BaseCanvas<BoughtBoosterOverlay>.Instance.IsOpen);
+		BaseCanvas<BoughtBoosterOverlay>.Instance.Close();
+		Tap(steady.GetComponentInChildren<BoostView>());
+		Assert.False(purchase.IsOpen);
+		steady.ShowPanelBuy();
+		purchase.OnClickBuy(5);
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Player.RunSeconds(0.5f);
+		BaseCanvas<BoughtBoosterOverlay>.Instance.EquipBoughtBoost();
+		Player.RunSeconds(0.5f);
+
+		Assert.Empty(Player.Exceptions);
+		Assert.Equal(coins - 1250, PlayerDataMngr.Instance.Coins);
+		Assert.Equal(6, boost.Database.Instance().GetBoostInfo(2).m_uiNumOwned);
+		Assert.Equal("6", steady.m_txtNumOwned.text);
+		Assert.True(BaseCanvas<CardsAndBoostsOverlay>.Instance.IsOpen);
+		Assert.Equal(2, SaveMngr.Instance.GetEquipBooster());
+
+		// Played and ended: the marked boost is used up, and the save says so.
+		ConsumableMngr.MarkEquippedBoost();
+		ConsumableMngr.ConsumeCurrentBoost();
+		Boot.ToTitle(dir);
+		Assert.Empty(Player.Exceptions);
+		Assert.Equal(coins - 1250, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+		Assert.Equal(5, boost.Database.Instance().GetBoostInfo(2).m_uiNumOwned);
 	}
 }

@@ -44,8 +44,9 @@ namespace UnityEngine
 					Component target = AsComponent(f.GetValue(p_c));
 					Component parent = parts[0].Length == 0 ? p_c : AsComponent(t.GetField(parts[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_c));
 					if (target == null || parent == null) continue;
-					target.transform.SetParent(parent.transform, false);
-					target.gameObject.name = parts[1];
+					// Names between the first and the last '/' are blank objects in between.
+					target.transform.SetParent(parts.Length > 2 ? parent.transform.Find(string.Join("/", parts, 1, parts.Length - 2)) : parent.transform, false);
+					target.gameObject.name = parts[parts.Length - 1];
 				}
 		}
 
