@@ -49,6 +49,8 @@ public class SliderContentBoost : MonoBehaviour
 
     public void UpdateCounter()
     {
+        // Read here too: the onboarding hides boost 1's entry before its Start, and still counts it.
+        m_pBoostInfo = boost.Database.Instance().GetBoostInfo(m_BoosterIndex);
         // Hidden first so the badge shows only when at least one copy is owned.
         m_txtNumOwned.transform.parent.gameObject.SetActive(false);
 

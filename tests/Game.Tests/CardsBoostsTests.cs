@@ -200,4 +200,77 @@ public class CardsBoostsTests
 		Assert.Equal(coins - 1250, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
 		Assert.Equal(5, boost.Database.Instance().GetBoostInfo(2).m_uiNumOwned);
 	}
+
+	static void Okay(string p_title)
+	{
+		Assert.Equal(p_title, Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtTitle").text);
+		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+		Player.RunSeconds(0.5f);
+	}
+
+	[Fact]
+	public void OnboardingRunsFromANewPlayerToItsEnd()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		int coins = PlayerDataMngr.Instance.Coins;
+		Assert.NotNull(MonoManager<CardsBoostsTutorialMngr>.Instance);
+
+		BaseCanvas<TopBarHud>.Instance.OnClickCards();
+		Player.RunSeconds(2f);
+		var loadout = BaseCanvas<CardsAndBoostsOverlay>.Instance;
+		Assert.True(loadout.IsOpen);
+		Assert.Equal(coins + 4500, PlayerDataMngr.Instance.Coins);
+		Okay("Welcome");
+
+		// The rookie pack, from the copy the arrow points at: cards 1, 6 and 13.
+		loadout.OnClickShop();
+		Player.RunSeconds(0.5f);
+		Okay("Card Packs");
+		var rookie = Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack");
+		Assert.True(rookie.activeInHierarchy);
+		Tap(Field<Button>(rookie.GetComponent<SliderContentCardPack>(), "m_btnBuy"));
+		Okay("Confirmation");
+		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
+		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
+			open.OnCardOpen(back.GetComponent<Button>());
+		for (int i = 0; i < 6 && open.IsOpen; i++) { open.OnClickNext(); Player.RunSeconds(2.5f); }
+		Assert.False(open.IsOpen);
+		Assert.Equal(new[] { 1, 6, 13 }, card.Database.Instance().GetCards().Keys.OrderBy(k => k));
+		BaseCanvas<CardBackInfoOverlay>.Instance.Close();
+		Okay("Gear Up!");
+
+		// A card into the first slot; the stats arrow, then the boost prompts.
+		loadout.CallbackAddCard(0);
+		Player.RunSeconds(0.5f);
+		Tap(BaseCanvas<CardCollectionOverlay>.Instance.GetComponentsInChildren<CardView>().First(v => v.m_CardIndex == 1));
+		Player.RunSeconds(2.5f);
+		Assert.Equal(1, SaveMngr.Instance.GetEquipCard(0));
+		Okay("Equipped");
+		Okay("Boosts");
+
+		// The heavy hitter for the starting buck, equipped.
+		loadout.CallbackAddBooster();
+		Player.RunSeconds(0.5f);
+		var tutorialBoost = Field<SliderContentBoost>(BoostShopManager.instanceShopManager.GetComponent<BoostShopManager>(), "m_fakeTutorialBoost");
+		Tap(tutorialBoost.GetComponentInChildren<BoostView>());
+		Assert.Equal(1, SaveMngr.Instance.GetEquipBooster());
+		Okay("Be Prepared");
+		Okay("Batter Up");
+		Assert.Equal((int)CardsBoostsTutorialSteps.ArrowPlay, Profile.GetPreGameTutCurrPage());
+
+		loadout.OnClickNext();
+		Assert.Empty(Player.Exceptions);
+		Assert.True(UserSettingsManager.Instance.IsOnboardingDone);
+
+		Boot.ToTitle(dir);
+		Assert.Empty(Player.Exceptions);
+		Assert.True(UserSettingsManager.Instance.IsOnboardingDone);
+		Assert.Null(MonoManager<CardsBoostsTutorialMngr>.Instance);
+		Assert.Equal(coins + 4000, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+		Assert.Equal(0, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
+		Assert.Equal(1, SaveMngr.Instance.GetEquipCard(0));
+		Assert.Equal(1, boost.Database.Instance().GetBoostInfo(1).m_uiNumOwned);
+		Assert.Equal(3, card.Database.Instance().GetCards().Count);
+	}
 }
