@@ -121,6 +121,17 @@ public class CardsBoostsTests
 		return BaseCanvas<CardPackShopOverlay>.Instance.m_PackContainer.GetComponentsInChildren<SliderContentCardPack>().First(p => p.CardPackIndex == p_index);
 	}
 
+	// Flips the three cards and steps the fusion to its end, as the overlay's buttons and clips do.
+	static void OpenPack()
+	{
+		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
+		Assert.True(open.IsOpen);
+		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
+			open.OnCardOpen(back.GetComponent<Button>());
+		for (int i = 0; i < 6 && open.IsOpen; i++) { open.OnClickNext(); Player.RunSeconds(2.5f); }
+		Assert.False(open.IsOpen);
+	}
+
 	[Fact]
 	public void BuyingAPackTakesItsPriceAndOpensThreeCardsByItsRules()
 	{
@@ -143,14 +154,9 @@ public class CardsBoostsTests
 		Player.RunSeconds(0.5f);
 		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
 		Player.RunSeconds(0.5f);
-		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
-		Assert.True(open.IsOpen);
-		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
-			open.OnCardOpen(back.GetComponent<Button>());
-		for (int i = 0; i < 6 && open.IsOpen; i++) { open.OnClickNext(); Player.RunSeconds(2.5f); }
+		OpenPack();
 
 		Assert.Empty(Player.Exceptions);
-		Assert.False(open.IsOpen);
 		Assert.Equal(coins - 1500, PlayerDataMngr.Instance.Coins);
 		Assert.Equal(coins - 1500, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
 		var cards = card.Database.Instance().GetCards().Values;
@@ -201,6 +207,33 @@ public class CardsBoostsTests
 		Assert.Equal(5, boost.Database.Instance().GetBoostInfo(2).m_uiNumOwned);
 	}
 
+	[Fact]
+	public void CardsAtTheirTopLevelTurnIntoCoins()
+	{
+		ToTitleOnboarded(() =>
+		{
+			for (int c = 1; c <= 24; c++) for (int n = 0; n < 9; n++) card.Database.Instance().AddCard(c);
+			PlayerDataMngr.Instance.AddPlayerCoins(1500); SaveMngr.Instance.AddCurrency(Currency.eCOINS);
+		});
+		int coins = PlayerDataMngr.Instance.Coins;
+		BaseCanvas<TopBarHud>.Instance.OnClickCards();
+		Player.RunSeconds(0.5f);
+		Tap(Field<Button>(ShopPack(1), "m_btnBuy"));
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Player.RunSeconds(0.5f);
+		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+		Player.RunSeconds(0.5f);
+		var maxed = Field<System.Collections.Generic.List<int>>(BaseCanvas<CardPackOpenOverlay>.Instance, "m_lContentMaxCards");
+		Assert.Equal(3, maxed.Count);
+		int refund = maxed.Sum(c => card.Database.Instance().GetCardInfo(c).GetRarityInfo().GetCoinValue());
+		OpenPack();
+
+		Assert.Empty(Player.Exceptions);
+		Assert.Equal(coins - 1500 + refund, PlayerDataMngr.Instance.Coins);
+		Assert.Equal(coins - 1500 + refund, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+		Assert.All(card.Database.Instance().GetCards().Values, c => Assert.Equal(9, c.GetNumCopiesOwned()));
+	}
+
 	static void Okay(string p_title)
 	{
 		Assert.Equal(p_title, Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtTitle").text);
@@ -231,11 +264,7 @@ public class CardsBoostsTests
 		Assert.True(rookie.activeInHierarchy);
 		Tap(Field<Button>(rookie.GetComponent<SliderContentCardPack>(), "m_btnBuy"));
 		Okay("Confirmation");
-		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
-		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
-			open.OnCardOpen(back.GetComponent<Button>());
-		for (int i = 0; i < 6 && open.IsOpen; i++) { open.OnClickNext(); Player.RunSeconds(2.5f); }
-		Assert.False(open.IsOpen);
+		OpenPack();
 		Assert.Equal(new[] { 1, 6, 13 }, card.Database.Instance().GetCards().Keys.OrderBy(k => k));
 		BaseCanvas<CardBackInfoOverlay>.Instance.Close();
 		Okay("Gear Up!");
