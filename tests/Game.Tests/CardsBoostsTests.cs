@@ -7,11 +7,6 @@ using Xunit;
 
 public class CardsBoostsTests
 {
-	static void Call(object p_o, string p_method, params object[] p_args)
-	{
-		p_o.GetType().GetMethod(p_method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(p_o, p_args);
-	}
-
 	static T Field<T>(object p_o, string p_name)
 	{
 		return (T)p_o.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_o);
@@ -198,9 +193,17 @@ public class CardsBoostsTests
 		Assert.True(BaseCanvas<CardsAndBoostsOverlay>.Instance.IsOpen);
 		Assert.Equal(2, SaveMngr.Instance.GetEquipBooster());
 
-		// Played and ended: the marked boost is used up, and the save says so.
-		ConsumableMngr.MarkEquippedBoost();
-		ConsumableMngr.ConsumeCurrentBoost();
+		// Into a game and out through pause and quit: the boost is used up, and the save says so. (The game screen's
+		// own faults are the game job's, not checked here.)
+		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
+		Boot.RunUntil(() => BaseCanvas<AchievementsOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
+		Player.RunSeconds(1f);
+		BaseCanvas<TopBarHud>.Instance.OnClickPause();
+		Player.RunSeconds(0.5f);
+		BaseCanvas<AchievementsOverlay>.Instance.OnClickQuit();
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Player.RunSeconds(1f);
+		Assert.Equal(5, boost.Database.Instance().GetBoostInfo(2).m_uiNumOwned);
 		Boot.ToTitle(dir);
 		Assert.Empty(Player.Exceptions);
 		Assert.Equal(coins - 1250, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
