@@ -117,13 +117,18 @@ public class CardsBoostsTests
 	}
 
 	// Flips the three cards and steps the fusion to its end, as the overlay's buttons and clips do.
-	static void OpenPack()
+	static void OpenPack(bool p_skip = false)
 	{
 		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
 		Assert.True(open.IsOpen);
 		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
 			open.OnCardOpen(back.GetComponent<Button>());
-		for (int i = 0; i < 6 && open.IsOpen; i++) { open.OnClickNext(); Player.RunSeconds(2.5f); }
+		for (int i = 0; i < 6 && open.IsOpen; i++)
+		{
+			open.OnClickNext();
+			Player.RunSeconds(2.5f);
+			if (p_skip && i == 0) { open.OnClickSkip(); Player.RunSeconds(1.5f); }
+		}
 		Assert.False(open.IsOpen);
 	}
 
@@ -149,7 +154,7 @@ public class CardsBoostsTests
 		Player.RunSeconds(0.5f);
 		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
 		Player.RunSeconds(0.5f);
-		OpenPack();
+		OpenPack(true);
 
 		Assert.Empty(Player.Exceptions);
 		Assert.Equal(coins - 1500, PlayerDataMngr.Instance.Coins);
