@@ -19,6 +19,7 @@ public static class GameScene
 		("BgmGameMngr/AudioSource", 3), ("BgmGameMngr.m_listMusic", 3), ("ImageRefMngr.m_references", 4),
 		("SfxMngr.m_listHit", 9), ("SfxMngr.m_listPitch", 3), ("SfxMngr.m_listCountdown", 2),
 		("SfxMngr.m_listFireworks", 2),
+		("CardPackOpenOverlay.m_lBIsCardLevelUp", 3),
 	};
 
 	/// <summary>Registers the game scene as the one scene every load asks for, and loads it.</summary>
@@ -67,6 +68,14 @@ public static class GameScene
 		// Each of the gift overlay's item templates says which kind of gift it shows.
 		foreach (GiftType type in new[] { GiftType.Buck, GiftType.Booster, GiftType.Pack })
 			Player.PlaceholderValues["m_templateGift" + (type == GiftType.Pack ? "Cardpack" : type.ToString()) + "/GiftItem.m_type"] = type;
+		// Parts the overlay prefabs carry: the card list's scroll snap, the boost list (first child: the onboarding's
+		// stand-in for boost 1), which points back at its overlay.
+		Player.PlaceholderParts["CardCollectionOverlay"] = "CardCollectionScrollSnap";
+		Player.PlaceholderParts["SelectBoostsOverlay"] = "BoostList/BoostShopManager";
+		Player.PlaceholderLinks["BoostShopManager.m_PanelSelectBoostRef"] = "SelectBoostsOverlay";
+		Player.PlaceholderLayout["BoostShopManager.m_fakeTutorialBoost"] = "/TutorialBoost";
+		Player.PlaceholderValues["m_fakeTutorialBoost/SliderContentBoost.m_BoosterIndex"] = 1;
+		Player.PlaceholderLayout["SliderContentBoost.m_txtNumOwned"] = "/Owned/txtNumOwned";
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}

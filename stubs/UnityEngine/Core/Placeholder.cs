@@ -48,9 +48,27 @@ namespace UnityEngine
 					Component target = AsComponent(f.GetValue(p_c));
 					Component parent = parts[0].Length == 0 ? p_c : AsComponent(t.GetField(parts[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_c));
 					if (target == null || parent == null) continue;
-					target.transform.SetParent(parent.transform, false);
-					target.gameObject.name = parts[1];
+					// Names between the first and the last '/' are blank objects in between.
+					target.transform.SetParent(parts.Length > 2 ? parent.transform.Find(string.Join("/", parts, 1, parts.Length - 2)) : parent.transform, false);
+					target.gameObject.name = parts[parts.Length - 1];
 				}
+		}
+
+		// Player.PlaceholderParts "Type" -> "Part,child/Part": components the real prefab carries along with that one, on the
+		// same object (added before it, so they wake first) or on a named child (added after it, so they wake after it, and
+		// only once it is active: a prefab's children do not wake while the root deactivates itself in Awake).
+		internal static void AddParts(GameObject p_go, Type p_type, bool p_children)
+		{
+			string parts;
+			if (!Player.PlaceholderParts.TryGetValue(p_type.Name, out parts)) return;
+			foreach (string part in parts.Split(','))
+			{
+				int slash = part.LastIndexOf('/');
+				if (slash >= 0 != p_children) continue;
+				GameObject go = slash < 0 ? p_go : p_go.transform.Find(part.Substring(0, slash)).gameObject;
+				Type t = Player.FindType(part.Substring(slash + 1));
+				if (go.FindComponent(t) == null) go.AddComponent(t);
+			}
 		}
 
 		private static Component AsComponent(object p_o) { return p_o is GameObject ? ((GameObject)p_o).transform : p_o as Component; }

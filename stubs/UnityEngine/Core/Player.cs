@@ -45,6 +45,7 @@ namespace UnityEngine
 		// What a placeholder prefab holds beyond blanks (components, tags, children), by Resources path or folder ("dir/").
 		public static Dictionary<string, Action<GameObject>> PlaceholderPrefabs { get; } = new Dictionary<string, Action<GameObject>>();
 		public static Dictionary<string, object> PlaceholderValues { get; } = new Dictionary<string, object>();
+		public static Dictionary<string, string> PlaceholderParts { get; } = new Dictionary<string, string>();
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
 
