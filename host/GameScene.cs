@@ -6,6 +6,9 @@ using UnityEngine.UI;
 
 public static class GameScene
 {
+	/// <summary>The host's --debug switch: the developer's debug overlay and scripts are placed in the scene.</summary>
+	public static bool DebugTools;
+
 	// Sizes of the serialized lists and arrays that the code indexes by position (flow.md, section 4).
 	static readonly (string, int)[] s_placeholderSizes =
 	{
@@ -60,6 +63,7 @@ public static class GameScene
 		};
 		Player.PlaceholderPrefabs["Prefabs/Canvas/EndGameRewardOverlay"] = go => Child(go, "AdsSubOverlay", 0f, 0f).AddComponent<AdsSubOverlay>();
 		Player.PlaceholderPrefabs["Prefabs/GameScreen/StadiumObjects/"] = go => { go.AddComponent<BoxCollider2D>(); go.AddComponent<SceneryObject>(); };
+		if (DebugTools) DebugPrefabs();
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
 	}
@@ -93,6 +97,36 @@ public static class GameScene
 		loop.SetActive(false);
 		loop.AddComponent<GameLoopMngr>().m_loadingScreenMngr = loading;
 		loop.SetActive(true);
+		if (DebugTools) PlaceDebugTools();
+	}
+
+	// DebugBall in the ball's prefab (it answers the game's state from the listener's first one on), its panels holding
+	// their toggles (five pitch types and none) and fields.
+	static void DebugPrefabs()
+	{
+		foreach (var (key, size) in new[] { ("Pitch Types/Toggle", 6), ("Direction/InputField", 2), ("Contact Pt/InputField", 2),
+			("Velocity/InputField", 2), ("Power/InputField", 1), ("Accuracy/InputField", 1), ("Scale/InputField", 1) })
+			Player.PlaceholderSizes[key] = size;
+		System.Action<GameObject> ball = Player.PlaceholderPrefabs["Prefabs/GameScreen/Ball"];
+		Player.PlaceholderPrefabs["Prefabs/GameScreen/Ball"] = go => { ball(go); go.transform.Find("DebugBall").gameObject.AddComponent<DebugBall>(); };
+	}
+
+	// As a developer would drop the other debug tools into the scene: the canvases made as the game makes its own, the
+	// others each its own object with its fields set, the hit toggle on and wired to its handler, DebugHud over BuildDisplay.
+	static void PlaceDebugTools()
+	{
+		BaseCanvas<DebugSettingsOverlay>.Create(null);
+		BaseCanvas<DebugFlurryOverlay>.Create(null);
+		BaseCanvas<DebugHitCanvas>.Create(null);
+		foreach (System.Type t in new[] { typeof(LoadTimeDebug), typeof(TestUi), typeof(ChallengeTest), typeof(BlitTest), typeof(StadiumObjAnimTest) })
+			Object.Instantiate(Resources.Load<GameObject>("Prefabs/Debug/" + t.Name)).GetComponent(t);
+		DebugHitCanvas hit = BaseCanvas<DebugHitCanvas>.Instance;
+		Toggle toggle = (Toggle)hit.GetType().GetField("m_toggle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hit);
+		toggle.isOn = true;
+		toggle.onValueChanged.AddListener(b => hit.OnValueChange());
+		GameObject hud = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Debug/DebugHud"));
+		hud.transform.Find("BuildDisplay").gameObject.AddComponent<BuildDisplay>();
+		hud.AddComponent<DebugHud>();
 	}
 
 	static GameObject Child(GameObject p_parent, string p_name, float p_x, float p_y)

@@ -1,5 +1,5 @@
 // Runs the game: builds the first scene and steps frames in real time until Application.Quit,
-// Ctrl+C, or the number of game seconds given on the command line.
+// Ctrl+C, or the number of game seconds given on the command line (last); --debug adds the debug tools.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -9,7 +9,8 @@ public static class Program
 {
 	public static int Main(string[] p_args)
 	{
-		float fLimit = p_args.Length > 0 && float.TryParse(p_args[0], out var f) ? f : float.PositiveInfinity;
+		GameScene.DebugTools = System.Array.IndexOf(p_args, "--debug") >= 0;
+		float fLimit = p_args.Length > 0 && float.TryParse(p_args[p_args.Length - 1], out var f) ? f : float.PositiveInfinity;
 		bool bStop = false;
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; bStop = true; };
 

@@ -843,7 +843,7 @@ public class Ball : MonoBehaviour
 	
 	void PitchTypeSelection()
 	{
-		PitchType randomPitch = SelectRandomPitch();
+		PitchType randomPitch = DebugBall.Instance != null && DebugBall.Instance.EnableCustomPitch ? DebugBall.Instance.SelectedPitch : SelectRandomPitch();
 		PitchSetup(randomPitch);
 		
 		// possible ball types depending on bonus

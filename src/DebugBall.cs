@@ -511,7 +511,7 @@ public class DebugBall : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by Gameplayshoot to instantiate the new debugged swipe
+    /// Called by SwipeLineController, in place of the actual swipe, when auto bat is on
     /// </summary>
     public void DidHitSwipeLine()
     {

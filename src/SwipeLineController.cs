@@ -271,7 +271,9 @@ public class SwipeLineController : MonoBehaviour {
 
 				Vector2 vNewCollisionCenter = vCollisionCenter - vCurrentNormal * m_ballRadius;
 
-				Ball.Instance.DidHitSwipeLine(vCurrentNormal, vNewCollisionCenter, vSwipeVelocity);
+				if (DebugBall.Instance != null) DebugBall.Instance.SaveLastSwipeInfo(vCurrentNormal, vNewCollisionCenter, vSwipeVelocity);
+				if (DebugBall.Instance != null && DebugBall.Instance.EnableAutoBat) DebugBall.Instance.DidHitSwipeLine();
+				else Ball.Instance.DidHitSwipeLine(vCurrentNormal, vNewCollisionCenter, vSwipeVelocity);
 
 				m_bDidHit = true;
 				break;

@@ -988,8 +988,7 @@ namespace card
         {
           if ( pCurCard == null )
           {
-            // A card not yet in memory takes its saved copy count. A card already in memory gets
-            // only one more copy, whatever count was saved.
+            // A card not yet in memory takes its saved copy count.
             CardInstance pNewCard = new CardInstance( keys[x], 0, values[x], -1 );
             D.assert( pNewCard != null, "card::Database::AddCard -- Failed to allocate memory for new Card Instance" );
 
@@ -1003,7 +1002,8 @@ namespace card
           }
           else
           {
-            pCurCard.AddAnotherCopy();
+            // A card already in memory (a reload) takes the saved count too, keeping its slot.
+            m_pmapCards[keys[x]] = new CardInstance( keys[x], pCurCard.UniqueInstanceID(), values[x], pCurCard.GetEquip() );
           }
         }
       }

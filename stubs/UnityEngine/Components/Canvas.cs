@@ -28,9 +28,10 @@ namespace UnityEngine
 
 	public static class GUI
 	{
+		// A click: the mouse released inside the rect, in GUI coordinates (y down from the top of the screen).
 		public static bool Button(Rect p_position, string p_text)
 		{
-			return false;
+			return Input.GetMouseButtonUp(0) && p_position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
 		}
 
 		public static void Label(Rect p_position, string p_text)

@@ -117,6 +117,7 @@ namespace UnityEngine
 			ResumeCoroutines(false);
 			RunInvokes();
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
 			ResumeCoroutines(true);
 			EndFrame();
 			Input.EndFrame();
