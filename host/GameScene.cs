@@ -93,11 +93,11 @@ public static class GameScene
 		SetField(mngr, "m_imgCyveraLogo", Logo(loading, "CyveraLogo"));
 		SetField(mngr, "m_imgRaltaraLogo", Logo(loading, "RaltaraLogo"));
 
+		if (DebugTools) PlaceDebugTools();
 		var loop = new GameObject("GameLoopMngr");
 		loop.SetActive(false);
 		loop.AddComponent<GameLoopMngr>().m_loadingScreenMngr = loading;
 		loop.SetActive(true);
-		if (DebugTools) PlaceDebugTools();
 	}
 
 	// DebugBall in the ball's prefab (it answers the game's state from the listener's first one on), its panels holding

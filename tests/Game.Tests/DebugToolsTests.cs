@@ -137,4 +137,74 @@ public class DebugToolsTests : IDisposable
 		Assert.DoesNotContain("( 0.0 , 0.0 )", Panel("Swipe Simulator/Last Swipe Info/Values").GetComponent<Text>().text);
 		Assert.Empty(Player.Exceptions);
 	}
+
+	[Fact]
+	public void DebugHitHoldsTheBattedBallAtTheCameraAndFlingsItOnRelease()
+	{
+		ToCountdown();
+		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
+		Boot.RunUntil(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled, 5);
+		Toggle toggle = Field<Toggle>(BaseCanvas<DebugHitCanvas>.Instance, "m_toggle");
+		Assert.False(toggle.gameObject.activeSelf);
+		Swipe();
+		Assert.Equal(GameState.BattedBall, Game.GetGameState());
+		Assert.True(toggle.gameObject.activeSelf);
+
+		// Switched off, the ball is put where the camera is at each physics step (it goes on at its speed from there);
+		// switched back on, it gets the down-right impulse.
+		Rigidbody2D body = Ball.Instance.GetComponent<Rigidbody2D>();
+		toggle.isOn = false;
+		Assert.True(DebugHitCanvas.IsDebugEnabled() && body.isKinematic);
+		Player.RunSeconds(0.2f);
+		Vector3 cam = Camera.main.transform.position;
+		Player.Step(Time.fixedDeltaTime);
+		Assert.True(Vector2.Distance(new Vector2(cam.x, cam.y), body.position) <= body.velocity.magnitude * Time.fixedDeltaTime + 0.01f);
+		Vector2 v = body.velocity;
+		toggle.isOn = true;
+		Assert.False(DebugHitCanvas.IsDebugEnabled() || body.isKinematic);
+		Assert.Equal((v + new Vector2(1f, -1f).normalized * 50f / body.mass).ToString(), body.velocity.ToString());
+		Boot.RunUntil(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
+		Assert.False(toggle.gameObject.activeSelf);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	// Clicks an OnGUI button: the mouse pressed and released at a GUI point (y down from the top).
+	static void Click(float p_x, float p_y)
+	{
+		Input.SetMouse(new Vector3(p_x, Screen.height - p_y), true);
+		Player.Step(1f / 60f);
+		Input.SetMouse(new Vector3(p_x, Screen.height - p_y), false);
+		Player.Step(1f / 60f);
+	}
+
+	[Fact]
+	public void TheDisplayToolsShowWhatTheyRead()
+	{
+		string dir = ToTitle();
+		// A loading screen's show and hide, as start and stop (an unpaired LoadingOverlay.Close at the title flips them).
+		Assert.Matches(@"^Load time \(seconds\): (\d+|\.\.\.)$", UnityEngine.Object.FindObjectOfType<LoadTimeDebug>().GetComponent<Text>().text);
+		DebugHud hud = UnityEngine.Object.FindObjectOfType<DebugHud>();
+		Transform build = hud.transform.Find("BuildDisplay");
+		Assert.False(build.gameObject.activeSelf);
+		Assert.Equal("Build " + Constants.BUNDLE_VERSION + " " + Constants.BUILD_VERSION_INT, build.GetComponent<Text>().text);
+
+		// The stadium object test's buttons drive its "anim" child.
+		Transform anim = UnityEngine.Object.FindObjectOfType<StadiumObjAnimTest>().transform.Find("anim");
+		Click(60, 160);
+		Assert.False(anim.gameObject.activeSelf);
+		Click(60, 260);
+		Assert.True(anim.gameObject.activeSelf);
+
+		// Trigger counts are kept in the data folder and shown by the next run's overlay, a label to a line.
+		DebugFlurryOverlay flurry = BaseCanvas<DebugFlurryOverlay>.Instance;
+		flurry.UpdateTriggerCount("Play\nStadium 1");
+		flurry.UpdateTriggerCount("Play\nStadium 1");
+		flurry.UpdateTriggerCount("Shop");
+		Boot.ToTitle(dir);
+		BaseCanvas<DebugFlurryOverlay>.Instance.Open();
+		Assert.Equal("Play :: Stadium 1 :\nShop :\n", Field<Text>(BaseCanvas<DebugFlurryOverlay>.Instance, "m_textTriggerLabel").text);
+		Assert.Equal("2\n1\n", Field<Text>(BaseCanvas<DebugFlurryOverlay>.Instance, "m_textTriggerCount").text);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<TestUi>());
+		Assert.Empty(Player.Exceptions);
+	}
 }
