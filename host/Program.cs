@@ -1,6 +1,7 @@
 // Runs the game: builds the first scene and steps frames in real time until Application.Quit,
-// Ctrl+C, or the number of game seconds given on the command line. With --server it first starts the
-// game server stand-in on a free loopback port and points the game at it (GAME_SERVER_URL, GAME_ACCOUNT_URL).
+// Ctrl+C, or the number of game seconds given on the command line (last). With --server it first starts the
+// game server stand-in on a free loopback port and points the game at it (GAME_SERVER_URL, GAME_ACCOUNT_URL);
+// --debug adds the debug tools.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -19,7 +20,8 @@ public static class Program
 			Console.WriteLine("[host] game server stand-in on " + server.Url);
 			p_args = Array.FindAll(p_args, a => a != "--server");
 		}
-		float fLimit = p_args.Length > 0 && float.TryParse(p_args[0], out var f) ? f : float.PositiveInfinity;
+		GameScene.DebugTools = Array.IndexOf(p_args, "--debug") >= 0;
+		float fLimit = p_args.Length > 0 && float.TryParse(p_args[p_args.Length - 1], out var f) ? f : float.PositiveInfinity;
 		bool bStop = false;
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; bStop = true; };
 

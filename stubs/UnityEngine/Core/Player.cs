@@ -120,6 +120,7 @@ namespace UnityEngine
 			ResumeCoroutines(false);
 			RunInvokes();
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
 			ResumeCoroutines(true);
 			EndFrame();
 			Input.EndFrame();
