@@ -37,6 +37,8 @@ public static class GameScene
 		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
 		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
 		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";
+		Player.PlaceholderLayout["MultiplayerOverlay.m_objChallengerData"] = "m_challengerListContainer/ChallengerData";
+		Player.PlaceholderLayout["FBFriendsOverlay.m_objFriendData"] = "m_friendListContainer/FriendData";
 		// The project's 2D physics setting: the pitch arcs are worked out for this gravity (Ball.SetParabolicVelocity).
 		Physics2D.gravity = new Vector2(0f, -Constants.GRAVITY);
 		// What the game screen's prefabs hold: the ball's body, the level bounds, the ground and wall, the stadium objects.

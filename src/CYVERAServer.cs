@@ -2486,7 +2486,7 @@ public class CYVERAServer
 						tmpChallenge.SetChallengeeName(QuickTool.GetItem(p3, "first_name"));
 						if(string.Compare(p4, "0") != 0)
 						{
-							opponentScore = QuickTool.GetItem(p1, "score");
+							opponentScore = QuickTool.GetItem(p4, "score");
 						}
 					}
 					
@@ -2647,7 +2647,7 @@ public class CYVERAServer
 					}
 					else
 					{
-						if(!multiplayerChallenge.IsFromRead())
+						if(!multiplayerChallenge.IsToRead())
 						{
 							multiplayerChallenge.SetIsToRead(true);
 							ReadChallenge(multiplayerChallenge.GetChallengeID());

@@ -68,6 +68,8 @@ public class GameScreenLoader : MonoBehaviour
 		BaseCanvas<BestDistanceCanvas>.Create(m_transform);
 		BaseCanvas<ChallengeNotifCanvas>.Create(m_transform);
 		BaseCanvas<EndGameRewardOverlay>.Create(m_transform);
+		BaseCanvas<MPEndGameOverlay>.Create(m_transform);
+		BaseCanvas<MPRewardsOverlay>.Create(m_transform);
 
 		BaseCanvas<LoadingOverlay>.Create(m_transform);
 		BaseCanvas<BuyMorePitchOverlay>.Create(m_transform);

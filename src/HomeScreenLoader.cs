@@ -112,6 +112,10 @@ public class HomeScreenLoader : MonoBehaviour
 		BaseCanvas<CardBackInfoOverlay>.Create(m_transform);
 		BaseCanvas<ConnectOverlay>.Create(m_transform);
 		BaseCanvas<GiftOverlay>.Create(m_transform);
+		BaseCanvas<MultiplayerOverlay>.Create(m_transform);
+		BaseCanvas<FBFriendsOverlay>.Create(m_transform);
+		BaseCanvas<RandomMatchOverlay>.Create(m_transform);
+		BaseCanvas<MPRewardsOverlay>.Create(m_transform);
 
 		// Onboarding runs while the pre-game tutorial page is below 13 and onboarding is not
 		// marked done; it resets cards and saves both settings and player data.

@@ -78,7 +78,7 @@ public class RandomMatchOverlay : BaseAnimatedOverlay<RandomMatchOverlay>
 		CYVERAFacebookMngr.Instance().ClearSelectedFriend();
 		CYVERAFacebookMngr.Instance().SetSelectedFriend(challenger);
 
-		BaseEventListener<MainMenuEventListener>.Instance.SetLevel((int)GameMode.MPRandom);
+		BaseEventListener<MainMenuEventListener>.Instance.SetLevel(19);
 		NonMonoManager<GameMngr>.Instance.CurrentGamePerStage = PlayerPrefs.GetInt("CurrentGame", 0) + 1;
 		BaseEventListener<MainMenuEventListener>.Instance.SetStadium(Constants.STADIUM_ID[strUID]);
 
