@@ -162,7 +162,7 @@ public class CYVERAFacebookMngr
 	}
 
 	/// <summary>
-	/// The server answers [{"facebook_id":"..","user_id":n}, ...] for the ids it knows.
+	/// The server answers [{"id":n,"facebook_id":"..","first_name":".."}, ...] for the ids it knows.
 	/// </summary>
 	private void FetchUserIDs()
 	{
@@ -185,7 +185,7 @@ public class CYVERAFacebookMngr
 			FacebookFriend friend = m_listInstalledFriends.Find(f => f.GetFacebookID() == strFBID);
 			if (friend != null)
 			{
-				friend.SetUserID(int.Parse(users[i]["user_id"].ToString()));
+				friend.SetUserID(int.Parse(users[i]["id"].ToString()));
 			}
 		}
 	}

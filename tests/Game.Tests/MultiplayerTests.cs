@@ -27,7 +27,49 @@ public class MultiplayerTests
 		return s_server.FindUser(Facebook.FB.LocalUser.Id);
 	}
 
-	static void Done() { s_server.Stop(); s_server = null; GameServerTests.NoFixedAddress(); Facebook.FB.Reset(); }
+	static void Done() { s_server.Stop(); s_server = null; GameServerTests.NoFixedAddress(); Facebook.FB.Reset(); Facebook.FB.Friends.Clear(); }
+
+	static T Field<T>(object p_obj, string p_strName) { return (T)p_obj.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_obj); }
+
+	// A returning player (onboarding and tutorial done), logged in, with the multiplayer screen open and its list loaded.
+	static GameServer.User ToMultiplayer()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		UserSettingsManager.Instance.IsOnboardingDone = UserSettingsManager.Instance.IsTutorialDone = true;
+		SaveMngr.Instance.SaveUserSettings();
+		GameServer.User me = LoggedIn(dir);
+		BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer();
+		Wait(2.5f);
+		return me;
+	}
+
+	// The loadout's Next starts the match; it is played pitch by pitch as PlayGameTests plays; at its end (no extra pitch
+	// in a match) the pause panel's Next goes on (through the reward screen) to the multiplayer result, whose Send is tapped; returns the score.
+	static int PlayAndSend(int p_iHitEvery)
+	{
+		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
+		Boot.RunUntil(() => BaseCanvas<PlayOverlay>.Instance != null && BaseCanvas<PlayOverlay>.Instance.IsOpen, 30f);
+		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
+		MethodInfo pitch = typeof(PlayGameTests).GetMethod("Pitch", BindingFlags.NonPublic | BindingFlags.Static);
+		for (int i = 0; i < 9; i++) pitch.Invoke(null, new object[] { p_iHitEvery > 0 && i % p_iHitEvery == 0 });
+		int iScore = NonMonoManager<ScoreMngr>.Instance.TotalScore();
+		Boot.RunUntil(() => BaseCanvas<AchievementsOverlay>.Instance.IsOpen, 5f);
+		BaseCanvas<AchievementsOverlay>.Instance.OnClickNext();
+		// Local challenges met in the match are paid first, on the reward screen.
+		if (BaseCanvas<EndGameRewardOverlay>.Instance.IsOpen) BaseCanvas<EndGameRewardOverlay>.Instance.OnClickNextMultiplayer();
+		Assert.True(BaseCanvas<MPEndGameOverlay>.Instance.IsOpen);
+		BaseCanvas<MPEndGameOverlay>.Instance.OnClickSend();
+		Boot.RunUntil(() => BaseCanvas<PromptOverlay>.Instance.IsOpen, 10f);
+		Assert.Equal("Result sent!", Field<UnityEngine.UI.Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
+		return iScore;
+	}
+
+	// A friend or random match has no target (0): the score board's target animation divides by its digit count and
+	// throws, as it would on a device; nothing else may.
+	static void Clean() { Assert.All(Player.Exceptions, e => Assert.Contains("AnimateTargetScoreBoardUI", e.StackTrace)); }
+
+	static ChallengerDataDisplay[] Rows() { return Object.FindObjectsOfType<ChallengerDataDisplay>().Where(r => r.gameObject.activeInHierarchy).ToArray(); }
 
 	static int Count(string p_strPath) { return s_server.Requests.Count(r => r.Split(' ')[1] == p_strPath); }
 
@@ -63,6 +105,56 @@ public class MultiplayerTests
 			Assert.Equal(iCoins, (int)me.Progress["currency"]["coins"]);
 			Assert.False(Facebook.FB.IsLoggedIn);
 			Assert.True(NonMonoManager<PlayerDataMngr>.Instance.Coins < iCoins);
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Done(); }
+	}
+
+	[Fact]
+	public void AChallengeToAFriendIsPlayedSentListedAsOutgoingAndItsResultClaimed()
+	{
+		try
+		{
+			Facebook.FB.Friends.Add(new Facebook.FBUser("200000000000002", "Friend Player"));
+			if (s_server == null) { Facebook.FB.Reset(); s_server = GameServer.Start(GameServer.FreePort()); }
+			GameServer.User friend = s_server.AddUser("200000000000002", "Friend");
+			GameServer.User me = ToMultiplayer();
+			BaseCanvas<MultiplayerOverlay>.Instance.OnClickFriends();
+			FBFriendsOverlay friends = BaseCanvas<FBFriendsOverlay>.Instance;
+			Wait(0.5f);
+			FBFriendDataDisplay row = Field<GameObject>(friends, "m_objFriendData").GetComponent<FBFriendDataDisplay>();
+			Assert.Equal(friend.Id, row.FBFriend.GetUserID());
+			row.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+			friends.OnClickFriend(row);
+			friends.OnClickStart();
+			int iScore = PlayAndSend(3);
+			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+			Boot.RunUntil(() => BaseCanvas<TitleOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
+
+			GameServer.Challenge sent = Assert.Single(s_server.Challenges);
+			Assert.Equal((me.Id, friend.Id, iScore, "new_york", "pending"), (sent.From, sent.To, sent.FromScore, sent.Context, sent.Status));
+			Assert.Contains("match " + me.Id + " -> " + friend.Id, s_server.Messages);
+			Clean();
+			Player.Exceptions.Clear();
+
+			// Listed as outgoing, waiting; once the friend has played it, the result is shown and its reward claimed.
+			BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer();
+			Wait(2.5f);
+			ChallengerDataDisplay mine = Assert.Single(Rows());
+			Assert.Equal((MultiplayerChallengeType.eTYPE_Outgoing, iScore), (mine.MPChallenge.GetChallengeType(), mine.MPChallenge.GetUserScore()));
+			Assert.Equal("WAITING", Field<UnityEngine.UI.Text>(mine, "m_textStatus").text);
+			(sent.ToScore, sent.Status) = (iScore + 1, "completed");
+			BaseCanvas<MultiplayerOverlay>.Instance.OnClickBack();
+			BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer();
+			Wait(2.5f);
+			mine = Assert.Single(Rows());
+			Assert.Equal("LOSE", Field<UnityEngine.UI.Text>(mine, "m_textStatus").text);
+			int iCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins;
+			mine.OnClickClaimRewards();
+			BaseCanvas<MPRewardsOverlay>.Instance.OnClickClaim();
+			Assert.Equal(iCoins + 20, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+			Assert.True(sent.FromRead);
+			Assert.Empty(Rows());
 			Assert.Empty(Player.Exceptions);
 		}
 		finally { Done(); }
