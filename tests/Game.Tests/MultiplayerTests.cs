@@ -159,4 +159,57 @@ public class MultiplayerTests
 		}
 		finally { Done(); }
 	}
+
+	static void Refresh() { BaseCanvas<MultiplayerOverlay>.Instance.OnClickBack(); BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer(); Wait(2.5f); }
+
+	[Fact]
+	public void IncomingChallengesAreDeclinedOrAcceptedPlayedCompletedAndRewardedThenMarkedReadOnce()
+	{
+		try
+		{
+			Facebook.FB.Reset();
+			s_server = GameServer.Start(GameServer.FreePort());
+			GameServer.User other = s_server.AddUser("200000000000003", "Rival");
+			GameServer.User me = ToMultiplayer();
+			GameServer.Challenge declined = s_server.AddChallenge(other.Id, me.Id, 500, "new_york"), accepted = s_server.AddChallenge(other.Id, me.Id, 0, "new_york");
+			Refresh();
+			ChallengerDataDisplay[] rows = Rows().OrderBy(r => r.ChallengeID).ToArray();
+			Assert.Equal(new[] { declined.Id, accepted.Id }, rows.Select(r => r.ChallengeID));
+			Assert.All(rows, r => Assert.Equal(("Rival", MultiplayerChallengeType.eTYPE_Incoming), (r.PlayerName, r.MPChallenge.GetChallengeType())));
+
+			// Declined: the server is told, the rival gets the notice, the row goes.
+			rows[0].OnClickRejectChallenge();
+			BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+			Assert.Equal("declined", declined.Status);
+			Assert.Contains("decline_match " + me.Id + " -> " + other.Id, s_server.Messages);
+			Assert.False(rows[0].gameObject.activeSelf);
+			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+
+			// Accepted against a score of 0: played, the result completes the challenge, a win is told and paid.
+			rows[1].OnClickAcceptChallenge();
+			Assert.Equal(GameMode.MPChallenger, Profile.GetGameMode());
+			int iScore = PlayAndSend(3);
+			Assert.True(iScore > 0);
+			Assert.Equal(("completed", iScore), (accepted.Status, accepted.ToScore));
+			Assert.Contains("lost " + me.Id + " -> " + other.Id, s_server.Messages);
+			int iCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins;
+			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+			BaseCanvas<MPRewardsOverlay>.Instance.OnClickClaim();
+			Assert.Equal(iCoins + 150, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+			Boot.RunUntil(() => BaseCanvas<TitleOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
+			Clean();
+			Player.Exceptions.Clear();
+
+			// The list no longer shows either; each is marked read on the player's side once, not at every refresh.
+			BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer();
+			Wait(2.5f);
+			Refresh();
+			Assert.Empty(Rows());
+			Assert.True(declined.ToRead && accepted.ToRead);
+			Assert.Equal(2, Count("/challenge/read.json"));
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Done(); }
+	}
 }
