@@ -9,11 +9,10 @@ public class MultiplayerTests
 	static bool Idle() { return !BaseCanvas<LoadingOverlay>.Instance.IsOpen && !CYVERAServer.IsProcessBusy(); }
 	static void Wait(float p_fSeconds) { float fEnd = Time.time + p_fSeconds; Boot.RunUntil(() => Time.time > fEnd && Idle(), 10f); }
 
-	// The stand-in on a free port, the game booted to the idle title (its intro's animation event ends it), then logged in
+	// The game pointed at the stand-in, booted to the idle title (its intro's animation event ends it), then logged in
 	// with the title's Facebook button.
 	static GameServer.User LoggedIn(string p_dir)
 	{
-		if (s_server == null) { Facebook.FB.Reset(); s_server = GameServer.Start(GameServer.FreePort()); }
 		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_server.Url);
 		System.Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", s_server.AccountUrl);
 		Boot.ToTitle(p_dir);
@@ -26,6 +25,8 @@ public class MultiplayerTests
 		Wait(0.5f);
 		return s_server.FindUser(Facebook.FB.LocalUser.Id);
 	}
+
+	static void Serve() { Facebook.FB.Reset(); s_server = GameServer.Start(GameServer.FreePort()); }
 
 	static void Done() { s_server.Stop(); s_server = null; GameServerTests.NoFixedAddress(); Facebook.FB.Reset(); Facebook.FB.Friends.Clear(); }
 
@@ -45,7 +46,7 @@ public class MultiplayerTests
 	}
 
 	// The loadout's Next starts the match; it is played pitch by pitch as PlayGameTests plays; at its end (no extra pitch
-	// in a match) the pause panel's Next goes on (through the reward screen) to the multiplayer result, whose Send is tapped; returns the score.
+	// in a match) the pause panel's Next leads (through the reward screen) to the multiplayer result; Send; returns the score.
 	static int PlayAndSend(int p_iHitEvery)
 	{
 		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
@@ -65,7 +66,7 @@ public class MultiplayerTests
 		return iScore;
 	}
 
-	// A friend or random match has no target (0): the score board's target animation divides by its digit count and
+	// A match's target is the opponent's score, 0 for one not yet played: the score board's target animation divides by its digit count and
 	// throws, as it would on a device; nothing else may.
 	static void Clean() { Assert.All(Player.Exceptions, e => Assert.Contains("AnimateTargetScoreBoardUI", e.StackTrace)); }
 
@@ -78,6 +79,7 @@ public class MultiplayerTests
 	{
 		try
 		{
+			Serve();
 			string dir = Boot.NewDataFolder();
 			GameServer.User me = LoggedIn(dir);
 			int iBucks = NonMonoManager<PlayerDataMngr>.Instance.Bucks;
@@ -105,6 +107,12 @@ public class MultiplayerTests
 			Assert.Equal(iCoins, (int)me.Progress["currency"]["coins"]);
 			Assert.False(Facebook.FB.IsLoggedIn);
 			Assert.True(NonMonoManager<PlayerDataMngr>.Instance.Coins < iCoins);
+
+			// The connect offer logs in again: the same user, no second reward.
+			BaseCanvas<ConnectOverlay>.Instance.OnClickConnect();
+			Boot.RunUntil(() => CYVERAServer.IsLogin && Idle(), 10f);
+			Assert.Equal(1, Count("/user/create_user.json"));
+			Assert.Equal(0, NonMonoManager<PlayerDataMngr>.Instance.Bucks);
 			Assert.Empty(Player.Exceptions);
 		}
 		finally { Done(); }
@@ -116,7 +124,7 @@ public class MultiplayerTests
 		try
 		{
 			Facebook.FB.Friends.Add(new Facebook.FBUser("200000000000002", "Friend Player"));
-			if (s_server == null) { Facebook.FB.Reset(); s_server = GameServer.Start(GameServer.FreePort()); }
+			Serve();
 			GameServer.User friend = s_server.AddUser("200000000000002", "Friend");
 			GameServer.User me = ToMultiplayer();
 			BaseCanvas<MultiplayerOverlay>.Instance.OnClickFriends();
@@ -167,8 +175,7 @@ public class MultiplayerTests
 	{
 		try
 		{
-			Facebook.FB.Reset();
-			s_server = GameServer.Start(GameServer.FreePort());
+			Serve();
 			GameServer.User other = s_server.AddUser("200000000000003", "Rival");
 			GameServer.User me = ToMultiplayer();
 			GameServer.Challenge declined = s_server.AddChallenge(other.Id, me.Id, 500, "new_york"), accepted = s_server.AddChallenge(other.Id, me.Id, 0, "new_york");
@@ -209,6 +216,29 @@ public class MultiplayerTests
 			Assert.True(declined.ToRead && accepted.ToRead);
 			Assert.Equal(2, Count("/challenge/read.json"));
 			Assert.Empty(Player.Exceptions);
+		}
+		finally { Done(); }
+	}
+
+	[Fact]
+	public void ARandomMatchIsPlayedAtThePlayersGameAndSentToAnOpponentTheServerFinds()
+	{
+		try
+		{
+			Serve();
+			GameServer.User other = s_server.AddUser("200000000000004", "Stranger");
+			GameServer.User me = ToMultiplayer();
+			PlayerPrefs.SetInt("CurrentGame0", 9);	// the player is at game 10 of the first stadium
+			BaseCanvas<MultiplayerOverlay>.Instance.OnClickRandomMatch();
+			Assert.True(BaseCanvas<RandomMatchOverlay>.Instance.IsOpen);
+			BaseCanvas<RandomMatchOverlay>.Instance.OnClickStart();
+			Assert.Equal((GameMode.MPRandom, 10), (Profile.GetGameMode(), NonMonoManager<GameMngr>.Instance.CurrentGamePerStage));
+			int iScore = PlayAndSend(0);
+			GameServer.Challenge sent = Assert.Single(s_server.Challenges);
+			Assert.Equal((me.Id, other.Id, iScore, "new_york"), (sent.From, sent.To, sent.FromScore, sent.Context));
+			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+			Boot.RunUntil(() => BaseCanvas<TitleOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
+			Clean();
 		}
 		finally { Done(); }
 	}
