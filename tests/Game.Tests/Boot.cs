@@ -47,6 +47,12 @@ public static class Boot
 		Player.RunSeconds(2f);
 	}
 
+	/// <summary>A component's serialized field, as the inspector would show it.</summary>
+	public static T Field<T>(object p_o, string p_name)
+	{
+		return (T)p_o.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_o);
+	}
+
 	public static void RunUntil(Func<bool> p_done, float p_maxSeconds)
 	{
 		for (float t = 0; !p_done(); t += 1f / 60f)

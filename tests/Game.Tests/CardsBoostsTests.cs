@@ -7,11 +7,6 @@ using Xunit;
 
 public class CardsBoostsTests
 {
-	static T Field<T>(object p_o, string p_name)
-	{
-		return (T)p_o.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_o);
-	}
-
 	// A player past onboarding (marked done and saved as its last step does) with the given setup saved, booted again.
 	static string ToTitleOnboarded(Action p_setup = null)
 	{
@@ -59,10 +54,10 @@ public class CardsBoostsTests
 		Tap(collection.GetComponentsInChildren<CardView>().First(v => v.m_CardIndex == 1));
 		Assert.True(loadout.IsOpen);
 		Assert.Equal(1, SaveMngr.Instance.GetEquipCard(0));
-		Assert.True(Field<Image>(loadout, "m_imgBarPower").fillAmount > 0);
+		Assert.True(Boot.Field<Image>(loadout, "m_imgBarPower").fillAmount > 0);
 
 		// The second slot is bought with bucks, then takes the other card.
-		Tap(Field<Transform>(loadout, "m_tCardSlot2").FindChild("box_locked"));
+		Tap(Boot.Field<Transform>(loadout, "m_tCardSlot2").FindChild("box_locked"));
 		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
 		Player.RunSeconds(2f);
 		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
@@ -107,8 +102,8 @@ public class CardsBoostsTests
 
 		Assert.Empty(Player.Exceptions);
 		Assert.True(BaseCanvas<CardBackInfoOverlay>.Instance.IsOpen);
-		Assert.Equal("Crowd Pleaser", Field<Text>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_txtCardName").text);
-		Assert.Equal(3, Field<CardView>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_cardView").m_CardIndex);
+		Assert.Equal("Crowd Pleaser", Boot.Field<Text>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_txtCardName").text);
+		Assert.Equal(3, Boot.Field<CardView>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_cardView").m_CardIndex);
 	}
 
 	static SliderContentCardPack ShopPack(int p_index)
@@ -121,7 +116,7 @@ public class CardsBoostsTests
 	{
 		var open = BaseCanvas<CardPackOpenOverlay>.Instance;
 		Assert.True(open.IsOpen);
-		foreach (GameObject back in Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
+		foreach (GameObject back in Boot.Field<System.Collections.Generic.List<GameObject>>(open, "m_cardBacks"))
 			open.OnCardOpen(back.GetComponent<Button>());
 		for (int i = 0; i < 6 && open.IsOpen; i++)
 		{
@@ -142,14 +137,14 @@ public class CardsBoostsTests
 		Assert.True(BaseCanvas<CardPackShopOverlay>.Instance.IsOpen);
 
 		// Not enough bucks for the gold pack: the code offers the shop and sells nothing.
-		Tap(Field<Button>(ShopPack(3), "m_btnBuy"));
-		Assert.Equal("Not Enough MLBucks", Field<Text>(BaseCanvas<ConfirmationOverlay>.Instance, "m_txtTitle").text);
+		Tap(Boot.Field<Button>(ShopPack(3), "m_btnBuy"));
+		Assert.Equal("Not Enough MLBucks", Boot.Field<Text>(BaseCanvas<ConfirmationOverlay>.Instance, "m_txtTitle").text);
 		BaseCanvas<ConfirmationOverlay>.Instance.OnClickNo();
 		Assert.Equal(0, PlayerDataMngr.Instance.Bucks);
 		Assert.Empty(card.Database.Instance().GetCards());
 
 		// The bronze pack: 1500 coins, three cards with at least one uncommon.
-		Tap(Field<Button>(ShopPack(1), "m_btnBuy"));
+		Tap(Boot.Field<Button>(ShopPack(1), "m_btnBuy"));
 		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
 		Player.RunSeconds(0.5f);
 		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
@@ -226,12 +221,12 @@ public class CardsBoostsTests
 		int coins = PlayerDataMngr.Instance.Coins;
 		BaseCanvas<TopBarHud>.Instance.OnClickCards();
 		Player.RunSeconds(0.5f);
-		Tap(Field<Button>(ShopPack(1), "m_btnBuy"));
+		Tap(Boot.Field<Button>(ShopPack(1), "m_btnBuy"));
 		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
 		Player.RunSeconds(0.5f);
 		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
 		Player.RunSeconds(0.5f);
-		var maxed = Field<System.Collections.Generic.List<int>>(BaseCanvas<CardPackOpenOverlay>.Instance, "m_lContentMaxCards");
+		var maxed = Boot.Field<System.Collections.Generic.List<int>>(BaseCanvas<CardPackOpenOverlay>.Instance, "m_lContentMaxCards");
 		Assert.Equal(3, maxed.Count);
 		int refund = maxed.Sum(c => card.Database.Instance().GetCardInfo(c).GetRarityInfo().GetCoinValue());
 		OpenPack();
@@ -244,7 +239,7 @@ public class CardsBoostsTests
 
 	static void Okay(string p_title)
 	{
-		Assert.Equal(p_title, Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtTitle").text);
+		Assert.Equal(p_title, Boot.Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtTitle").text);
 		BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
 		Player.RunSeconds(0.5f);
 	}
@@ -268,9 +263,9 @@ public class CardsBoostsTests
 		loadout.OnClickShop();
 		Player.RunSeconds(0.5f);
 		Okay("Card Packs");
-		var rookie = Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack");
+		var rookie = Boot.Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack");
 		Assert.True(rookie.activeInHierarchy);
-		Tap(Field<Button>(rookie.GetComponent<SliderContentCardPack>(), "m_btnBuy"));
+		Tap(Boot.Field<Button>(rookie.GetComponent<SliderContentCardPack>(), "m_btnBuy"));
 		Okay("Confirmation");
 		OpenPack();
 		Assert.Equal(new[] { 1, 6, 13 }, card.Database.Instance().GetCards().Keys.OrderBy(k => k));
@@ -289,7 +284,7 @@ public class CardsBoostsTests
 		// The heavy hitter for the starting buck, equipped.
 		loadout.CallbackAddBooster();
 		Player.RunSeconds(0.5f);
-		var tutorialBoost = Field<SliderContentBoost>(BoostShopManager.instanceShopManager.GetComponent<BoostShopManager>(), "m_fakeTutorialBoost");
+		var tutorialBoost = Boot.Field<SliderContentBoost>(BoostShopManager.instanceShopManager.GetComponent<BoostShopManager>(), "m_fakeTutorialBoost");
 		Tap(tutorialBoost.GetComponentInChildren<BoostView>());
 		Assert.Equal(1, SaveMngr.Instance.GetEquipBooster());
 		Okay("Be Prepared");

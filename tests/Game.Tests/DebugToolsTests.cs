@@ -13,8 +13,6 @@ public class DebugToolsTests : IDisposable
 
 	static InGameEventListener Game { get { return BaseEventListener<InGameEventListener>.Instance; } }
 	static DebugBall Dbg { get { return DebugBall.Instance; } }
-	static T Field<T>(object p_o, string p_name) { return (T)p_o.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_o); }
-
 	static string ToTitle()
 	{
 		string dir = Boot.NewDataFolder();
@@ -89,7 +87,7 @@ public class DebugToolsTests : IDisposable
 		dbg.OnForceCompleteInGameTuts();
 		Assert.True(UserSettingsManager.Instance.IsTutorialDone);
 		Assert.Equal(100, Profile.GetInGameTutorialCurrentPage());
-		Assert.True(Field<GameObject>(dbg, "m_objMainPanel").activeSelf);
+		Assert.True(Boot.Field<GameObject>(dbg, "m_objMainPanel").activeSelf);
 		dbg.OnResetCardsTuts();
 		Boot.RunUntil(() => GameLoopMngr.Instance.Loaded, 30);
 		Assert.False(UserSettingsManager.Instance.IsOnboardingDone);
@@ -144,7 +142,7 @@ public class DebugToolsTests : IDisposable
 		ToCountdown();
 		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Boot.RunUntil(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled, 5);
-		Toggle toggle = Field<Toggle>(BaseCanvas<DebugHitCanvas>.Instance, "m_toggle");
+		Toggle toggle = Boot.Field<Toggle>(BaseCanvas<DebugHitCanvas>.Instance, "m_toggle");
 		Assert.False(toggle.gameObject.activeSelf);
 		Swipe();
 		Assert.Equal(GameState.BattedBall, Game.GetGameState());
@@ -202,8 +200,8 @@ public class DebugToolsTests : IDisposable
 		flurry.UpdateTriggerCount("Shop");
 		Boot.ToTitle(dir);
 		BaseCanvas<DebugFlurryOverlay>.Instance.Open();
-		Assert.Equal("Play :: Stadium 1 :\nShop :\n", Field<Text>(BaseCanvas<DebugFlurryOverlay>.Instance, "m_textTriggerLabel").text);
-		Assert.Equal("2\n1\n", Field<Text>(BaseCanvas<DebugFlurryOverlay>.Instance, "m_textTriggerCount").text);
+		Assert.Equal("Play :: Stadium 1 :\nShop :\n", Boot.Field<Text>(BaseCanvas<DebugFlurryOverlay>.Instance, "m_textTriggerLabel").text);
+		Assert.Equal("2\n1\n", Boot.Field<Text>(BaseCanvas<DebugFlurryOverlay>.Instance, "m_textTriggerCount").text);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<TestUi>());
 		Assert.Empty(Player.Exceptions);
 	}

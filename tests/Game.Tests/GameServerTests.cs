@@ -48,9 +48,7 @@ public class GameServerTests
 		Boot.RunUntil(() => Time.time > fEnd && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
 	}
 
-	static T Field<T>(object p_obj, string p_strName) { return (T)p_obj.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_obj); }
-
-	static string Prompt() { var p = BaseCanvas<PromptOverlay>.Instance; return p.IsOpen ? Field<UnityEngine.UI.Text>(p, "m_txtTitle").text : null; }
+	static string Prompt() { var p = BaseCanvas<PromptOverlay>.Instance; return p.IsOpen ? Boot.Field<UnityEngine.UI.Text>(p, "m_txtTitle").text : null; }
 
 	[Fact]
 	public void BootOnlineDownloadsNewerDataAndChecksTheAppVersion()
@@ -189,12 +187,12 @@ public class GameServerTests
 			Boot.RunUntil(() => GiftManager.Instance.Bundles.Count == 1, 5f);
 			int iCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins, iBucks = NonMonoManager<PlayerDataMngr>.Instance.Bucks;
 			int iCards = SaveMngr.Instance.GetCards().Values.Sum();
-			Field<GiftCheck>(BaseCanvas<TopBarHud>.Instance, "m_btnGift").OnClickGift();
+			Boot.Field<GiftCheck>(BaseCanvas<TopBarHud>.Instance, "m_btnGift").OnClickGift();
 			GiftOverlay overlay = BaseCanvas<GiftOverlay>.Instance;
-			Assert.Equal("Welcome back", Field<UnityEngine.UI.Text>(overlay, "m_textTitle").text);
+			Assert.Equal("Welcome back", Boot.Field<UnityEngine.UI.Text>(overlay, "m_textTitle").text);
 
-			var items = new[] { Field<GiftItem>(overlay, "m_giftCoin"), Field<GiftItem>(overlay, "m_giftBuck") }
-				.Concat(Field<System.Collections.Generic.List<GiftItem>>(overlay, "m_listGiftBooster")).Concat(Field<System.Collections.Generic.List<GiftItem>>(overlay, "m_listGiftCardpack")).ToList();
+			var items = new[] { Boot.Field<GiftItem>(overlay, "m_giftCoin"), Boot.Field<GiftItem>(overlay, "m_giftBuck") }
+				.Concat(Boot.Field<System.Collections.Generic.List<GiftItem>>(overlay, "m_listGiftBooster")).Concat(Boot.Field<System.Collections.Generic.List<GiftItem>>(overlay, "m_listGiftCardpack")).ToList();
 			Assert.Equal(4, items.Count(i => i.State == GiftItem.GiftState.Active));
 			foreach (GiftItem item in items)
 			{
@@ -224,13 +222,13 @@ public class GameServerTests
 			BaseCanvas<TitleOverlay>.Instance.OnClickCYVERA();
 			CYVERALoginOverlay overlay = BaseCanvas<CYVERALoginOverlay>.Instance;
 			Assert.True(overlay.IsOpen);
-			var email = Field<UnityEngine.UI.Text>(overlay, "m_txtUsername");
-			var password = Field<UnityEngine.UI.InputField>(overlay, "m_txtPassword");
+			var email = Boot.Field<UnityEngine.UI.Text>(overlay, "m_txtUsername");
+			var password = Boot.Field<UnityEngine.UI.InputField>(overlay, "m_txtPassword");
 			string Answer(System.Action p_action)
 			{
 				p_action();
 				Boot.RunUntil(() => !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 5f);
-				string message = Field<UnityEngine.UI.Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text;
+				string message = Boot.Field<UnityEngine.UI.Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text;
 				BaseCanvas<PromptOverlay>.Instance.Close();
 				return message;
 			}

@@ -30,8 +30,6 @@ public class MultiplayerTests
 
 	static void Done() { s_server.Stop(); s_server = null; GameServerTests.NoFixedAddress(); Facebook.FB.Reset(); Facebook.FB.Friends.Clear(); }
 
-	static T Field<T>(object p_obj, string p_strName) { return (T)p_obj.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_obj); }
-
 	// A returning player (onboarding and tutorial done), logged in, with the multiplayer screen open and its list loaded.
 	static GameServer.User ToMultiplayer()
 	{
@@ -62,7 +60,7 @@ public class MultiplayerTests
 		Assert.True(BaseCanvas<MPEndGameOverlay>.Instance.IsOpen);
 		BaseCanvas<MPEndGameOverlay>.Instance.OnClickSend();
 		Boot.RunUntil(() => BaseCanvas<PromptOverlay>.Instance.IsOpen, 10f);
-		Assert.Equal("Result sent!", Field<UnityEngine.UI.Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
+		Assert.Equal("Result sent!", Boot.Field<UnityEngine.UI.Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
 		return iScore;
 	}
 
@@ -130,7 +128,7 @@ public class MultiplayerTests
 			BaseCanvas<MultiplayerOverlay>.Instance.OnClickFriends();
 			FBFriendsOverlay friends = BaseCanvas<FBFriendsOverlay>.Instance;
 			Wait(0.5f);
-			FBFriendDataDisplay row = Field<GameObject>(friends, "m_objFriendData").GetComponent<FBFriendDataDisplay>();
+			FBFriendDataDisplay row = Boot.Field<GameObject>(friends, "m_objFriendData").GetComponent<FBFriendDataDisplay>();
 			Assert.Equal(friend.Id, row.FBFriend.GetUserID());
 			row.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
 			friends.OnClickFriend(row);
@@ -150,13 +148,13 @@ public class MultiplayerTests
 			Wait(2.5f);
 			ChallengerDataDisplay mine = Assert.Single(Rows());
 			Assert.Equal((MultiplayerChallengeType.eTYPE_Outgoing, iScore), (mine.MPChallenge.GetChallengeType(), mine.MPChallenge.GetUserScore()));
-			Assert.Equal("WAITING", Field<UnityEngine.UI.Text>(mine, "m_textStatus").text);
+			Assert.Equal("WAITING", Boot.Field<UnityEngine.UI.Text>(mine, "m_textStatus").text);
 			(sent.ToScore, sent.Status) = (iScore + 1, "completed");
 			BaseCanvas<MultiplayerOverlay>.Instance.OnClickBack();
 			BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer();
 			Wait(2.5f);
 			mine = Assert.Single(Rows());
-			Assert.Equal("LOSE", Field<UnityEngine.UI.Text>(mine, "m_textStatus").text);
+			Assert.Equal("LOSE", Boot.Field<UnityEngine.UI.Text>(mine, "m_textStatus").text);
 			int iCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins;
 			mine.OnClickClaimRewards();
 			BaseCanvas<MPRewardsOverlay>.Instance.OnClickClaim();

@@ -8,11 +8,6 @@ using Xunit;
 
 public class ServicesTests
 {
-	static T Get<T>(object p_o, string p_field)
-	{
-		return (T)p_o.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_o);
-	}
-
 	[Fact]
 	public void SignInAndAReportedScoreComesBackOnTheLeaderboardPagedByStadium()
 	{
@@ -37,18 +32,18 @@ public class ServicesTests
 		Assert.True(lb.IsOpen);
 		lb.OnClickWorld();
 		Player.Run(3);
-		var rows = Get<List<LbRankItem>>(lb, "m_listRank");
-		Assert.Equal("Rival", Get<Text>(rows[0], "m_txtName").text);
-		Assert.Equal("12,345", Get<Text>(rows[1], "m_txtScore").text);
-		Assert.Equal("2", Get<Text>(Get<LbRankItem>(lb, "m_rankLocal"), "m_txtRank").text);
+		var rows = Boot.Field<List<LbRankItem>>(lb, "m_listRank");
+		Assert.Equal("Rival", Boot.Field<Text>(rows[0], "m_txtName").text);
+		Assert.Equal("12,345", Boot.Field<Text>(rows[1], "m_txtScore").text);
+		Assert.Equal("2", Boot.Field<Text>(Boot.Field<LbRankItem>(lb, "m_rankLocal"), "m_txtRank").text);
 		Assert.False(BaseCanvas<LoadingOverlay>.Instance.IsOpen);
 
 		lb.OnClickRight();
-		Assert.Equal(Constants.STADIUM_NAME[1], Get<Text>(lb, "m_txtStadiumName").text);
+		Assert.Equal(Constants.STADIUM_NAME[1], Boot.Field<Text>(lb, "m_txtStadiumName").text);
 		lb.OnClickWorld();
 		Player.Run(3);
-		Assert.Equal("500", Get<Text>(rows[0], "m_txtScore").text);
-		Assert.Equal("", Get<Text>(rows[1], "m_txtScore").text);
+		Assert.Equal("500", Boot.Field<Text>(rows[0], "m_txtScore").text);
+		Assert.Equal("", Boot.Field<Text>(rows[1], "m_txtScore").text);
 		Assert.Empty(Player.Exceptions);
 	}
 
@@ -59,11 +54,11 @@ public class ServicesTests
 		BaseCanvas<TopBarHud>.Instance.OnClickSettings();
 		var settings = BaseCanvas<SettingsOverlay>.Instance;
 		Assert.True(settings.IsOpen);
-		Assert.Equal("Not logged in", Get<Text>(settings, "m_txtAccount").text);
+		Assert.Equal("Not logged in", Boot.Field<Text>(settings, "m_txtAccount").text);
 		settings.OnClickCredits();
 		var credits = BaseCanvas<CreditsOverlay>.Instance;
 		Assert.True(credits.IsOpen);
-		string text = Get<GameObject>(credits, "m_goTxtCredits").GetComponent<Text>().text;
+		string text = Boot.Field<GameObject>(credits, "m_goTxtCredits").GetComponent<Text>().text;
 		Assert.StartsWith("<b><size=60><color=#8B6ACB>Programming</color></size></b>\nThe development team\n", text);
 		Assert.Empty(Player.Exceptions);
 	}
@@ -91,7 +86,7 @@ public class ServicesTests
 		Assert.True(Profile.HasRated());
 		Assert.Equal(Constants.APP_STORE_URL, Player.LastOpenedURL);
 		Assert.Equal(iCoins + 150, NonMonoManager<PlayerDataMngr>.Instance.Coins);
-		Assert.True(Get<GameObject>(end, "m_btnNext").activeSelf);
+		Assert.True(Boot.Field<GameObject>(end, "m_btnNext").activeSelf);
 		Assert.Empty(Player.Exceptions);
 	}
 
@@ -101,7 +96,7 @@ public class ServicesTests
 		AndroidLocalNotification.Notifications.Clear();
 		Boot.ToTitle(Boot.NewDataFolder());
 		// The title logo clip's end event makes the title idle.
-		var logo = Get<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator").gameObject;
+		var logo = Boot.Field<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator").gameObject;
 		logo.GetComponent<TitleAnimEventTrigger>();
 		logo.SendMessage("TitleLogoZoomInEnd");
 		Input.SetKeyDown(KeyCode.Escape);

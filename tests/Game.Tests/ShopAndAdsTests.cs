@@ -7,12 +7,7 @@ using Xunit;
 
 public class ShopAndAdsTests
 {
-	static T Field<T>(object p_obj, string p_name)
-	{
-		return (T)p_obj.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(p_obj);
-	}
-
-	static List<ShopItem> Items() { return Field<List<ShopItem>>(BaseCanvas<ShopOverlay>.Instance, "m_listItems"); }
+	static List<ShopItem> Items() { return Boot.Field<List<ShopItem>>(BaseCanvas<ShopOverlay>.Instance, "m_listItems"); }
 
 	[Fact]
 	public void ShopFromTheTitleListsTheStoreProductsAtTheirPrices()
@@ -29,8 +24,8 @@ public class ShopAndAdsTests
 		for (int i = 0; i < items.Count; i++)
 		{
 			long micros = GoogleIAB.PriceMicros["com.cyvera.slamcity." + ShopConstants.ShopItemProductID[i]];
-			Assert.Equal(ShopConstants.ShopItemList[i], Field<Text>(items[i], "m_txtName").text);
-			Assert.Equal("$" + (micros / 1000000.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Field<Text>(items[i], "m_txtFormattedPrice").text);
+			Assert.Equal(ShopConstants.ShopItemList[i], Boot.Field<Text>(items[i], "m_txtName").text);
+			Assert.Equal("$" + (micros / 1000000.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Boot.Field<Text>(items[i], "m_txtFormattedPrice").text);
 		}
 		// Back from a shop opened through the portal returns to the portal.
 		BaseCanvas<ShopOverlay>.Instance.OnClickBack();
@@ -52,7 +47,7 @@ public class ShopAndAdsTests
 			mediumStack.OnClickBuy();
 			Player.RunSeconds(1f);
 			Assert.Equal(bucks, NonMonoManager<PlayerDataMngr>.Instance.Bucks);
-			Assert.Equal("Purchase failed.", Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
+			Assert.Equal("Purchase failed.", Boot.Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
 			Assert.False(BaseCanvas<LoadingOverlay>.Instance.IsOpen);
 
 			GoogleIAB.SetPaidForTest(true);
@@ -61,7 +56,7 @@ public class ShopAndAdsTests
 		}
 		finally { GoogleIAB.SetPaidForTest(false); }
 		Assert.Equal(bucks + 120, NonMonoManager<PlayerDataMngr>.Instance.Bucks);
-		Assert.Equal("You have successfully purchased 120 MLBucks.", Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
+		Assert.Equal("You have successfully purchased 120 MLBucks.", Boot.Field<Text>(BaseCanvas<PromptOverlay>.Instance, "m_txtMessage").text);
 		Assert.False(BaseCanvas<LoadingOverlay>.Instance.IsOpen);
 		Assert.Empty(Player.Exceptions);
 

@@ -8,8 +8,6 @@ using Xunit;
 /// <summary>Stadium and game selection, stadium unlock by stars and purchase with bucks (J6, J7).</summary>
 public class StadiumSelectTests
 {
-	static T Field<T>(object p_o, string p_name) { return (T)p_o.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(p_o); }
-
 	// Title → Play → the stadium select screen, its panels built and snapped; returns the panel of p_iStadium (0-based).
 	static GameSelectMngr OpenStadiumSelect(int p_iStadium)
 	{
@@ -47,10 +45,10 @@ public class StadiumSelectTests
 		Assert.True(games[7].isOn);
 
 		games[6].OnPointerClick(null);
-		Assert.Equal("GAME 7", Field<Text>(panel, "m_textGameLabel").text);
-		StarDisplayMngr stars = Field<StarDisplayMngr>(panel, "m_currGameStarDispMngr");
-		Assert.Equal(new[] { true, true, false }, Field<List<Image>>(stars, "m_listStarImages").Select(i => i.sprite == Field<Sprite>(stars, "m_spriteStar")));
-		Assert.Equal(new[] { true, true, false }, Field<List<Image>>(games[6].transform.FindChild("Stars").GetComponent<StarDisplayMngr>(), "m_listStarImages").Select(i => i.gameObject.activeSelf));
+		Assert.Equal("GAME 7", Boot.Field<Text>(panel, "m_textGameLabel").text);
+		StarDisplayMngr stars = Boot.Field<StarDisplayMngr>(panel, "m_currGameStarDispMngr");
+		Assert.Equal(new[] { true, true, false }, Boot.Field<List<Image>>(stars, "m_listStarImages").Select(i => i.sprite == Boot.Field<Sprite>(stars, "m_spriteStar")));
+		Assert.Equal(new[] { true, true, false }, Boot.Field<List<Image>>(games[6].transform.FindChild("Stars").GetComponent<StarDisplayMngr>(), "m_listStarImages").Select(i => i.gameObject.activeSelf));
 		Assert.Equal("BEST SCORE: 1,008", panel.BestScore.text);
 
 		panel.OnClickSelectBtn();
@@ -113,7 +111,7 @@ public class StadiumSelectTests
 		Assert.True(panel.GameSelectContainer.GetComponentsInChildren<Toggle>()[0].interactable);
 		// The unlock clip's closing event frees the screen.
 		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
-		Assert.False(Field<bool>(BaseCanvas<StadiumSelectOverlay>.Instance, "m_bIsBusy"));
+		Assert.False(Boot.Field<bool>(BaseCanvas<StadiumSelectOverlay>.Instance, "m_bIsBusy"));
 		Assert.Empty(Player.Exceptions);
 
 		Boot.ToTitle(dir);
@@ -137,7 +135,7 @@ public class StadiumSelectTests
 		Assert.Equal(69, player.Bucks);
 		Assert.False(SaveMngr.Instance.GetCurrentStadiumData(2).bUnlock);
 		Assert.True(confirm.IsOpen);
-		Assert.Equal("Not Enough MLBucks", Field<Text>(confirm, "m_txtTitle").text);
+		Assert.Equal("Not Enough MLBucks", Boot.Field<Text>(confirm, "m_txtTitle").text);
 		confirm.OnClickYes();   // to the shop
 		Player.RunSeconds(1f);
 
