@@ -71,6 +71,8 @@ public static class GameScene
 		// Each of the gift overlay's item templates says which kind of gift it shows.
 		foreach (GiftType type in new[] { GiftType.Buck, GiftType.Booster, GiftType.Pack })
 			Player.PlaceholderValues["m_templateGift" + (type == GiftType.Pack ? "Cardpack" : type.ToString()) + "/GiftItem.m_type"] = type;
+		// The in-game pop-ups: one per challenge slot, each keeping its slot's shown flag, the last one for the weekly event.
+		for (int i = 1; i < 4; i++) Player.PlaceholderValues["m_listObjChallenges" + i + "/ChallengeNotifDisplay.m_iIndex"] = i;
 		// Parts the overlay prefabs carry: the card list's scroll snap, the boost list (first child: the onboarding's
 		// stand-in for boost 1), which points back at its overlay.
 		Player.PlaceholderParts["CardCollectionOverlay"] = "CardCollectionScrollSnap";

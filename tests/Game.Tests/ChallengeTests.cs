@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using challenge;
+using Xunit;
+
+public class ChallengeTests
+{
+	static Database Db { get { return Database.Instance(); } }
+	static PlayerDataMngr Wallet { get { return NonMonoManager<PlayerDataMngr>.Instance; } }
+	static T Field<T>(object p_obj, string p_strName) { return (T)p_obj.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_obj); }
+
+	// A returning player (onboarding and the in-game tutorial done, which arms the start-up event overlay) boots to the title.
+	static string ReturningPlayer()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		UserSettingsManager.Instance.IsOnboardingDone = true;
+		UserSettingsManager.Instance.IsTutorialDone = true;
+		PlayerPrefs.SetInt("OpenOnStartUpEventsOverlay", 0);
+		SaveMngr.Instance.SaveUserSettings();
+		Boot.ToTitle(dir);
+		return dir;
+	}
+
+	// The title intro's animation event, then the idle title's checks until the loading overlay closes.
+	static void TitleIntroEnds()
+	{
+		var anim = Field<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator");
+		anim.GetComponent<TitleAnimEventTrigger>();
+		anim.gameObject.SendMessage("TitleLogoZoomInEnd");
+		float fEnd = Time.time + 1.5f;
+		Boot.RunUntil(() => Time.time > fEnd && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+	}
+
+	// From the title to stadium 1, game 1, through the loadout, to the play button.
+	static void ToGame()
+	{
+		BaseCanvas<TitleOverlay>.Instance.OnClickPlay();
+		Player.RunSeconds(2f);
+		UnityEngine.Object.FindObjectOfType<GameSelectMngr>().OnClickSelectBtn();
+		Player.RunSeconds(1f);
+		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
+		Run(() => BaseCanvas<PlayOverlay>.Instance != null && BaseCanvas<PlayOverlay>.Instance.IsOpen, 30);
+		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
+	}
+
+	// Steps frames without sleeping (play asks the server nothing) until p_done.
+	static void Run(Func<bool> p_done, float p_maxSeconds)
+	{
+		for (float t = 0; !p_done(); t += 1f / 60f)
+		{
+			Assert.True(t < p_maxSeconds, "condition not met in time");
+			Player.Step(1f / 60f);
+		}
+	}
+
+	// One pitch: the countdown clip's end event, a swipe through the ball (or well below it), the tally and a tap on.
+	static void Pitch(bool p_bHit)
+	{
+		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
+		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
+		Transform ball = Ball.Instance.transform;
+		Run(() => BaseEventListener<InGameEventListener>.Instance.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
+		Vector3 at = ball.position + (p_bHit ? Vector3.zero : new Vector3(0f, -3f));
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
+		Player.Step(1f / 60f);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(1.5f, 1.5f)), true);
+		Player.Step(1f / 60f);
+		Input.SetMouse(Vector3.zero, false);
+		Run(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
+		Run(() => Time.timeScale > 0f, 5);
+		BaseCanvas<ContinueOverlay>.Instance.OnClickContinue();
+		Run(() => !BaseCanvas<ContinueOverlay>.Instance.IsOpen, 5);
+	}
+
+	// Nine pitches, all hit, then no extra pitch: the end-game challenge panel opens.
+	static void PlayToTheEnd()
+	{
+		for (int i = 0; i < 9; i++) Pitch(true);
+		BaseCanvas<BuyMorePitchOverlay>.Instance.Skip();
+		Run(() => BaseCanvas<AchievementsOverlay>.Instance.IsOpen, 5);
+	}
+
+	static int[] Ids() { return Db.GetCurrentProgress().Select(p => p.GetID()).ToArray(); }
+
+	[Fact]
+	public void AChallengeCompletedInPlayIsClaimedItsRewardCreditedANewOneRolledAndAllSurvivesAReboot()
+	{
+		string dir = ReturningPlayer();
+		int[] before = Ids();
+		ToGame();
+		PlayToTheEnd();
+		// The finished challenge popped up in play; the end-game panel lists it with its claim button, Next held back.
+		AchievementsOverlay panel = BaseCanvas<AchievementsOverlay>.Instance;
+		AchievementItem row = Assert.Single(panel.GetComponentsInChildren<AchievementItem>(true), r => r.IsCompleted);
+		int slot = Field<int>(row, "m_index");
+		Assert.Equal(1, PlayerPrefs.GetInt("ChallengeNotifDisplay" + slot));
+		Button next = Field<GameObject>(panel, "m_objBtnNext").GetComponent<Button>();
+		Assert.False(next.interactable);
+		int id, cur, target, type, value; string desc;
+		Db.GetCurrentChallengeData(slot, out id, out desc, out cur, out target, out type, out value);
+		Assert.Equal(before[slot], id);
+		Assert.Equal(target, cur);
+		int coins = Wallet.Coins, bucks = Wallet.Bucks;
+
+		// Claimed: the reward is credited and saved, the slot rolls a challenge that is neither active, nor just done,
+		// nor paired with an active one; the row's clips end and Next is free.
+		row.OnClickClaim();
+		Assert.Equal(coins + (type == 0 ? value : 0), Wallet.Coins);
+		Assert.Equal(bucks + (type == 1 ? value : 0), Wallet.Bucks);
+		Assert.Equal(Wallet.Coins, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+		Assert.Equal(Wallet.Bucks, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
+		int[] after = Ids();
+		Assert.DoesNotContain(after[slot], before);
+		Assert.Equal(before.Where((x, i) => i != slot), after.Where((x, i) => i != slot));
+		row.SendMessage("OnAnimOutEndedEvent");
+		row.SendMessage("OnAnimInEndedEvent");
+		Assert.True(next.interactable);
+		Assert.Equal(-1, PlayerPrefs.GetInt("ChallengeNotifDisplay" + slot));
+		var progress = Db.GetCurrentProgress().Select(p => ((LevelChallengeProgress)p).GetProgress()[0].m_iCurValue).ToArray();
+		Assert.Empty(Player.Exceptions);
+
+		// The next start loads the same challenges, progress and rewards.
+		int[] rewards = Enumerable.Range(0, 3).Select(i => { Db.GetCurrentChallengeData(i, out id, out desc, out cur, out target, out type, out value); return value * 2 + type; }).ToArray();
+		Boot.ToTitle(dir);
+		Assert.Equal(after, Ids());
+		Assert.Equal(progress, Db.GetCurrentProgress().Select(p => ((LevelChallengeProgress)p).GetProgress()[0].m_iCurValue));
+		Assert.Equal(rewards, Enumerable.Range(0, 3).Select(i => { Db.GetCurrentChallengeData(i, out id, out desc, out cur, out target, out type, out value); return value * 2 + type; }));
+		Assert.Empty(Player.Exceptions);
+	}
+}
