@@ -72,7 +72,16 @@ public static class GameScene
 		foreach (GiftType type in new[] { GiftType.Buck, GiftType.Booster, GiftType.Pack })
 			Player.PlaceholderValues["m_templateGift" + (type == GiftType.Pack ? "Cardpack" : type.ToString()) + "/GiftItem.m_type"] = type;
 		// The in-game pop-ups: one per challenge slot, each keeping its slot's shown flag, the last one for the weekly event.
+		// They are the canvas's children, in slot order (its event pop-up is the last child).
 		for (int i = 1; i < 4; i++) Player.PlaceholderValues["m_listObjChallenges" + i + "/ChallengeNotifDisplay.m_iIndex"] = i;
+		Player.PlaceholderLayout["ChallengeNotifCanvas.m_listObjChallenges"] = "/";
+		// The weekly event's countdown starts hidden; the canvas shows it once the event was seen.
+		Player.PlaceholderPrefabs["Prefabs/Canvas/EventChallengeCanvas"] = go =>
+		{
+			GameObject timer = Child(go, "TimerContainer", 0f, 0f);
+			timer.SetActive(false);
+			SetField(go.AddComponent<EventChallengeCanvas>(), "m_objTimerContainer", timer);
+		};
 		// Parts the overlay prefabs carry: the card list's scroll snap, the boost list (first child: the onboarding's
 		// stand-in for boost 1), which points back at its overlay.
 		Player.PlaceholderParts["CardCollectionOverlay"] = "CardCollectionScrollSnap";

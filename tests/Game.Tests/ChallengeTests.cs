@@ -131,4 +131,78 @@ public class ChallengeTests
 		Assert.Equal(rewards, Enumerable.Range(0, 3).Select(i => { Db.GetCurrentChallengeData(i, out id, out desc, out cur, out target, out type, out value); return value * 2 + type; }));
 		Assert.Empty(Player.Exceptions);
 	}
+
+	// The server stand-in on a free loopback port, the game pointed at it; Facebook signed out as on a new device.
+	static GameServer Online()
+	{
+		Facebook.FB.Reset();
+		GameServer server = GameServer.Start(GameServer.FreePort());
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", server.AccountUrl);
+		return server;
+	}
+
+	static void Offline(GameServer p_server) { p_server.Stop(); GameServerTests.NoFixedAddress(); Facebook.FB.Reset(); }
+
+	static bool Offered()
+	{
+		EventChallengeCanvas canvas = BaseCanvas<EventChallengeCanvas>.Instance;
+		return Field<GameObject>(canvas, "m_objViewEventBtn").activeSelf || Field<GameObject>(canvas, "m_objTimerContainer").activeSelf;
+	}
+
+	[Fact]
+	public void AWeeklyEventIsFetchedAtStartShownCountedDownCompletedInPlayAndPaidOnce()
+	{
+		GameServer server = Online();
+		try
+		{
+			server.SetWeeklyEvent(7, (int)LevelChallengeData.TargetType.TT_HIT_ROW, 2, "Hit %d pitches in a row", 120, 3, DateTime.UtcNow.AddDays(2).AddHours(1));
+			string dir = ReturningPlayer();
+			TitleIntroEnds();
+
+			// The title's checks: the app version first, then the start-up events fetch the event and open its overlay.
+			var asked = server.Requests.Select(r => r.Split(' ')[1]).ToList();
+			Assert.True(asked.IndexOf("/application_version/get_ios_version.json") < asked.IndexOf("/event_challenge/retrieve.json"));
+			EventChallengeOverlay overlay = BaseCanvas<EventChallengeOverlay>.Instance;
+			Assert.True(overlay.IsOpen);
+			Assert.Equal("Hit 2 pitches in a row", Field<Text>(overlay, "m_textDesc").text);
+			Assert.Equal("0/2", Field<Text>(overlay, "m_textProgress").text);
+			Assert.Equal("120", Field<Text>(overlay, "m_textCoinRewards").text);
+			Assert.Equal("3", Field<Text>(overlay, "m_textBucksRewards").text);
+			// Shown once, the title's button counts down to the end.
+			EventChallengeCanvas canvas = BaseCanvas<EventChallengeCanvas>.Instance;
+			Assert.True(Field<GameObject>(canvas, "m_objTimerContainer").activeSelf);
+			Assert.Equal("02 DAYS", Field<Text>(canvas, "m_txtEventTimerValue").text + " " + Field<Text>(canvas, "m_txtEventTimerUnit").text);
+			Assert.Equal("2 DAYS remaining", Field<Text>(overlay, "m_textRemainingTime").text);
+			overlay.OnClickCloseButton();
+
+			// Two hits in a row finish it in play (its pop-up shows); the end-game panel's Next pays it.
+			ToGame();
+			PlayToTheEnd();
+			Assert.Equal(2, Db.GetWeeklyChallenge().iCurrentValue);
+			Assert.Equal(1, PlayerPrefs.GetInt("ChallengeNotifDisplay3"));
+			foreach (AchievementItem row in BaseCanvas<AchievementsOverlay>.Instance.GetComponentsInChildren<AchievementItem>(true))
+				if (row.IsCompleted) row.OnClickClaim();
+			int coins = Wallet.Coins, bucks = Wallet.Bucks;
+			BaseCanvas<AchievementsOverlay>.Instance.OnClickNext();
+			Assert.True(BaseCanvas<EventRewardOverlay>.Instance.IsOpen);
+			Assert.Equal(coins + 120, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+			Assert.Equal(bucks + 3, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
+			Assert.True(UserSettingsManager.Instance.IsEventDone);
+			BaseCanvas<EventRewardOverlay>.Instance.OnClickNext();
+			Assert.True(BaseCanvas<EndGameOverlay>.Instance.IsOpen);
+			Assert.False(Db.CheckFinishedWeekly());
+			Assert.Empty(Player.Exceptions);
+
+			// Done: the next start gets the same event and offers it no more.
+			Player.SendApplicationPause(true);
+			Boot.ToTitle(dir);
+			TitleIntroEnds();
+			Assert.Equal(7, Db.GetWeeklyChallenge().iUniqueID);
+			Assert.False(BaseCanvas<EventChallengeOverlay>.Instance.IsOpen);
+			Assert.False(Offered());
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Offline(server); }
+	}
 }

@@ -38,19 +38,23 @@ namespace UnityEngine
 				if (kv.Key.StartsWith(own)) p_c.GetType().GetField(kv.Key.Substring(own.Length), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(p_c, kv.Value);
 			// Player.PlaceholderLayout "Type.field" -> "otherField/name" puts a field's blank under the object of another
 			// field (or, with no field before the '/', under the owner) as an ordinary child with that name: a template
-			// the real prefab holds in its container.
+			// the real prefab holds in its container. A list's elements all go there, keeping their names when the name is empty.
 			for (Type t = p_c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					string place;
 					if (!Player.PlaceholderLayout.TryGetValue(t.Name.Split('`')[0] + "." + f.Name, out place)) continue;
 					string[] parts = place.Split('/');
-					Component target = AsComponent(f.GetValue(p_c));
 					Component parent = parts[0].Length == 0 ? p_c : AsComponent(t.GetField(parts[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(p_c));
-					if (target == null || parent == null) continue;
-					// Names between the first and the last '/' are blank objects in between.
-					target.transform.SetParent(parts.Length > 2 ? parent.transform.Find(string.Join("/", parts, 1, parts.Length - 2)) : parent.transform, false);
-					target.gameObject.name = parts[parts.Length - 1];
+					object v = f.GetValue(p_c);
+					foreach (object o in v is IList ? (IList)v : new[] { v })
+					{
+						Component target = AsComponent(o);
+						if (target == null || parent == null) continue;
+						// Names between the first and the last '/' are blank objects in between.
+						target.transform.SetParent(parts.Length > 2 ? parent.transform.Find(string.Join("/", parts, 1, parts.Length - 2)) : parent.transform, false);
+						if (parts[parts.Length - 1].Length > 0) target.gameObject.name = parts[parts.Length - 1];
+					}
 				}
 		}
 
