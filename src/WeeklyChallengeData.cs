@@ -14,7 +14,10 @@ public class WeeklyChallengeData
     /// The challenge type id, cast to p_eType.
     /// </summary>
     public int iChallengeID;
-    public LevelChallengeData.TargetType p_eType;
+    /// <summary>
+    /// Below zero while no event was set: the event overlay reads that as "no event".
+    /// </summary>
+    public LevelChallengeData.TargetType p_eType = LevelChallengeData.TargetType.TT_INVALID;
     public LevelChallengeData.TargetMode p_eMode;
     public int iTargetValue;
     public int iCurrentValue;

@@ -209,7 +209,8 @@ public class GameServer
 			case "/data_version/validate.json": var v = new JsonObject(); foreach (var kv in Versions) v[kv.Key] = kv.Value; return v.ToJsonString();
 			case "/rating_reward/get_reward.json": return "{\"coins\":" + RatingReward + "}";
 			case "/event_challenge/retrieve.json":
-				if (WeeklyEvent == null) return "{}";
+				// Only a running event is served.
+				if (WeeklyEvent == null || DateTime.Parse(Str(WeeklyEvent["ends_at"])).ToUniversalTime() <= DateTime.UtcNow) return "{}";
 				var ev = (JsonObject)WeeklyEvent.DeepClone(); ev["time"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"); return ev.ToJsonString();
 			case "/user/validate_user.json":
 			{

@@ -205,4 +205,22 @@ public class ChallengeTests
 		}
 		finally { Offline(server); }
 	}
+
+	[Fact]
+	public void AnEventThatHasEndedIsNotOffered()
+	{
+		GameServer server = Online();
+		try
+		{
+			server.SetWeeklyEvent(8, (int)LevelChallengeData.TargetType.TT_TRAVEL, 500, "Hit %d ft", 50, 0, DateTime.UtcNow.AddMinutes(-1));
+			ReturningPlayer();
+			TitleIntroEnds();
+			Assert.Contains(server.Requests, r => r.StartsWith("GET /event_challenge/retrieve.json"));
+			Assert.False(BaseCanvas<EventChallengeOverlay>.Instance.IsOpen);
+			Assert.False(Offered());
+			Assert.Equal(0, Db.GetWeeklyChallenge().iUniqueID);
+			Assert.Empty(Player.Exceptions);
+		}
+		finally { Offline(server); }
+	}
 }
