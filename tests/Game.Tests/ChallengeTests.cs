@@ -181,13 +181,15 @@ public class ChallengeTests
 			PlayToTheEnd();
 			Assert.Equal(2, Db.GetWeeklyChallenge().iCurrentValue);
 			Assert.Equal(1, PlayerPrefs.GetInt("ChallengeNotifDisplay3"));
-			foreach (AchievementItem row in BaseCanvas<AchievementsOverlay>.Instance.GetComponentsInChildren<AchievementItem>(true))
-				if (row.IsCompleted) row.OnClickClaim();
-			int coins = Wallet.Coins, bucks = Wallet.Bucks;
-			BaseCanvas<AchievementsOverlay>.Instance.OnClickNext();
-			Assert.True(BaseCanvas<EventRewardOverlay>.Instance.IsOpen);
-			Assert.Equal(coins + 120, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
-			Assert.Equal(bucks + 3, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
+			// The back button claims the finished level challenges, then goes on as Next: the event's reward comes first.
+			int coins = Wallet.Coins, bucks = Wallet.Bucks, won = 0, id, cur, target, type, value; string desc;
+			for (int i = 0; i < 3; i++)
+				if (Db.GetCurrentChallengeData(i, out id, out desc, out cur, out target, out type, out value) && cur >= target) won += value * (type == 0 ? 1 : 1000);
+			Assert.True(won > 0);
+			Input.SetKeyDown(KeyCode.Escape);
+			Run(() => BaseCanvas<EventRewardOverlay>.Instance.IsOpen, 3);
+			Assert.Equal(coins + 120 + won % 1000, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
+			Assert.Equal(bucks + 3 + won / 1000, SaveMngr.Instance.GetCurrency(Currency.eBUCKS));
 			Assert.True(UserSettingsManager.Instance.IsEventDone);
 			BaseCanvas<EventRewardOverlay>.Instance.OnClickNext();
 			Assert.True(BaseCanvas<EndGameOverlay>.Instance.IsOpen);
