@@ -106,8 +106,8 @@ public class ChallengeTests
 		Assert.Equal(target, cur);
 		int coins = Wallet.Coins, bucks = Wallet.Bucks;
 
-		// Claimed: the reward is credited and saved, the slot rolls a challenge that is neither active, nor just done,
-		// nor paired with an active one; the row's clips end and Next is free.
+		// Claimed: the reward is credited and saved, the slot rolls a challenge that is neither active nor just done;
+		// the row's clips end and Next is free.
 		row.OnClickClaim();
 		Assert.Equal(coins + (type == 0 ? value : 0), Wallet.Coins);
 		Assert.Equal(bucks + (type == 1 ? value : 0), Wallet.Bucks);
