@@ -10,8 +10,6 @@ public class ChallengeTests
 {
 	static Database Db { get { return Database.Instance(); } }
 	static PlayerDataMngr Wallet { get { return NonMonoManager<PlayerDataMngr>.Instance; } }
-	static T Field<T>(object p_obj, string p_strName) { return (T)p_obj.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_obj); }
-
 	// A returning player (onboarding and the in-game tutorial done, which arms the start-up event overlay) boots to the title.
 	static string ReturningPlayer()
 	{
@@ -28,7 +26,7 @@ public class ChallengeTests
 	// The title intro's animation event, then the idle title's checks until the loading overlay closes.
 	static void TitleIntroEnds()
 	{
-		var anim = Field<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator");
+		var anim = Boot.Field<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator");
 		anim.GetComponent<TitleAnimEventTrigger>();
 		anim.gameObject.SendMessage("TitleLogoZoomInEnd");
 		float fEnd = Time.time + 1.5f;
@@ -96,9 +94,9 @@ public class ChallengeTests
 		// The finished challenge popped up in play; the end-game panel lists it with its claim button, Next held back.
 		AchievementsOverlay panel = BaseCanvas<AchievementsOverlay>.Instance;
 		AchievementItem row = Assert.Single(panel.GetComponentsInChildren<AchievementItem>(true), r => r.IsCompleted);
-		int slot = Field<int>(row, "m_index");
+		int slot = Boot.Field<int>(row, "m_index");
 		Assert.Equal(1, PlayerPrefs.GetInt("ChallengeNotifDisplay" + slot));
-		Button next = Field<GameObject>(panel, "m_objBtnNext").GetComponent<Button>();
+		Button next = Boot.Field<GameObject>(panel, "m_objBtnNext").GetComponent<Button>();
 		Assert.False(next.interactable);
 		int id, cur, target, type, value; string desc;
 		Db.GetCurrentChallengeData(slot, out id, out desc, out cur, out target, out type, out value);
@@ -147,7 +145,7 @@ public class ChallengeTests
 	static bool Offered()
 	{
 		EventChallengeCanvas canvas = BaseCanvas<EventChallengeCanvas>.Instance;
-		return Field<GameObject>(canvas, "m_objViewEventBtn").activeSelf || Field<GameObject>(canvas, "m_objTimerContainer").activeSelf;
+		return Boot.Field<GameObject>(canvas, "m_objViewEventBtn").activeSelf || Boot.Field<GameObject>(canvas, "m_objTimerContainer").activeSelf;
 	}
 
 	[Fact]
@@ -165,15 +163,15 @@ public class ChallengeTests
 			Assert.True(asked.IndexOf("/application_version/get_ios_version.json") < asked.IndexOf("/event_challenge/retrieve.json"));
 			EventChallengeOverlay overlay = BaseCanvas<EventChallengeOverlay>.Instance;
 			Assert.True(overlay.IsOpen);
-			Assert.Equal("Hit 2 pitches in a row", Field<Text>(overlay, "m_textDesc").text);
-			Assert.Equal("0/2", Field<Text>(overlay, "m_textProgress").text);
-			Assert.Equal("120", Field<Text>(overlay, "m_textCoinRewards").text);
-			Assert.Equal("3", Field<Text>(overlay, "m_textBucksRewards").text);
+			Assert.Equal("Hit 2 pitches in a row", Boot.Field<Text>(overlay, "m_textDesc").text);
+			Assert.Equal("0/2", Boot.Field<Text>(overlay, "m_textProgress").text);
+			Assert.Equal("120", Boot.Field<Text>(overlay, "m_textCoinRewards").text);
+			Assert.Equal("3", Boot.Field<Text>(overlay, "m_textBucksRewards").text);
 			// Shown once, the title's button counts down to the end.
 			EventChallengeCanvas canvas = BaseCanvas<EventChallengeCanvas>.Instance;
-			Assert.True(Field<GameObject>(canvas, "m_objTimerContainer").activeSelf);
-			Assert.Equal("02 DAYS", Field<Text>(canvas, "m_txtEventTimerValue").text + " " + Field<Text>(canvas, "m_txtEventTimerUnit").text);
-			Assert.Equal("2 DAYS remaining", Field<Text>(overlay, "m_textRemainingTime").text);
+			Assert.True(Boot.Field<GameObject>(canvas, "m_objTimerContainer").activeSelf);
+			Assert.Equal("02 DAYS", Boot.Field<Text>(canvas, "m_txtEventTimerValue").text + " " + Boot.Field<Text>(canvas, "m_txtEventTimerUnit").text);
+			Assert.Equal("2 DAYS remaining", Boot.Field<Text>(overlay, "m_textRemainingTime").text);
 			overlay.OnClickCloseButton();
 
 			// Two hits in a row finish it in play (its pop-up shows); the end-game panel's Next pays it.
