@@ -32,14 +32,14 @@ public static class GoogleIAB
 {
     public const long DEFAULT_PRICE_MICROS = 990000;
 
-    // Store prices in micros (US dollars) keyed by sku; a sku not listed costs DEFAULT_PRICE_MICROS.
+    // Store prices in micros (US dollars) keyed by the sku's last part; a sku not listed costs DEFAULT_PRICE_MICROS.
     public static readonly Dictionary<string, long> PriceMicros = new Dictionary<string, long>
     {
-        { "com.cyvera.slamcity.smallcup", 1990000 }, { "com.cyvera.slamcity.mediumcup", 9990000 },
-        { "com.cyvera.slamcity.largecup", 19990000 }, { "com.cyvera.slamcity.jumbocup", 49990000 },
-        { "com.cyvera.slamcity.megacup", 99990000 }, { "com.cyvera.slamcity.smallstack", 1990000 },
-        { "com.cyvera.slamcity.mediumstack", 9990000 }, { "com.cyvera.slamcity.largestack", 19990000 },
-        { "com.cyvera.slamcity.jumbostack", 49990000 }, { "com.cyvera.slamcity.megastack", 99990000 },
+        { "smallcup", 1990000 }, { "mediumcup", 9990000 },
+        { "largecup", 19990000 }, { "jumbocup", 49990000 },
+        { "megacup", 99990000 }, { "smallstack", 1990000 },
+        { "mediumstack", 9990000 }, { "largestack", 19990000 },
+        { "jumbostack", 49990000 }, { "megastack", 99990000 },
     };
 
     private static bool s_bPaid = false;
@@ -67,7 +67,7 @@ public static class GoogleIAB
         foreach (string strSku in p_astrSkus)
         {
             long lMicros;
-            if (!PriceMicros.TryGetValue(strSku, out lMicros))
+            if (!PriceMicros.TryGetValue(strSku.Substring(strSku.LastIndexOf('.') + 1), out lMicros))
             {
                 lMicros = DEFAULT_PRICE_MICROS;
             }

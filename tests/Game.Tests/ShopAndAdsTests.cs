@@ -23,7 +23,7 @@ public class ShopAndAdsTests
 		Assert.Equal(10, items.Count);
 		for (int i = 0; i < items.Count; i++)
 		{
-			long micros = GoogleIAB.PriceMicros["com.cyvera.slamcity." + ShopConstants.ShopItemProductID[i]];
+			long micros = GoogleIAB.PriceMicros[ShopConstants.ShopItemProductID[i]];
 			Assert.Equal(ShopConstants.ShopItemList[i], Boot.Field<Text>(items[i], "m_txtName").text);
 			Assert.Equal("$" + (micros / 1000000.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Boot.Field<Text>(items[i], "m_txtFormattedPrice").text);
 		}
