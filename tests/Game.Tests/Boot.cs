@@ -39,12 +39,12 @@ public static class Boot
 		GameScene.Start();
 	}
 
-	/// <summary>Boots and runs frames until the title screen is loaded.</summary>
+	/// <summary>Boots and runs frames until the title screen is loaded and its intro has played.</summary>
 	public static void ToTitle(string p_dataDir)
 	{
 		Start(p_dataDir);
 		RunUntil(() => GameLoopMngr.Instance != null && GameLoopMngr.Instance.Loaded && BaseCanvas<TitleOverlay>.Instance != null, 30f);
-		Player.RunSeconds(2f);
+		RunUntil(() => Field<bool>(BaseCanvas<TitleOverlay>.Instance, "m_bIdle"), 10f);
 	}
 
 	/// <summary>A component's serialized field, as the inspector would show it.</summary>

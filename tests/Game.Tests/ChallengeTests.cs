@@ -23,16 +23,6 @@ public class ChallengeTests
 		return dir;
 	}
 
-	// The title intro's animation event, then the idle title's checks until the loading overlay closes.
-	static void TitleIntroEnds()
-	{
-		var anim = Boot.Field<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator");
-		anim.GetComponent<TitleAnimEventTrigger>();
-		anim.gameObject.SendMessage("TitleLogoZoomInEnd");
-		float fEnd = Time.time + 1.5f;
-		Boot.RunUntil(() => Time.time > fEnd && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
-	}
-
 	// From the title to stadium 1, game 1, through the loadout, to the play button.
 	static void ToGame()
 	{
@@ -45,34 +35,8 @@ public class ChallengeTests
 		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
 	}
 
-	// Steps frames without sleeping (play asks the server nothing) until p_done.
-	static void Run(Func<bool> p_done, float p_maxSeconds)
-	{
-		for (float t = 0; !p_done(); t += 1f / 60f)
-		{
-			Assert.True(t < p_maxSeconds, "condition not met in time");
-			Player.Step(1f / 60f);
-		}
-	}
-
-	// One pitch: the countdown clip's end event, a swipe through the ball (or well below it), the tally and a tap on.
-	static void Pitch(bool p_bHit)
-	{
-		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
-		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
-		Transform ball = Ball.Instance.transform;
-		Run(() => BaseEventListener<InGameEventListener>.Instance.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
-		Vector3 at = ball.position + (p_bHit ? Vector3.zero : new Vector3(0f, -3f));
-		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
-		Player.Step(1f / 60f);
-		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(1.5f, 1.5f)), true);
-		Player.Step(1f / 60f);
-		Input.SetMouse(Vector3.zero, false);
-		Run(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
-		Run(() => Time.timeScale > 0f, 5);
-		BaseCanvas<ContinueOverlay>.Instance.OnClickContinue();
-		Run(() => !BaseCanvas<ContinueOverlay>.Instance.IsOpen, 5);
-	}
+	static void Run(Func<bool> p_done, float p_maxSeconds) { PlayGameTests.Run(p_done, p_maxSeconds); }
+	static void Pitch(bool p_bHit) { PlayGameTests.Pitch(p_bHit); }
 
 	// Nine pitches, all hit, then no extra pitch: the end-game challenge panel opens.
 	static void PlayToTheEnd()
@@ -130,17 +94,9 @@ public class ChallengeTests
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// The server stand-in on a free loopback port, the game pointed at it; Facebook signed out as on a new device.
-	static GameServer Online()
-	{
-		Facebook.FB.Reset();
-		GameServer server = GameServer.Start(GameServer.FreePort());
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", server.AccountUrl);
-		return server;
-	}
-
-	static void Offline(GameServer p_server) { p_server.Stop(); GameServerTests.NoFixedAddress(); Facebook.FB.Reset(); }
+	static GameServer Online() { return GameServerTests.Online(); }
+	static void Offline(GameServer p_server) { GameServerTests.Offline(p_server); }
+	static void TitleIntroEnds() { GameServerTests.TitleIntroEnds(); }
 
 	static bool Offered()
 	{
@@ -156,6 +112,9 @@ public class ChallengeTests
 		{
 			server.SetWeeklyEvent(7, (int)LevelChallengeData.TargetType.TT_HIT_ROW, 2, "Hit %d pitches in a row", 120, 3, DateTime.UtcNow.AddDays(2).AddHours(1));
 			string dir = ReturningPlayer();
+			TitleIntroEnds();
+			// The start-up check runs before the fetched event is read, so the event fetched at one start opens at the next.
+			Boot.ToTitle(dir);
 			TitleIntroEnds();
 
 			// The title's checks: the app version first, then the start-up events fetch the event and open its overlay.

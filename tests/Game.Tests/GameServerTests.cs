@@ -19,7 +19,7 @@ public class GameServerTests
 	}
 
 	// The stand-in on a free loopback port, the game pointed at it; Facebook signed out as on a new device.
-	static GameServer Online()
+	internal static GameServer Online()
 	{
 		Facebook.FB.Reset();
 		GameServer server = GameServer.Start(GameServer.FreePort());
@@ -28,15 +28,12 @@ public class GameServerTests
 		return server;
 	}
 
-	static void Offline(GameServer p_server) { p_server.Stop(); NoFixedAddress(); Facebook.FB.Reset(); }
+	internal static void Offline(GameServer p_server) { p_server.Stop(); NoFixedAddress(); Facebook.FB.Reset(); }
 
-	// The title intro's animation event, on the panel the clip animates; then the idle title's
-	// checks (app version, weekly event, gifts or login) run until the loading overlay closes.
-	static void TitleIntroEnds()
+	// After the title intro, the idle title's checks (app version, weekly event, gifts or login) run
+	// until the loading overlay closes.
+	internal static void TitleIntroEnds()
 	{
-		var anim = (Animator)typeof(TitleOverlay).GetField("m_animPanelAnimator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BaseCanvas<TitleOverlay>.Instance);
-		anim.GetComponent<TitleAnimEventTrigger>();
-		anim.gameObject.SendMessage("TitleLogoZoomInEnd");
 		Settle(1.5f);
 	}
 

@@ -16,9 +16,6 @@ public class MultiplayerTests
 		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_server.Url);
 		System.Environment.SetEnvironmentVariable("GAME_ACCOUNT_URL", s_server.AccountUrl);
 		Boot.ToTitle(p_dir);
-		var anim = (Animator)typeof(TitleOverlay).GetField("m_animPanelAnimator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BaseCanvas<TitleOverlay>.Instance);
-		anim.GetComponent<TitleAnimEventTrigger>();
-		anim.gameObject.SendMessage("TitleLogoZoomInEnd");
 		Wait(1.5f);
 		if (!CYVERAServer.IsLogin) BaseCanvas<TitleOverlay>.Instance.OnClickFacebook();
 		Boot.RunUntil(() => CYVERAServer.IsLogin && Idle(), 10f);
@@ -50,8 +47,7 @@ public class MultiplayerTests
 		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
 		Boot.RunUntil(() => BaseCanvas<PlayOverlay>.Instance != null && BaseCanvas<PlayOverlay>.Instance.IsOpen, 30f);
 		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
-		MethodInfo pitch = typeof(PlayGameTests).GetMethod("Pitch", BindingFlags.NonPublic | BindingFlags.Static);
-		for (int i = 0; i < 9; i++) pitch.Invoke(null, new object[] { p_iHitEvery > 0 && i % p_iHitEvery == 0 });
+		for (int i = 0; i < 9; i++) PlayGameTests.Pitch(p_iHitEvery > 0 && i % p_iHitEvery == 0);
 		int iScore = NonMonoManager<ScoreMngr>.Instance.TotalScore();
 		Boot.RunUntil(() => BaseCanvas<AchievementsOverlay>.Instance.IsOpen, 5f);
 		BaseCanvas<AchievementsOverlay>.Instance.OnClickNext();

@@ -33,7 +33,7 @@ public class PlayGameTests
 	static List<int> s_pages = new List<int>();
 
 	// Steps frames (no server here, so no waiting on replies) until p_done, tapping Next on each tutorial page.
-	static void Run(System.Func<bool> p_done, float p_maxSeconds)
+	internal static void Run(System.Func<bool> p_done, float p_maxSeconds)
 	{
 		for (float t = 0; !p_done(); t += 1f / 60f)
 		{
@@ -46,7 +46,7 @@ public class PlayGameTests
 
 	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or one well
 	// below it: a strike), the tally and a tap to go on.
-	static void Pitch(bool p_bHit)
+	internal static void Pitch(bool p_bHit)
 	{
 		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
 		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");

@@ -94,11 +94,8 @@ public class ServicesTests
 	public void BackOnTheIdleTitleQuitsAfterTheConfirmation()
 	{
 		AndroidLocalNotification.Notifications.Clear();
+		// Boot.ToTitle waits for the title logo clip's end event, which makes the title idle.
 		Boot.ToTitle(Boot.NewDataFolder());
-		// The title logo clip's end event makes the title idle.
-		var logo = Boot.Field<Animator>(BaseCanvas<TitleOverlay>.Instance, "m_animPanelAnimator").gameObject;
-		logo.GetComponent<TitleAnimEventTrigger>();
-		logo.SendMessage("TitleLogoZoomInEnd");
 		Input.SetKeyDown(KeyCode.Escape);
 		Player.Run(1);
 		var confirm = BaseCanvas<ConfirmationOverlay>.Instance;
