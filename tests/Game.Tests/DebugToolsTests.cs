@@ -23,17 +23,7 @@ public class DebugToolsTests : IDisposable
 	// A returning player at the title plays stadium 1, game 1 up to the first pitch's countdown.
 	static void ToCountdown()
 	{
-		string dir = ToTitle();
-		UserSettingsManager.Instance.IsOnboardingDone = true;
-		UserSettingsManager.Instance.IsTutorialDone = true;
-		SaveMngr.Instance.SaveUserSettings();
-		Boot.ToTitle(dir);
-		BaseCanvas<TitleOverlay>.Instance.OnClickPlay();
-		Player.RunSeconds(2f);
-		UnityEngine.Object.FindObjectOfType<GameSelectMngr>().OnClickSelectBtn();
-		Player.RunSeconds(1f);
-		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickNext();
-		Boot.RunUntil(() => BaseCanvas<PlayOverlay>.Instance != null && BaseCanvas<PlayOverlay>.Instance.IsOpen, 30);
+		PlayGameTests.ToGame();
 		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
 		Boot.RunUntil(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
 	}

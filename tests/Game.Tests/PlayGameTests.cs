@@ -12,7 +12,7 @@ public class PlayGameTests
 	static PlayerDataMngr Wallet { get { return NonMonoManager<PlayerDataMngr>.Instance; } }
 
 	// A returning player (onboarding done) at the title picks stadium 1, game 1 and plays ball, as the selection screen does.
-	static void ToGame(bool p_bTutorialDone = true)
+	internal static void ToGame(bool p_bTutorialDone = true)
 	{
 		string dir = Boot.NewDataFolder();
 		Boot.ToTitle(dir);
