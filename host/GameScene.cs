@@ -22,7 +22,7 @@ public static class GameScene
 		("BgmGameMngr/AudioSource", 3), ("BgmGameMngr.m_listMusic", 3), ("ImageRefMngr.m_references", 4),
 		("SfxMngr.m_listHit", 9), ("SfxMngr.m_listPitch", 3), ("SfxMngr.m_listCountdown", 2),
 		("SfxMngr.m_listFireworks", 2),
-		("CardPackOpenOverlay.m_lBIsCardLevelUp", 3),
+		("CardPackOpenOverlay.m_lBIsCardLevelUp", 3), ("StarMeterCanvas.m_listStars", 3),
 	};
 
 	/// <summary>Registers the game scene as the one scene every load asks for, and loads it.</summary>
@@ -32,8 +32,18 @@ public static class GameScene
 			Player.PlaceholderSizes[key] = size;
 		// The stadium strip scrolls the stadium panels.
 		Player.PlaceholderLinks["ScrollRect.m_content"] = "StadiumSelectMngr";
-		// The title logo's clip ends in its animation event.
+		// The clips' animation events, by the parameter or state that plays the clip (at the clip's end unless "@seconds").
 		Player.AnimationEvents["LogoZoomIn"] = "TitleAnimEventTrigger.TitleLogoZoomInEnd";
+		Player.AnimationEvents["Countdown"] = "CountdownEventTrigger.CountdownThree@0,CountdownEventTrigger.CountdownTwo@1,CountdownEventTrigger.CountdownOne@2,CountdownEventTrigger.CountdownEnd@3";
+		Player.AnimationEvents["UnlockStadium"] = "UnlockStadiumCanvas.OnEventUnlock@0.5,UnlockStadiumCanvas.OnEventClose@1.5";
+		Player.AnimationEvents["AchievementOut"] = "AchievementItem.OnAnimOutEndedEvent";
+		Player.AnimationEvents["AchievementIn"] = "AchievementItem.OnAnimInEndedEvent";
+		Player.AnimationEvents["GroupIn"] = "EndGameRewardGroup.OnAnimateInEvent";
+		// The countdown and the stadium unlock canvases play their clip whenever they are shown.
+		Player.PlaceholderParts["CountdownOverlay"] = "Animator,CountdownEventTrigger";
+		Player.PlaceholderValues["CountdownOverlay/Animator.m_defaultState"] = "Countdown";
+		Player.PlaceholderParts["UnlockStadiumCanvas"] = "Animator";
+		Player.PlaceholderValues["UnlockStadiumCanvas/Animator.m_defaultState"] = "UnlockStadium";
 		// Templates that the prefabs hold inside their containers (flow.md, "Templates cloned").
 		Player.PlaceholderLayout["StadiumSelectMngr.m_objStadium"] = "/STADIUM";
 		Player.PlaceholderLayout["GameSelectMngr.m_tglSelectGame"] = "m_gameSelectContainer/1";
@@ -92,6 +102,19 @@ public static class GameScene
 		Player.PlaceholderLayout["BoostShopManager.m_fakeTutorialBoost"] = "/TutorialBoost";
 		Player.PlaceholderValues["m_fakeTutorialBoost/SliderContentBoost.m_BoosterIndex"] = 1;
 		Player.PlaceholderLayout["SliderContentBoost.m_txtNumOwned"] = "/Owned/txtNumOwned";
+		// The cloud conflict's server card, the leaderboard's own row.
+		Player.PlaceholderValues["m_dataItemServer/SelectDataItem.m_type"] = CloudConflictOverlay.SelectDataType.Server;
+		Player.PlaceholderValues["m_rankLocal/LbRankItem.m_bPlayer"] = true;
+		// What the prefabs set up around these: a stadium's game toggles form one toggle group; a card pack's price icons
+		// start hidden; the card list's scroll snap pages the card container; the credits' scroll rect rolls.
+		Player.PlaceholderSetup["GameSelectMngr"] = c => Field<Toggle>(c, "m_tglSelectGame").group = Field<Transform>(c, "m_gameSelectContainer").gameObject.AddComponent<ToggleGroup>();
+		Player.PlaceholderSetup["SliderContentCardPack"] = c =>
+		{
+			Field<Transform>(c, "m_tIconCoin").gameObject.SetActive(false);
+			Field<Transform>(c, "m_tIconBucks").gameObject.SetActive(false);
+		};
+		Player.PlaceholderSetup["CardCollectionOverlay"] = c => SetField(c.GetComponent<CardCollectionScrollSnap>(), "m_pnlContents", Field<Transform>(c, "m_tSliderContainer"));
+		Player.PlaceholderSetup["CreditsOverlay"] = c => Field<GameObject>(c, "m_goScrollRect").AddComponent<CreditsRolling>();
 		if (DebugTools) DebugPrefabs();
 		Player.RegisterScene(null, Build);
 		Player.LoadScene(null);
@@ -171,6 +194,11 @@ public static class GameScene
 		var go = new GameObject(p_name);
 		go.transform.SetParent(p_parent.transform, false);
 		return go.AddComponent<Image>();
+	}
+
+	static T Field<T>(object p_target, string p_name)
+	{
+		return (T)p_target.GetType().GetField(p_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(p_target);
 	}
 
 	static void SetField(object p_target, string p_name, object p_value)

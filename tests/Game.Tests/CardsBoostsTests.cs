@@ -60,7 +60,7 @@ public class CardsBoostsTests
 		Tap(Boot.Field<Transform>(loadout, "m_tCardSlot2").FindChild("box_locked"));
 		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
 		Player.RunSeconds(2f);
-		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
+		Assert.False(Boot.Field<bool>(loadout, "m_bIsBusy"));
 		Assert.Equal(2, SaveMngr.Instance.GetCardSlots());
 		Assert.Equal(10, PlayerDataMngr.Instance.Bucks);
 		loadout.CallbackAddCard(1);

@@ -78,8 +78,7 @@ public class ChallengeTests
 		int[] after = Ids();
 		Assert.DoesNotContain(after[slot], before);
 		Assert.Equal(before.Where((x, i) => i != slot), after.Where((x, i) => i != slot));
-		row.SendMessage("OnAnimOutEndedEvent");
-		row.SendMessage("OnAnimInEndedEvent");
+		Player.RunSeconds(2.5f);
 		Assert.True(next.interactable);
 		Assert.Equal(-1, PlayerPrefs.GetInt("ChallengeNotifDisplay" + slot));
 		var progress = Db.GetCurrentProgress().Select(p => ((LevelChallengeProgress)p).GetProgress()[0].m_iCurValue).ToArray();

@@ -110,7 +110,6 @@ public class DebugToolsTests : IDisposable
 		Player.Step(1f / 60f);
 		Assert.False(debug.gameObject.activeSelf);
 
-		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Boot.RunUntil(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled, 5);
 		Player.RunSeconds(0.35f);
 		Assert.True(Ball.Instance.GetComponent<Rigidbody2D>().angularVelocity > 0f);
@@ -130,7 +129,6 @@ public class DebugToolsTests : IDisposable
 	public void DebugHitHoldsTheBattedBallAtTheCameraAndFlingsItOnRelease()
 	{
 		ToCountdown();
-		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Boot.RunUntil(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled, 5);
 		Toggle toggle = Boot.Field<Toggle>(BaseCanvas<DebugHitCanvas>.Instance, "m_toggle");
 		Assert.False(toggle.gameObject.activeSelf);

@@ -145,7 +145,7 @@ public class GameServerTests
 			BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
 			Player.RunSeconds(0.5f);
 			Assert.True(BaseCanvas<CloudConflictOverlay>.Instance.IsOpen);
-			BaseCanvas<CloudConflictOverlay>.Instance.SelectData(CloudConflictOverlay.SelectDataType.Server);
+			Boot.Field<SelectDataItem>(BaseCanvas<CloudConflictOverlay>.Instance, "m_dataItemServer").OnClickUse();
 			Player.RunSeconds(0.5f);
 			// The restore reloads the screen.
 			Boot.RunUntil(() => GameLoopMngr.Instance.Loaded && BaseCanvas<CloudOverlay>.Instance != null, 10f);
@@ -160,7 +160,7 @@ public class GameServerTests
 			BaseCanvas<SettingsOverlay>.Instance.OnClickSync();
 			BaseCanvas<CloudOverlay>.Instance.UploadToCloud();
 			Boot.RunUntil(() => BaseCanvas<CloudConflictOverlay>.Instance.IsOpen, 5f);
-			BaseCanvas<CloudConflictOverlay>.Instance.SelectData(CloudConflictOverlay.SelectDataType.Local);
+			Boot.Field<SelectDataItem>(BaseCanvas<CloudConflictOverlay>.Instance, "m_dataItemLocal").OnClickUse();
 			Player.RunSeconds(0.5f);
 			Boot.RunUntil(() => !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
 			Assert.Equal(iCoins + 40, (int)server.Users[0].Progress["currency"]["coins"]);

@@ -44,14 +44,13 @@ public class PlayGameTests
 		}
 	}
 
-	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or one well
+	// One pitch: the countdown clip plays, then a swipe up through the ball as it nears the plate (or one well
 	// below it: a strike), the tally and a tap to go on.
 	internal static void Pitch(bool p_bHit)
 	{
 		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
-		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Transform ball = Ball.Instance.transform;
-		Run(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
+		Run(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 8);
 		Vector3 at = ball.position + (p_bHit ? Vector3.zero : new Vector3(0f, -3f));
 		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
 		Player.Step(1f / 60f);
@@ -186,8 +185,7 @@ public class PlayGameTests
 		boost.Database.Instance().EquipBoost(boostNo);
 		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
 		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
-		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
-		Run(() => Ball.Instance.GetComponent<Renderer>().enabled, 2);
+		Run(() => Ball.Instance.GetComponent<Renderer>().enabled, 5);
 		Player.RunSeconds(0.1f);
 
 		// Pause: time stops, the ball hangs where it is, the pause panel is up with its sliders.
@@ -210,6 +208,15 @@ public class PlayGameTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(GameState.PitchedBall, Game.GetGameState());
 		Assert.NotEqual(at, Ball.Instance.transform.position);
+
+		// Once the panel has closed, the device's back key: one press pauses, the next resumes.
+		Player.RunSeconds(0.1f);
+		Input.SetKeyDown(KeyCode.Escape);
+		Player.Step(1f / 60f);
+		Assert.Equal(GameState.Paused, Game.GetGameState());
+		Input.SetKeyDown(KeyCode.Escape);
+		Player.Step(1f / 60f);
+		Assert.Equal(GameState.PitchedBall, Game.GetGameState());
 
 		// Quit: confirmed, the equipped boost is used up and the game goes back to stadium selection.
 		BaseCanvas<TopBarHud>.Instance.OnClickPause();

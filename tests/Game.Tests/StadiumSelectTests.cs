@@ -109,8 +109,8 @@ public class StadiumSelectTests
 		Player.RunSeconds(2f);
 		Assert.True(panel.SelectButton.gameObject.activeSelf);
 		Assert.True(panel.GameSelectContainer.GetComponentsInChildren<Toggle>()[0].interactable);
-		// The unlock clip's closing event frees the screen.
-		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
+		// The unlock clip has ended and freed the screen.
+		Assert.False(BaseCanvas<UnlockStadiumCanvas>.Instance.gameObject.activeSelf);
 		Assert.False(Boot.Field<bool>(BaseCanvas<StadiumSelectOverlay>.Instance, "m_bIsBusy"));
 		Assert.Empty(Player.Exceptions);
 
@@ -145,7 +145,7 @@ public class StadiumSelectTests
 		Assert.Equal(30, player.Bucks);
 		Assert.Equal(1, SaveMngr.Instance.StadiumClaimed);
 		Player.RunSeconds(2f);
-		BaseCanvas<UnlockStadiumCanvas>.Instance.SendMessage("OnEventClose");
+		Assert.False(Boot.Field<bool>(BaseCanvas<StadiumSelectOverlay>.Instance, "m_bIsBusy"));
 		Assert.True(panel.SelectButton.gameObject.activeSelf);
 		Assert.Empty(Player.Exceptions);
 

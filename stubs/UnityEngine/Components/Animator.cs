@@ -1,8 +1,10 @@
 // Stands in for Unity's Animator (no controller or clips here): it keeps its parameters and current state;
 // the state's normalizedTime runs from 0 to 1 over one clip length (1 second of scaled time at speed 1)
-// and on past 1, restarting on Play and on SetTrigger. Animation events are calls by name that the host
-// or a test makes; Player.AnimationEvents lets the host say which parameter's clip ends in which
-// "Component.Method" call on the animator's object, made when that clip has played once.
+// and on past 1, restarting on Play and on SetTrigger. Enabling it plays its controller's entry state
+// (m_defaultState, set by the host's tables) and disabling it stops its clip. Animation events are calls
+// by name: Player.AnimationEvents says which clip (a state played, or a parameter set) holds which
+// "Component.Method" calls on the animator's object, each at its time into the clip ("@seconds") or at
+// the clip's end, made as the clip plays.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +14,7 @@ namespace UnityEngine
 		private const float CLIP_LENGTH = 1f;
 
 		private readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
+		[SerializeField] private string m_defaultState = "";
 		private string m_stateName = "";
 		// The state's normalized time at m_baseTime (scaled time).
 		private float m_baseNormalizedTime;
@@ -47,21 +50,46 @@ namespace UnityEngine
 			m_bools[p_name] = p_value;
 		}
 
-		private void QueueEvent(string p_name)
+		private void QueueEvent(string p_name, float p_from = 0f)
 		{
-			string call;
-			if (Player.AnimationEvents.TryGetValue(p_name, out call)) m_events.Add(new KeyValuePair<float, string>(Time.time + CLIP_LENGTH / m_speed, call));
+			string calls;
+			if (!Player.AnimationEvents.TryGetValue(p_name, out calls)) return;
+			foreach (string call in calls.Split(','))
+			{
+				string[] at = call.Split('@');
+				float t = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : CLIP_LENGTH;
+				if (t >= p_from) m_events.Add(new KeyValuePair<float, string>(Time.time + (t - p_from) / m_speed, at[0]));
+			}
 		}
 
+		private void OnEnable()
+		{
+			if (m_defaultState.Length > 0) Play(m_defaultState, 0, 0f);
+		}
+
+		private void OnDisable()
+		{
+			m_events.Clear();
+			m_stateName = "";
+		}
+
+		// Due events are made in their clip's order; one may start another clip, which drops the rest of this one.
 		private void Update()
 		{
-			for (int i = 0; i < m_events.Count; i++)
+			for (int i = NextDue(); i >= 0; i = NextDue())
 			{
-				if (m_events[i].Key > Time.time) continue;
 				string[] call = m_events[i].Value.Split('.');
-				m_events.RemoveAt(i--);
+				m_events.RemoveAt(i);
 				if (gameObject.GetComponent(Player.FindType(call[0])) != null) gameObject.SendMessage(call[1]);
 			}
+		}
+
+		private int NextDue()
+		{
+			int due = -1;
+			for (int i = 0; i < m_events.Count; i++)
+				if (m_events[i].Key <= Time.time && (due < 0 || m_events[i].Key < m_events[due].Key)) due = i;
+			return due;
 		}
 
 		// Triggers read as bools too, as in Unity.
@@ -96,6 +124,8 @@ namespace UnityEngine
 			}
 			m_stateName = p_stateName;
 			Restart(p_normalizedTime);
+			m_events.Clear();
+			QueueEvent(p_stateName, p_normalizedTime * CLIP_LENGTH);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int p_layerIndex)

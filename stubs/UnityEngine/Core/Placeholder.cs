@@ -33,7 +33,7 @@ namespace UnityEngine
 		{
 			FillObject(p_c, p_c.gameObject, p_depth);
 			// Player.PlaceholderValues "objectName/Type.field" -> value: a plain value the real prefab sets on that object's component.
-			string own = p_c.gameObject.name + "/" + p_c.GetType().Name + ".";
+			string own = p_c.gameObject.name.Replace("(Clone)", "") + "/" + p_c.GetType().Name + ".";
 			foreach (var kv in Player.PlaceholderValues)
 				if (kv.Key.StartsWith(own)) p_c.GetType().GetField(kv.Key.Substring(own.Length), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(p_c, kv.Value);
 			// Player.PlaceholderLayout "Type.field" -> "otherField/name" puts a field's blank under the object of another
@@ -56,6 +56,9 @@ namespace UnityEngine
 						if (parts[parts.Length - 1].Length > 0) target.gameObject.name = parts[parts.Length - 1];
 					}
 				}
+			// Player.PlaceholderSetup "Type" -> what the real prefab sets up around that component beyond blanks and values.
+			Action<Component> setup;
+			if (Player.PlaceholderSetup.TryGetValue(p_c.GetType().Name, out setup)) setup(p_c);
 		}
 
 		// Player.PlaceholderParts "Type" -> "Part,child/Part": components the real prefab carries along with that one, on the

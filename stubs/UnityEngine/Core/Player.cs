@@ -46,6 +46,7 @@ namespace UnityEngine
 		public static Dictionary<string, Action<GameObject>> PlaceholderPrefabs { get; } = new Dictionary<string, Action<GameObject>>();
 		public static Dictionary<string, object> PlaceholderValues { get; } = new Dictionary<string, object>();
 		public static Dictionary<string, string> PlaceholderParts { get; } = new Dictionary<string, string>();
+		public static Dictionary<string, Action<Component>> PlaceholderSetup { get; } = new Dictionary<string, Action<Component>>();
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
 
@@ -141,10 +142,11 @@ namespace UnityEngine
 			}
 		}
 
+		// As Unity's behaviour lists: one enabled during the pass waits for the next pass; one disabled is skipped at once.
 		private static void CallAll(string p_message)
 		{
-			foreach (Component c in s_components.ToArray())
-				if (c.m_on && c.m_started && !c.m_destroyed) CallMessage(c, p_message, null, false);
+			foreach (Component c in s_components.FindAll(c => c.m_on && c.m_started && !c.m_destroyed))
+				if (c.m_on && !c.m_destroyed) CallMessage(c, p_message, null, false);
 		}
 
 		private static void RunInvokes()

@@ -1,7 +1,7 @@
 // Stands in for Unity's UI controls (Selectable, Button, Toggle, Slider, InputField, SpriteState): each keeps
 // its value and raises its event as Unity does: setting Toggle.isOn, Slider.value or InputField.text raises
 // onValueChanged when the value changes; a click (OnPointerClick, as the event system would call it) on an
-// active, interactable Button raises onClick and on a Toggle flips isOn.
+// active, interactable Button raises onClick and on a Toggle flips isOn. Toggles of one ToggleGroup switch each other off.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -72,7 +72,9 @@ namespace UnityEngine.UI
 		private bool m_isOn;
 
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public ToggleGroup group { get; set; }
 
+		// In a group, turning one on turns the others off, and the last one on stays on (the event is still raised).
 		public bool isOn
 		{
 			get { return m_isOn; }
@@ -83,6 +85,11 @@ namespace UnityEngine.UI
 					return;
 				}
 				m_isOn = value;
+				if (group != null && IsActive() && (m_isOn || !group.AnyTogglesOn()))
+				{
+					m_isOn = true;
+					group.NotifyToggleOn(this);
+				}
 				onValueChanged.Invoke(m_isOn);
 			}
 		}
@@ -93,6 +100,40 @@ namespace UnityEngine.UI
 			{
 				isOn = !isOn;
 			}
+		}
+	}
+
+	// Its members are the active toggles whose group it is; none may be switched off (allowSwitchOff false).
+	public class ToggleGroup : UIBehaviour
+	{
+		internal void NotifyToggleOn(Toggle p_toggle)
+		{
+			foreach (Toggle t in Members())
+			{
+				if (t != p_toggle)
+				{
+					t.isOn = false;
+				}
+			}
+		}
+
+		internal bool AnyTogglesOn()
+		{
+			return Members().Exists(t => t.isOn);
+		}
+
+		private System.Collections.Generic.List<Toggle> Members()
+		{
+			System.Collections.Generic.List<Toggle> list = new System.Collections.Generic.List<Toggle>();
+			foreach (Component c in Player.s_components)
+			{
+				Toggle t = c as Toggle;
+				if (t != null && t.group == this && t.IsActive())
+				{
+					list.Add(t);
+				}
+			}
+			return list;
 		}
 	}
 
