@@ -132,9 +132,8 @@ public class BoostView : MonoBehaviour
 
     private string ConvertAsAddPercentFormat(float p_value)
     {
-        // Bonuses are stored as fractions, so 0.15 is shown as "+15%". The float is printed as is,
-        // so values that are not exact can show extra decimals.
-        return "+" + (p_value * 100.0f) + "%";
+        // Bonuses are stored as fractions, so 0.15 is shown as "+15%".
+        return "+" + (p_value * 100.0f).ToString("G7") + "%";
     }
 
     public void AddLayoutComponent()

@@ -121,8 +121,8 @@ public class CardBackInfoOverlay : BaseAnimatedOverlay<CardBackInfoOverlay>
     {
         // Fractions are shown as percentages: 0.15 gives "+15%" and -0.1 gives "-10%"; zero gets
         // no plus sign.
-        if (p_value > 0.0f) return "+" + p_value * 100 + "%";
-        else                return p_value * 100 + "%";
+        if (p_value > 0.0f) return "+" + (p_value * 100).ToString("G7") + "%";
+        else                return (p_value * 100).ToString("G7") + "%";
     }
 
     protected override void CheckDeviceBackButton() { if (ShouldTriggerBackButton(false)) Close(); }

@@ -485,10 +485,10 @@ public class CardView : MonoBehaviour
         // "+10%" and -0.1 as "-10%".
         if (p_value > 0)
         {
-            return "+" + (p_value * 100.0f) + "%";
+            return "+" + (p_value * 100.0f).ToString("G7") + "%";
         }
 
-        return (p_value * 100.0f) + "%";
+        return (p_value * 100.0f).ToString("G7") + "%";
     }
 
     private string GetFormattedString(string p_str)

@@ -657,9 +657,9 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 	{
 		if(p_value > 0.0f)
 		{
-			return "+" + (p_value * 100.0f) + "%";
+			return "+" + (p_value * 100.0f).ToString("G7") + "%";
 		}
-		return (p_value * 100.0f) + "%";
+		return (p_value * 100.0f).ToString("G7") + "%";
 	}
 
 	public void UnequipBooster()

@@ -99,7 +99,7 @@ public class SliderContentBoost : MonoBehaviour
 
     string ConvertAsAddPercentFormat(float p_value){
         // Example: 0.15 gives "+15%".
-        return "+" + p_value * 100f + "%";
+        return "+" + (p_value * 100f).ToString("G7") + "%";
     }
 
     public void ConfirmEquipCard()

@@ -106,6 +106,28 @@ public class CardsBoostsTests
 		Assert.Equal(3, Boot.Field<CardView>(BaseCanvas<CardBackInfoOverlay>.Instance, "m_cardView").m_CardIndex);
 	}
 
+	// The info of cards whose percentages are not exact floats: whole percentages, and no raw "|" in the description.
+	[Fact]
+	public void CardInfoShowsWholePercentagesAndNoBar()
+	{
+		int[] cards = { 6, 19, 21 };
+		ToTitleOnboarded(() => { foreach (int c in cards) card.Database.Instance().AddCard(c); });
+		OpenLoadout().CallbackAddCard(0);
+		Player.RunSeconds(0.5f);
+		var info = BaseCanvas<CardBackInfoOverlay>.Instance;
+		foreach (int c in cards)
+		{
+			BaseCanvas<CardCollectionOverlay>.Instance.GetComponentsInChildren<CardView>().First(v => v.m_CardIndex == c).ShowInfo();
+			Player.RunSeconds(0.5f);
+			string text = string.Join("\n", new[] { "m_txtInfo", "m_txtDesc1", "m_txtDesc2" }.Select(f => Boot.Field<Text>(info, f).text));
+			Assert.Contains("+15%", text);
+			Assert.DoesNotMatch(@"\.\d*%|\|", text);
+			info.Close();
+			Player.RunSeconds(0.5f);
+		}
+		Assert.Empty(Player.Exceptions);
+	}
+
 	static SliderContentCardPack ShopPack(int p_index)
 	{
 		return BaseCanvas<CardPackShopOverlay>.Instance.m_PackContainer.GetComponentsInChildren<SliderContentCardPack>().First(p => p.CardPackIndex == p_index);
