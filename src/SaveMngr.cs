@@ -348,6 +348,7 @@ public class SaveMngr
 	{
 		m_dictCards.Clear();
 		UnequipCards();
+		card.Database.Instance().ClearCards();
 	}
 
 	public Dictionary<int, int> GetBoosters()

@@ -41,7 +41,8 @@ public class ShopOverlay : BaseAnimatedOverlay<ShopOverlay>
 	public override void Open()
 	{
 		base.Open();
-		m_bFromShopPortal = ShopPortalOverlay.ShouldReturnToPortal();
+		// A shop opened over the card-pack screen leaves the portal's flag to that screen's back.
+		m_bFromShopPortal = !BaseCanvas<CardPackShopOverlay>.Instance.IsOpen && ShopPortalOverlay.ShouldReturnToPortal();
 
 		if (MonoManager<ShopIAPMngr>.Instance.ProductHasBeenReceived())
 		{

@@ -280,7 +280,7 @@ public class GameServer
 				return Ok();
 			case "/user/challenges.json": return ChallengesJson(me);
 			case "/user/random.json":
-				User other = Users.FirstOrDefault(x => x != me);
+				User other = Users.Where(x => x != me).OrderBy(x => Random.Shared.Next()).FirstOrDefault();
 				if (other == null) { p_iCode = 404; return "{\"message\":\"no opponent\"}"; }
 				return "{\"id\":" + other.Id + "}";
 			case "/challenge/create.json":
@@ -342,11 +342,12 @@ public class GameServer
 		return a.ToJsonString();
 	}
 
-	// {"incoming":{status:[entry..]},"outgoing":{..}}; a side not there yet is the literal 0.
+	// {"incoming":{status:[entry..]},"outgoing":{..}}; a side not there yet is the literal 0. An outgoing
+	// challenge its challenger has read (its result claimed) is left out.
 	string ChallengesJson(User p_me)
 	{
 		var result = new JsonObject { ["incoming"] = new JsonObject(), ["outgoing"] = new JsonObject() };
-		foreach (Challenge c in Challenges.Where(c => c.From == p_me.Id || c.To == p_me.Id))
+		foreach (Challenge c in Challenges.Where(c => c.From == p_me.Id && !c.FromRead || c.To == p_me.Id))
 		{
 			var side = (JsonObject)result[c.To == p_me.Id ? "incoming" : "outgoing"];
 			if (side[c.Status] == null) side[c.Status] = new JsonArray();

@@ -33,6 +33,9 @@ public class BootTests
 		string dir = Boot.NewDataFolder();
 		Boot.ToTitle(dir);
 		int iCoins = SaveMngr.Instance.GetCurrency(Currency.eCOINS);
+		// Past onboarding, whose start resets the cards.
+		UserSettingsManager.Instance.IsOnboardingDone = true;
+		SaveMngr.Instance.SaveUserSettings();
 		SaveMngr.Instance.AddCurrency(Currency.eCOINS, 250);
 		card.Database.Instance().AddCard(5);
 		SaveMngr.Instance.SetStadium(1, 1, 900, 420, 3);

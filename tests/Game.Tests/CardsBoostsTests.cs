@@ -305,4 +305,52 @@ public class CardsBoostsTests
 		Assert.Equal(1, boost.Database.Instance().GetBoostInfo(1).m_uiNumOwned);
 		Assert.Equal(3, card.Database.Instance().GetCards().Count);
 	}
+
+	[Fact]
+	public void BackFromTheShopOpenedByTheCardPackScreenReturnsToIt()
+	{
+		ToTitleOnboarded();
+		Assert.True(PlayerDataMngr.Instance.Coins < 1500);
+		BaseCanvas<TitleOverlay>.Instance.OnClickShop();
+		BaseCanvas<ShopPortalOverlay>.Instance.OnClickCardPacks();
+		Player.RunSeconds(0.5f);
+		Tap(Boot.Field<Button>(ShopPack(1), "m_btnBuy"));
+		Assert.Equal("Not Enough Coins", Boot.Field<Text>(BaseCanvas<ConfirmationOverlay>.Instance, "m_txtTitle").text);
+		BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+		Player.RunSeconds(1f);
+		Assert.True(BaseCanvas<ShopOverlay>.Instance.IsOpen);
+
+		BaseCanvas<ShopOverlay>.Instance.OnClickBack();
+		Player.RunSeconds(0.5f);
+		Assert.True(BaseCanvas<CardPackShopOverlay>.Instance.IsOpen);
+		Assert.False(BaseCanvas<ShopPortalOverlay>.Instance.IsOpen);
+		// The card-pack screen's own back still returns to the portal.
+		BaseCanvas<CardPackShopOverlay>.Instance.OnClickBack();
+		Assert.True(BaseCanvas<ShopPortalOverlay>.Instance.IsOpen);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void OnboardingInterruptedAfterTheRookiePackStartsAgainWithNoCardsInMemoryOrSaved()
+	{
+		string dir = Boot.NewDataFolder();
+		Boot.ToTitle(dir);
+		BaseCanvas<TopBarHud>.Instance.OnClickCards();
+		Player.RunSeconds(2f);
+		Okay("Welcome");
+		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickShop();
+		Player.RunSeconds(0.5f);
+		Okay("Card Packs");
+		Tap(Boot.Field<Button>(Boot.Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack").GetComponent<SliderContentCardPack>(), "m_btnBuy"));
+		Okay("Confirmation");
+		OpenPack();
+		Assert.Equal(3, SaveMngr.Instance.GetCards().Count);
+
+		// The app closed and started again: the onboarding starts over, its card reset clears memory and save alike.
+		Boot.ToTitle(dir);
+		Assert.NotNull(MonoManager<CardsBoostsTutorialMngr>.Instance);
+		Assert.Empty(card.Database.Instance().GetCards());
+		Assert.Empty(SaveMngr.Instance.GetCards());
+		Assert.Empty(Player.Exceptions);
+	}
 }

@@ -66,7 +66,9 @@ public class DebugToolsTests : IDisposable
 		Assert.True(SaveMngr.Instance.IsGameUnlock(6, 20));
 		Assert.Equal(19, PlayerPrefs.GetInt("CurrentGame5"));
 		Assert.Equal(coins + 1000, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
-		Assert.Equal(4, card.Database.Instance().GetCard(1).NumCopiesOwned());
+		// Onboarding not done: the reload starts it over, and its card reset clears memory and save alike.
+		Assert.Empty(card.Database.Instance().GetCards());
+		Assert.Empty(SaveMngr.Instance.GetCards());
 
 		dbg.OnClickResetProgress();
 		Boot.RunUntil(() => GameLoopMngr.Instance.Loaded, 30);

@@ -157,6 +157,10 @@ public class MultiplayerTests
 			Assert.Equal(iCoins + 20, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
 			Assert.True(sent.FromRead);
 			Assert.Empty(Rows());
+			// Claimed: the next visit neither lists it nor pays it again.
+			Refresh();
+			Assert.Empty(Rows());
+			Assert.Equal(iCoins + 20, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
 			Assert.Empty(Player.Exceptions);
 		}
 		finally { Done(); }
@@ -215,24 +219,31 @@ public class MultiplayerTests
 	}
 
 	[Fact]
-	public void ARandomMatchIsPlayedAtThePlayersGameAndSentToAnOpponentTheServerFinds()
+	public void RandomMatchesArePlayedAtThePlayersGameAndSentToOpponentsTheServerPicksAtRandom()
 	{
 		try
 		{
 			Serve();
-			GameServer.User other = s_server.AddUser("200000000000004", "Stranger");
+			GameServer.User[] others = Enumerable.Range(10, 30).Select(i => s_server.AddUser("2000000000000" + i, "Stranger")).ToArray();
 			GameServer.User me = ToMultiplayer();
 			PlayerPrefs.SetInt("CurrentGame0", 9);	// the player is at game 10 of the first stadium
-			BaseCanvas<MultiplayerOverlay>.Instance.OnClickRandomMatch();
-			Assert.True(BaseCanvas<RandomMatchOverlay>.Instance.IsOpen);
-			BaseCanvas<RandomMatchOverlay>.Instance.OnClickStart();
-			Assert.Equal((GameMode.MPRandom, 10), (Profile.GetGameMode(), NonMonoManager<GameMngr>.Instance.CurrentGamePerStage));
-			int iScore = PlayAndSend(0);
-			GameServer.Challenge sent = Assert.Single(s_server.Challenges);
-			Assert.Equal((me.Id, other.Id, iScore, "new_york"), (sent.From, sent.To, sent.FromScore, sent.Context));
-			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
-			Boot.RunUntil(() => BaseCanvas<TitleOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
-			Clean();
+			// Played until two opponents are reached: each match has a 1 in 30 chance of the one before.
+			for (int n = 1; s_server.Challenges.Select(c => c.To).Distinct().Count() < 2; n++)
+			{
+				Assert.True(n <= 4, "every random match went to the same opponent");
+				if (n > 1) { BaseCanvas<TitleOverlay>.Instance.OnClickMultiplayer(); Wait(2.5f); }
+				BaseCanvas<MultiplayerOverlay>.Instance.OnClickRandomMatch();
+				Assert.True(BaseCanvas<RandomMatchOverlay>.Instance.IsOpen);
+				BaseCanvas<RandomMatchOverlay>.Instance.OnClickStart();
+				Assert.Equal((GameMode.MPRandom, 10), (Profile.GetGameMode(), NonMonoManager<GameMngr>.Instance.CurrentGamePerStage));
+				int iScore = PlayAndSend(0);
+				GameServer.Challenge sent = s_server.Challenges.Last();
+				Assert.Equal((me.Id, iScore, "new_york"), (sent.From, sent.FromScore, sent.Context));
+				Assert.Contains(others, o => o.Id == sent.To);
+				BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
+				Boot.RunUntil(() => BaseCanvas<TitleOverlay>.Instance != null && GameLoopMngr.Instance.Loaded, 30f);
+				Clean();
+			}
 		}
 		finally { Done(); }
 	}
