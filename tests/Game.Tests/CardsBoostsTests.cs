@@ -92,11 +92,12 @@ public class CardsBoostsTests
 	}
 
 	[Fact]
-	public void CardInfoOpensForTheCardTapped()
+	public void TheCollectionOfFiveCardsScrollsAndTheInfoOpensForTheCardTapped()
 	{
-		ToTitleOnboarded(() => card.Database.Instance().AddCard(3));
+		ToTitleOnboarded(() => { for (int c = 1; c <= 5; c++) card.Database.Instance().AddCard(c); });
 		OpenLoadout().CallbackAddCard(0);
 		Player.RunSeconds(0.5f);
+		Assert.True(Boot.Field<ScrollRect>(BaseCanvas<CardCollectionOverlay>.Instance.GetComponent<CardCollectionScrollSnap>(), "m_scrollRect").horizontal);
 		BaseCanvas<CardCollectionOverlay>.Instance.GetComponentsInChildren<CardView>().First(v => v.m_CardIndex == 3).ShowInfo();
 		Player.RunSeconds(0.5f);
 
@@ -157,6 +158,10 @@ public class CardsBoostsTests
 		BaseCanvas<TopBarHud>.Instance.OnClickCards();
 		Player.RunSeconds(0.5f);
 		Assert.True(BaseCanvas<CardPackShopOverlay>.Instance.IsOpen);
+
+		// Each pack shows the icon of its own currency only.
+		Assert.Equal(new[] { true, false }, new[] { "m_tIconCoin", "m_tIconBucks" }.Select(f => Boot.Field<Transform>(ShopPack(1), f).gameObject.activeSelf));
+		Assert.Equal(new[] { false, true }, new[] { "m_tIconCoin", "m_tIconBucks" }.Select(f => Boot.Field<Transform>(ShopPack(3), f).gameObject.activeSelf));
 
 		// Not enough bucks for the gold pack: the code offers the shop and sells nothing.
 		Tap(Boot.Field<Button>(ShopPack(3), "m_btnBuy"));

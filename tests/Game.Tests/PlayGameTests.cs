@@ -96,6 +96,7 @@ public class PlayGameTests
 		Assert.Equal(EndGameType.EGT_NEXT_GAME, Mngr.endGame);
 		SavedStadiumData saved = SaveMngr.Instance.GetSpecificGameData(1, 1);
 		Assert.Equal(stars, saved.iStars);
+		Assert.Equal(stars, Boot.Field<GameObject[]>(BaseCanvas<StarMeterCanvas>.Instance, "m_listStars").Count(s => s.activeSelf));
 		Assert.Equal(total, saved.iScore);
 		Assert.True(SaveMngr.Instance.IsGameUnlock(1, 2));
 		Assert.True(BaseCanvas<AchievementsOverlay>.Instance.IsOpen);

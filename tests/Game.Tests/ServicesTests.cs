@@ -44,6 +44,7 @@ public class ServicesTests
 		Player.Run(3);
 		Assert.Equal("500", Boot.Field<Text>(rows[0], "m_txtScore").text);
 		Assert.Equal("", Boot.Field<Text>(rows[1], "m_txtScore").text);
+		Assert.Equal("NOT PLAYED", Boot.Field<Text>(Boot.Field<LbRankItem>(lb, "m_rankLocal"), "m_txtScore").text);
 		Assert.Empty(Player.Exceptions);
 	}
 
@@ -60,6 +61,11 @@ public class ServicesTests
 		Assert.True(credits.IsOpen);
 		string text = Boot.Field<GameObject>(credits, "m_goTxtCredits").GetComponent<Text>().text;
 		Assert.StartsWith("<b><size=60><color=#8B6ACB>Programming</color></size></b>\nThe development team\n", text);
+		// The credits roll.
+		ScrollRect scroll = Boot.Field<GameObject>(credits, "m_goScrollRect").GetComponent<ScrollRect>();
+		float at = scroll.verticalNormalizedPosition;
+		Player.RunSeconds(1f);
+		Assert.NotEqual(at, scroll.verticalNormalizedPosition);
 		Assert.Empty(Player.Exceptions);
 	}
 

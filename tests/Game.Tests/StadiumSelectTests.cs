@@ -44,7 +44,11 @@ public class StadiumSelectTests
 		Assert.Equal("8", panel.PrevGameSelectedToggle.name);   // the furthest game is picked on the page
 		Assert.True(games[7].isOn);
 
+		// The games are one toggle group: the tapped one turns the other off and stays on when tapped again.
 		games[6].OnPointerClick(null);
+		Assert.False(games[7].isOn);
+		games[6].OnPointerClick(null);
+		Assert.True(games[6].isOn);
 		Assert.Equal("GAME 7", Boot.Field<Text>(panel, "m_textGameLabel").text);
 		StarDisplayMngr stars = Boot.Field<StarDisplayMngr>(panel, "m_currGameStarDispMngr");
 		Assert.Equal(new[] { true, true, false }, Boot.Field<List<Image>>(stars, "m_listStarImages").Select(i => i.sprite == Boot.Field<Sprite>(stars, "m_spriteStar")));
