@@ -30,7 +30,7 @@ public class CardsBoostsTests
 		return BaseCanvas<CardsAndBoostsOverlay>.Instance;
 	}
 
-	static void Tap(Component p_c) { p_c.GetComponent<Button>().onClick.Invoke(); Player.RunSeconds(0.5f); }
+	static void Tap(Component p_c) { p_c.GetComponent<Button>().OnPointerClick(null); Player.RunSeconds(0.5f); }
 
 	[Fact]
 	public void LoadoutEquipsAndUnequipsCardsAndABoostAndBuysASlot()
