@@ -51,19 +51,22 @@ public static class GameScene
 			go.AddComponent<BallDistanceDisplay>();
 		};
 		Player.PlaceholderPrefabs["Prefabs/GameScreen/SwipeLine"] = go => go.AddComponent<SwipeLineController>();
+		// The wall (a trigger: the ball passes it, counted out; Ball caps the best distance there and freezes the ball 50 units
+		// on) stands past the code's farthest mark, 4000 ft (Ball.DistanceInPX: x = 400 is 4050 ft), as tall as a ball climbs;
+		// the max bound and the ground (thick, so a ball driven down does not pass through) reach past the freeze line.
 		Player.PlaceholderPrefabs["Prefabs/GameScreen/LevelBounds"] = go =>
 		{
 			go.tag = "LevelBounds";
 			Child(go, "MinBound", 0f, 0f);
-			Child(go, "MaxBound", 110f, 60f);
-			GameObject wall = Child(go, "Wall", 50f, 30f);
-			wall.AddComponent<BoxCollider2D>().size = new Vector2(1f, 60f);
+			Child(go, "MaxBound", 470f, 60f);
+			GameObject wall = Child(go, "Wall", 400f, 100f);
+			wall.AddComponent<BoxCollider2D>().size = new Vector2(1f, 200f);
 			wall.AddComponent<WallObject>();
 		};
 		Player.PlaceholderPrefabs["Prefabs/Stadiums/"] = go =>
 		{
-			GameObject ground = Child(go, "Ground", 55f, -1f);
-			ground.AddComponent<BoxCollider2D>().size = new Vector2(130f, 2f);
+			GameObject ground = Child(go, "Ground", 230f, -10f);
+			ground.AddComponent<BoxCollider2D>().size = new Vector2(480f, 20f);
 			ground.AddComponent<GroundObject>();
 		};
 		// The billing listener sits on the shop manager's prefab (flow.md, section 1).

@@ -36,12 +36,11 @@ public class ChallengeTests
 	}
 
 	static void Run(Func<bool> p_done, float p_maxSeconds) { PlayGameTests.Run(p_done, p_maxSeconds); }
-	static void Pitch(bool p_bHit) { PlayGameTests.Pitch(p_bHit); }
 
-	// Nine pitches, all hit, then no extra pitch: the end-game challenge panel opens.
-	static void PlayToTheEnd()
+	// Nine pitches, all hit (with the swipe given, else Pitch's), then no extra pitch: the end-game challenge panel opens.
+	static void PlayToTheEnd(Vector3? p_swipe = null)
 	{
-		for (int i = 0; i < 9; i++) Pitch(true);
+		for (int i = 0; i < 9; i++) PlayGameTests.Pitch(true, p_swipe);
 		BaseCanvas<BuyMorePitchOverlay>.Instance.Skip();
 		Run(() => BaseCanvas<AchievementsOverlay>.Instance.IsOpen, 5);
 	}
@@ -54,7 +53,8 @@ public class ChallengeTests
 		string dir = ReturningPlayer();
 		int[] before = Ids();
 		ToGame();
-		PlayToTheEnd();
+		// Chopped down: short hits, so of the first challenges only the infield one finishes (not the 3000-ft total).
+		PlayToTheEnd(new Vector3(1f, -2f));
 		// The finished challenge popped up in play; the end-game panel lists it with its claim button, Next held back.
 		AchievementsOverlay panel = BaseCanvas<AchievementsOverlay>.Instance;
 		AchievementItem row = Assert.Single(panel.GetComponentsInChildren<AchievementItem>(true), r => r.IsCompleted);

@@ -45,24 +45,28 @@ public class PlayGameTests
 	}
 
 	// One pitch: the countdown clip's end event, then a swipe up through the ball as it nears the plate (or one well
-	// below it: a strike), the tally and a tap to go on.
-	internal static void Pitch(bool p_bHit)
+	// below it: a strike), the tally and a tap to go on. p_swipe is how far the finger goes in its one frame (default
+	// (3, 3): a full swing up at 45°). Returns the inning's distance in feet as the pitch ended.
+	internal static int Pitch(bool p_bHit, Vector3? p_swipe = null)
 	{
+		Vector3 swipe = p_swipe ?? new Vector3(3f, 3f);
 		Run(() => BaseCanvas<CountdownOverlay>.Instance.IsOpen, 15);
 		BaseCanvas<CountdownOverlay>.Instance.GetComponentInChildren<CountdownEventTrigger>().SendMessage("CountdownEnd");
 		Transform ball = Ball.Instance.transform;
 		Run(() => Game.GetGameState() == GameState.PitchedBall && Ball.Instance.GetComponent<Renderer>().enabled && ball.position.x < 6f, 5);
 		Vector3 at = ball.position + (p_bHit ? Vector3.zero : new Vector3(0f, -3f));
-		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(-1.5f, -1.5f)), true);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at - swipe / 2f), true);
 		Player.Step(1f / 60f);
-		Input.SetMouse(Camera.main.WorldToScreenPoint(at + new Vector3(1.5f, 1.5f)), true);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at + swipe / 2f), true);
 		Player.Step(1f / 60f);
 		Input.SetMouse(Vector3.zero, false);
 		Run(() => BaseCanvas<ContinueOverlay>.Instance.IsOpen, 30);
 		Assert.Equal(p_bHit ? GameState.BattedBall : GameState.PitchedBall, Game.GetPrevGameState());
+		int feet = Ball.Instance.MaxInningTravel;
 		Run(() => Time.timeScale > 0f, 5);
 		BaseCanvas<ContinueOverlay>.Instance.OnClickContinue();
 		Run(() => !BaseCanvas<ContinueOverlay>.Instance.IsOpen, 5);
+		return feet;
 	}
 
 	// Nine pitches, hitting every p_iHitEvery-th from the first (0: none).
@@ -233,6 +237,21 @@ public class PlayGameTests
 		Assert.Equal(new[] { 1, 2, 3, 4, 5, 7, 8, 9 }, s_pages);
 		Assert.Equal(10, Profile.GetInGameTutorialCurrentPage());
 		Assert.True(UserSettingsManager.Instance.IsTutorialDone);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void DistanceTellsSwingsApartAFullSwingReachesTheFarMarksAndASoftHitRollsToAStopShortOfTheWall()
+	{
+		ToGame();
+		BaseCanvas<PlayOverlay>.Instance.OnClickPlay();
+		// A soft swipe: the ball goes out low and rolls, stopped by the ground's friction short of the wall.
+		int soft = Pitch(true, new Vector3(0.8f, 0.4f));
+		Assert.InRange(soft, 1, Ball.Instance.GetMaxDistance() - 1);
+		// A full level swing: past the 1500-ft bonus and the 4000-ft fly mark, up to the wall.
+		int full = Pitch(true, new Vector3(3f, 0f));
+		Assert.True(full >= 4000, full + " ft");
+		Assert.True(Mngr.PlayerBestDistance >= 4000);
 		Assert.Empty(Player.Exceptions);
 	}
 }

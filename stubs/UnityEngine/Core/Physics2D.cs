@@ -1,5 +1,6 @@
-// Stand-in for Unity's 2D physics: Rigidbody2D integration, box/circle colliders as world AABBs, push-out without bounce,
-// and OnCollisionEnter2D / OnTriggerEnter2D / OnTriggerStay2D sent by name to both objects.
+// Stand-in for Unity's 2D physics: Rigidbody2D integration, box/circle colliders as world AABBs, push-out without bounce
+// with the default material's friction (0.4, a circle's spin included), and OnCollisionEnter2D / OnTriggerEnter2D /
+// OnTriggerStay2D sent by name to both objects.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -40,7 +41,7 @@ namespace UnityEngine
 		}
 
 		// A disc's inertia, from a circle collider on the body when there is one.
-		private float Inertia
+		internal float Inertia
 		{
 			get
 			{
@@ -163,8 +164,10 @@ namespace UnityEngine
 					Vector2 va = ba != null ? ba.velocity : Vector2.zero, vb = bb != null ? bb.velocity : Vector2.zero;
 					float depth = Mathf.Max(ox < oy ? ox : oy, 0f);
 					float shareA = da && db ? 0.5f : da ? 1f : 0f;
-					if (da) { ba.position = ba.position - n * depth * shareA; float vn = Vector2.Dot(ba.velocity, n); if (vn > 0f) ba.velocity -= n * vn; }
-					if (db) { bb.position = bb.position + n * depth * (1f - shareA); float vn = Vector2.Dot(bb.velocity, -n); if (vn > 0f) bb.velocity += n * vn; }
+					float impulse = 0f;   // the normal impulse the contact takes away this step
+					if (da) { ba.position = ba.position - n * depth * shareA; float vn = Vector2.Dot(ba.velocity, n); if (vn > 0f) { ba.velocity -= n * vn; impulse += vn * ba.mass; } }
+					if (db) { bb.position = bb.position + n * depth * (1f - shareA); float vn = Vector2.Dot(bb.velocity, -n); if (vn > 0f) { bb.velocity += n * vn; impulse += vn * bb.mass; } }
+					if (impulse > 0f) Friction(a, ba, da, b, bb, db, n, impulse);
 					if (!isNew) continue;
 					Vector2 min = new Vector2(Mathf.Max(A.min.x, B.min.x), Mathf.Max(A.min.y, B.min.y));
 					Vector2 max = new Vector2(Mathf.Min(A.max.x, B.max.x), Mathf.Min(A.max.y, B.max.y));
@@ -173,6 +176,31 @@ namespace UnityEngine
 					SendCollision(b, bb, a, ba, n, point, va - vb);
 				}
 			s_contacts = now;
+		}
+
+		// Coulomb friction as Unity's default material: the slip along the contact (a circle's spin at its radius included)
+		// is cut by an impulse of at most 0.4 times the normal one. n points from a towards b; a sliding ball starts rolling.
+		private static void Friction(Collider2D p_a, Rigidbody2D p_ba, bool p_da, Collider2D p_b, Rigidbody2D p_bb, bool p_db, Vector2 p_n, float p_normal)
+		{
+			Vector2 t = new Vector2(-p_n.y, p_n.x);
+			float ra = Radius(p_a), rb = Radius(p_b);
+			float slip = Slip(p_ba, t, ra) - Slip(p_bb, t, -rb);
+			float k = (p_da ? 1f / p_ba.mass + ra * ra / p_ba.Inertia : 0f) + (p_db ? 1f / p_bb.mass + rb * rb / p_bb.Inertia : 0f);
+			float j = Mathf.Clamp(slip / k, -0.4f * p_normal, 0.4f * p_normal);
+			if (p_da) { p_ba.velocity -= t * (j / p_ba.mass); p_ba.angularVelocity -= j * ra / p_ba.Inertia * Mathf.Rad2Deg; }
+			if (p_db) { p_bb.velocity += t * (j / p_bb.mass); p_bb.angularVelocity -= j * rb / p_bb.Inertia * Mathf.Rad2Deg; }
+		}
+
+		// The contact point's speed along t: the body's own plus its spin at offset p_r along the normal.
+		private static float Slip(Rigidbody2D p_body, Vector2 p_t, float p_r)
+		{
+			return p_body == null ? 0f : Vector2.Dot(p_body.velocity, p_t) + p_body.angularVelocity * Mathf.Deg2Rad * p_r;
+		}
+
+		private static float Radius(Collider2D p_collider)
+		{
+			CircleCollider2D circle = p_collider as CircleCollider2D;
+			return circle != null ? circle.WorldRadius : 0f;
 		}
 
 		private static void Send(Collider2D p_to, Rigidbody2D p_body, string p_message, object p_arg)
