@@ -271,6 +271,19 @@ public class CardsBoostsTests
 		Player.RunSeconds(0.5f);
 	}
 
+	// The onboarding's rookie pack, from the loadout's shop: bought from the copy the arrow points at and opened.
+	static void BuyTheRookiePack(CardsAndBoostsOverlay p_loadout)
+	{
+		p_loadout.OnClickShop();
+		Player.RunSeconds(0.5f);
+		Okay("Card Packs");
+		var rookie = Boot.Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack");
+		Assert.True(rookie.activeInHierarchy);
+		Tap(Boot.Field<Button>(rookie.GetComponent<SliderContentCardPack>(), "m_btnBuy"));
+		Okay("Confirmation");
+		OpenPack();
+	}
+
 	[Fact]
 	public void OnboardingRunsFromANewPlayerToItsEnd()
 	{
@@ -286,15 +299,8 @@ public class CardsBoostsTests
 		Assert.Equal(coins + 4500, PlayerDataMngr.Instance.Coins);
 		Okay("Welcome");
 
-		// The rookie pack, from the copy the arrow points at: cards 1, 6 and 13.
-		loadout.OnClickShop();
-		Player.RunSeconds(0.5f);
-		Okay("Card Packs");
-		var rookie = Boot.Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack");
-		Assert.True(rookie.activeInHierarchy);
-		Tap(Boot.Field<Button>(rookie.GetComponent<SliderContentCardPack>(), "m_btnBuy"));
-		Okay("Confirmation");
-		OpenPack();
+		// The rookie pack: cards 1, 6 and 13.
+		BuyTheRookiePack(loadout);
 		Assert.Equal(new[] { 1, 6, 13 }, card.Database.Instance().GetCards().Keys.OrderBy(k => k));
 		BaseCanvas<CardBackInfoOverlay>.Instance.Close();
 		Okay("Gear Up!");
@@ -365,12 +371,7 @@ public class CardsBoostsTests
 		BaseCanvas<TopBarHud>.Instance.OnClickCards();
 		Player.RunSeconds(2f);
 		Okay("Welcome");
-		BaseCanvas<CardsAndBoostsOverlay>.Instance.OnClickShop();
-		Player.RunSeconds(0.5f);
-		Okay("Card Packs");
-		Tap(Boot.Field<Button>(Boot.Field<GameObject>(BaseCanvas<CardPackShopOverlay>.Instance, "m_objDuplicateRookiePack").GetComponent<SliderContentCardPack>(), "m_btnBuy"));
-		Okay("Confirmation");
-		OpenPack();
+		BuyTheRookiePack(BaseCanvas<CardsAndBoostsOverlay>.Instance);
 		Assert.Equal(3, SaveMngr.Instance.GetCards().Count);
 
 		// The app closed and started again: the onboarding starts over, its card reset clears memory and save alike.
