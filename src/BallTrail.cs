@@ -26,11 +26,13 @@ public class BallTrail : MonoBehaviour
 		float prevWidth = m_trail.startWidth;
 		float width = p_bShow ? WIDTH_WIDE : 0f;
 		
-		// Instant mode sets the width at once, but the tween below still runs from the old width.
+		// Instant mode sets the width at once and skips the tween below.
 		if (p_bInstant)
 		{
+			iTween.Stop(gameObject);
 			m_trail.startWidth = width;
 			m_trail.enabled = p_bShow;
+			return;
 		}
 		
 		// Stops any earlier width tween on this object so two tweens do not fight.
