@@ -150,8 +150,9 @@ public class BoostShopManager : MonoBehaviour
     {
         int count = BoostInstances.Count;
         for (int i = 0; i < count; ++i){
-            // Destroy is deferred to the end of the frame, so the old children still count toward
-            // child positions while LoadBoostList sorts the new ones.
+            // Destroy is deferred to the end of the frame, so the old children are detached first
+            // to keep them out of child positions while LoadBoostList sorts the new ones.
+            BoostInstances[i].transform.SetParent(null);
             Destroy(BoostInstances[i].gameObject);
         }
 
