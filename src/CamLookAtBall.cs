@@ -82,7 +82,7 @@ public class CamLookAtBall : MonoBehaviour
             return;
         }
 
-        float fRatio = Screen.width / Screen.height;
+        float fRatio = (float)Screen.width / Screen.height;
 
         float fWorldCameraHeight = 4.0f;
         float fWorldCameraWidth = fWorldCameraHeight * fRatio;
@@ -216,7 +216,7 @@ public class CamLookAtBall : MonoBehaviour
 		float fCamWidth = fCamHeight * (camera.pixelWidth / camera.pixelHeight);
 		
 		float fWorldCameraHeight = 4.0f;
-		float fWorldCameraWidth = fWorldCameraHeight * (Screen.width / Screen.height) * 2.0f;
+		float fWorldCameraWidth = fWorldCameraHeight * ((float)Screen.width / Screen.height) * 2.0f;
 		float fDistance = CAM_MAX_STADIUM_POSX;
 		float fBallPadding = 4.0f;
 		{

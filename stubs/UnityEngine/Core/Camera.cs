@@ -23,8 +23,8 @@ namespace UnityEngine
 		public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
 		public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
+		public float pixelWidth { get { return Screen.width; } }
+		public float pixelHeight { get { return Screen.height; } }
 
 		// Viewport (0..1, z = distance in front of the camera) <-> world.
 		public Vector3 ViewportToWorldPoint(Vector3 p_viewport)
