@@ -70,8 +70,8 @@ public class CardCollectionOverlay : BaseAnimatedOverlay<CardCollectionOverlay>
     public override void Close()
     {
         // Undoes exactly what Open set up for the tutorial step. It must run before base.Close
-        // while that step is still reported as available.
-        if (Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.CollectCardsWindow))
+        // whenever Open set it up, even if the step has since been completed.
+        if (m_bTempQuickFix)
         {
             m_bQuickFixActive = false;
             m_bTempQuickFix = false;
