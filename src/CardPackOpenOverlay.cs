@@ -345,6 +345,7 @@ public class CardPackOpenOverlay : BaseOverlay<CardPackOpenOverlay>
         // Skipping jumps straight to the final reveal. Level-up flags for the slots that were
         // skipped are not played.
         m_fusingCard = FusingCard.RIGHT_CARD;
+        StopAllCoroutines();
         m_animator.Play("FusionRightCardToOrigin");
         StartCoroutine(FusingCardAnimChecker());
     }
