@@ -78,7 +78,7 @@ public class CardPackShopOverlay : BaseAnimatedOverlay<CardPackShopOverlay>
     private void ActivatePulsingArrow()
     {
         // Swap out packages;
-        m_objOrigRookiePack.SetActive(true);
+        m_objOrigRookiePack.SetActive(false);
         // The duplicate pack is a separate object that the pulsing arrow is attached to. Showing
         // it makes the arrow visible over the first pack.
         m_objDuplicateRookiePack.SetActive(true);
