@@ -122,6 +122,7 @@ public class CardView : MonoBehaviour
 
     public void NormalizedCardLevel()
     {
+        m_eCardViewState = CardViewState.Normalized;
         if (m_CardIndex <= 0)
         { return; }
 
