@@ -25,7 +25,7 @@ public class ChallengeDisplayMngr : MonoBehaviour {
 		for (int i=0; i<2; i++) {
 			Transform itemTransform = ((GameObject)GameObject.Instantiate(m_achievementItemTempate)).transform;
 			itemTransform.SetParent( m_achievementItemTempate.transform.parent, false );
-			(itemTransform as RectTransform).anchoredPosition = new Vector2(0, i * -180);
+			(itemTransform as RectTransform).anchoredPosition = new Vector2(0, (i + 1) * -180);
 			m_listItems.Add( itemTransform.GetComponent<AchievementItem>() );
 		}
 
