@@ -31,7 +31,7 @@ public class ChallengeNotifCanvas : BaseCanvas<ChallengeNotifCanvas>
 		// order.
 		int iLastSibling = this.transform.childCount - 1;
 
-		if(!m_listObjChallenges[iLastSibling].WasDisplayed)
+		if(!m_listObjChallenges[iLastSibling].WasDisplayed && !m_listChallengeNotifQueue.Contains(m_listObjChallenges[iLastSibling]))
 		{
 			m_listChallengeNotifQueue.Add(m_listObjChallenges[iLastSibling]);
 			// Only the first queued item is shown at once; the others wait for the end callback.
@@ -44,7 +44,7 @@ public class ChallengeNotifCanvas : BaseCanvas<ChallengeNotifCanvas>
 	
 	void OnCompletedChallenge(int p_index)
 	{
-		if(!m_listObjChallenges[p_index].WasDisplayed)
+		if(!m_listObjChallenges[p_index].WasDisplayed && !m_listChallengeNotifQueue.Contains(m_listObjChallenges[p_index]))
 		{
 			m_listChallengeNotifQueue.Add(m_listObjChallenges[p_index]);
 			if(m_listChallengeNotifQueue.Count <= 1)
