@@ -8,6 +8,8 @@ public class Cullable : MonoBehaviour
 	
 	private bool m_bCurrentlyEnabled = true;
 	
+	private bool m_bStateSynced = false;
+	
 	
 	protected virtual void Awake()
 	{
@@ -18,6 +20,7 @@ public class Cullable : MonoBehaviour
 		// Keeps the cached state in step with objects inactive in the scene, so Cull does not skip
 		// the first change.
 		m_bCurrentlyEnabled = gameObject.activeSelf;
+		m_bStateSynced = true;
 	}
 	
 	/// <summary>
@@ -29,6 +32,12 @@ public class Cullable : MonoBehaviour
 			return;
 		
 		bool bShouldEnable = m_rect.Overlaps(p_camRect);
+		
+		if(!m_bStateSynced)
+		{
+			m_bCurrentlyEnabled = gameObject.activeSelf;
+			m_bStateSynced = true;
+		}
 		
 		// SetActive is only called when visibility changes.
 		if(m_bCurrentlyEnabled == bShouldEnable)
