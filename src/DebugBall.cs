@@ -285,11 +285,15 @@ public class DebugBall : MonoBehaviour
             // Panels reopen only if their feature toggle is on.
             debug_transSwipeSimulator.gameObject.SetActive(debug_autoBatToggle.isOn);
             debug_transBoostModSettings.gameObject.SetActive(debug_boostModToggle.isOn);
+            debug_transPitchType.gameObject.SetActive(true);
+            debug_autoWin.gameObject.SetActive(true);
         }  
         else
         {
             debug_transSwipeSimulator.gameObject.SetActive(false);
             debug_transBoostModSettings.gameObject.SetActive(false);
+            debug_transPitchType.gameObject.SetActive(false);
+            debug_autoWin.gameObject.SetActive(false);
         }
     }
 
@@ -493,6 +497,8 @@ public class DebugBall : MonoBehaviour
     // When the gamestate updates, toggle on or off the DEBUG toggle in the main Canvas accordingly
     private void UpdateGameState(int p_gameState)
     {
+        if(debug_toggleDebug == null) return;
+
         // Paused
         if(InGameEventListener.Instance.IsPaused)
         {

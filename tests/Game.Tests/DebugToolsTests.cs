@@ -100,9 +100,9 @@ public class DebugToolsTests : IDisposable
 		Player.Step(1f / 60f);
 		Toggle debug = Dbg.transform.Find("Toggle Debug Canvas/Toggle Debug").GetComponent<Toggle>();
 		Assert.True(debug.gameObject.activeSelf);
-		Panel("Pitch Types").GetComponentsInChildren<Toggle>(true)[(int)PitchType.Curveball].isOn = true;
 		Panel("Batter Hit").GetComponent<Toggle>().isOn = true;
 		debug.isOn = true;
+		Panel("Pitch Types").GetComponentsInChildren<Toggle>()[(int)PitchType.Curveball].isOn = true;
 		Assert.True(Panel("Swipe Simulator").gameObject.activeSelf);
 		// The simulated swipe: straight up (normal, contact point, velocity).
 		InputField[] fields = Panel("Swipe Simulator/Simulated Swipe Info").GetComponentsInChildren<InputField>();
