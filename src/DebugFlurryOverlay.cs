@@ -21,7 +21,7 @@ public class DebugFlurryOverlay : BaseOverlay<DebugFlurryOverlay>
 	private Text m_textTriggerCount		= null;
 
 	#region INSTANCE FUNCTIONS
-	private static string SAVE_PATH = Application.persistentDataPath;
+	private static string SAVE_PATH = null;
 
 	#endregion INSTANCE FUNCTIONS
 
@@ -31,6 +31,11 @@ public class DebugFlurryOverlay : BaseOverlay<DebugFlurryOverlay>
 	#region BaseOverlay
 	protected override void Awake()
 	{
+		if (SAVE_PATH == null)
+		{
+			SAVE_PATH = Application.persistentDataPath;
+		}
+
 		// Loaded before base.Awake so the counts exist before any base setup runs.
 		LoadFromJson();
 		
