@@ -125,6 +125,7 @@ public class EventChallengeCanvas : BaseCanvas<EventChallengeCanvas>
             && m_tsTimeLeft.TotalSeconds > 0)
         {
             m_objActiveEventBtn = m_objTimerContainer;
+            StopCoroutine("StartEventTimerCountdown");
             StartCoroutine("StartEventTimerCountdown");
         }
         else
