@@ -84,6 +84,7 @@ public class EventChallengeOverlay : BaseAnimatedOverlay<EventChallengeOverlay>
         if (EventData.iCoins > 0)
         {
             m_textCoinRewards.text      = EventData.iCoins.ToString();
+            m_textCoinRewards.gameObject.SetActive(true);
         }
         else
         {
@@ -93,6 +94,7 @@ public class EventChallengeOverlay : BaseAnimatedOverlay<EventChallengeOverlay>
         if (EventData.iBucks > 0)
         {
             m_textBucksRewards.text     = EventData.iBucks.ToString();
+            m_textBucksRewards.gameObject.SetActive(true);
         }
         else
         {
