@@ -31,6 +31,9 @@ public class FacebookFriend
                 {
                     Init();
 
+                    m_strName       = p_friend.GetName();
+                    m_iUserID       = p_friend.GetUserID();
+                    m_strLevelUniqueID = p_friend.GetLevelUID();
                     m_strFacebookId = p_friend.GetFacebookID();
                     m_strFirstName  = p_friend.GetFirstName();
                     m_strLastName   = p_friend.GetLastName();
