@@ -161,13 +161,12 @@ public class GameMngr : NonMonoManager< GameMngr >
 				{
 					int nLevel = m_iCurrentGamePerStage+1;
 					// From the last game of a stadium, the code moves to the next stadium instead;
-					// the unlock below still uses the game number one past the last.
+					// no game past the last is unlocked.
 					if( m_iCurrentGamePerStage >= m_iMaxGamePerStage )
 					{
 						m_endGame = EndGameType.EGT_NEXT_STAGE;
 					}
-
-					if(SaveMngr.Instance.IsGameUnlock(m_iCurrentStage + 1, nLevel))
+					else if(SaveMngr.Instance.IsGameUnlock(m_iCurrentStage + 1, nLevel))
 					{
 						SavedStadiumData ZData = SaveMngr.Instance.GetSpecificGameData(m_iCurrentStage + 1, nLevel);
 						SaveMngr.Instance.SetStadium(m_iCurrentStage + 1, nLevel, ZData.iScore, ZData.iDistance, ZData.iStars);

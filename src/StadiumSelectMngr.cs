@@ -57,8 +57,8 @@ public class StadiumSelectMngr : MonoBehaviour
 
         int iCurrStadiumPlayed = PlayerPrefs.GetInt("CurrentStadium", 0);
         // Saved game indices are zero-based, while the stage data lookups below take one-based
-        // game numbers; after the last game the saved index is 20, one past the 20 games.
-        int iCurrGamePlayed = Mathf.Min(PlayerPrefs.GetInt("CurrentGame" + iCurrStadiumPlayed, 0), 19) + 1;
+        // game numbers.
+        int iCurrGamePlayed = PlayerPrefs.GetInt("CurrentGame" + iCurrStadiumPlayed, 0) + 1;
 
         NonMonoManager<GameMngr>.Instance.CurrentStage = iCurrStadiumPlayed;
         NonMonoManager<GameMngr>.Instance.CurrentGamePerStage = iCurrGamePlayed;
@@ -241,8 +241,8 @@ public class StadiumSelectMngr : MonoBehaviour
         // Locked stadiums keep the previous selection; the strip moves only for playable ones.
         if (!m_arrayGameSelectMngr[selectedStadium].DimLock.activeInHierarchy)
         {
-            // Key is zero-based here, matching the stadium index used in Awake; kept within the 20 toggles.
-            int gamePlayed = Mathf.Min(PlayerPrefs.GetInt("CurrentGame" + selectedStadium, 0), 19);
+            // Key is zero-based here, matching the stadium index used in Awake.
+            int gamePlayed = PlayerPrefs.GetInt("CurrentGame" + selectedStadium, 0);
             m_prevPlayedStadium = m_arrayGameSelectMngr[selectedStadium];
             m_prevPlayedStadium.PrevGameSelectedToggle = m_listGameToggleArray[selectedStadium][gamePlayed];
             SelectPreviouslyUnlockedGame();

@@ -172,10 +172,15 @@ public class StadiumSelectTests
 		SaveMngr.Instance.SaveMiscData();
 		Boot.ToTitle(dir);
 
-		// Game 20 won: the stadium's saved game is one past its last.
+		// Game 20 won: no game past the stadium's last is saved.
 		for (int s = 0; s <= 1; s++)
 		{
+			// The resume keys as the win of game 19 left them: game 20 of this stadium picked.
+			PlayerPrefs.SetInt("PrevStadium", s);
+			PlayerPrefs.SetInt("PrevGame", 19);
+			PlayerPrefs.SetInt("CurrentGame" + s, 19);
 			Assert.Equal(EndGameType.EGT_NEXT_STAGE, EndGameWithOneStar(s, 20));
+			Assert.Equal(20, SaveMngr.Instance.GetCurrentStadiumData(s + 1).iGame);
 			Boot.ToTitle(dir);
 			OpenStadiumSelect(s).OnClickSelectBtn();
 			Assert.Empty(Player.Exceptions);
