@@ -8,9 +8,10 @@ using System.Collections;
 public class HomeScreenLoader : MonoBehaviour
 {
     private Transform m_transform;
-    string SAVE_RESOURCES_PATH = Application.persistentDataPath;
+    string SAVE_RESOURCES_PATH;
 	protected void Awake()
 	{
+		SAVE_RESOURCES_PATH = Application.persistentDataPath;
 		m_transform = transform;
 		StartCoroutine(AsyncLoadResources());
 	}
