@@ -18,6 +18,7 @@ public class OverlayMngr : MonoManager<OverlayMngr>
 	}
 
 	private float m_fOldTimeScale;
+	private bool m_bRefreshPending;
 
 	protected override void Awake()
 	{
@@ -128,7 +129,11 @@ public class OverlayMngr : MonoManager<OverlayMngr>
 		// Passes a new enumerator, so a refresh that is already running is not stopped by this
 		// call.
 		StopCoroutine(DelayedRefresh());
-		m_fOldTimeScale = Time.timeScale;
+		if (!m_bRefreshPending)
+		{
+			m_fOldTimeScale = Time.timeScale;
+			m_bRefreshPending = true;
+		}
 		if (m_fOldTimeScale < 1)
 		{
 			// A game that is paused or slowed runs at almost zero speed until the refresh puts the
@@ -144,6 +149,7 @@ public class OverlayMngr : MonoManager<OverlayMngr>
 		UpdateSorting();
 		UpdateBlocker();
 		Time.timeScale = m_fOldTimeScale;
+		m_bRefreshPending = false;
 	}
 
 	private void EnableOverlays(bool p_bEnable)
