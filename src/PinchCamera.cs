@@ -73,6 +73,7 @@ public class PinchCamera : MonoBehaviour
 		m_transform = transform;
 		
 		InGameEventListener.updateGameState -= UpdateGameState;
+		InGameEventListener.updateGameState += UpdateGameState;
 		
 		m_camLook = gameObject.GetComponent<CamLookAtBall>();
 	}
