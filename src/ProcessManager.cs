@@ -92,15 +92,16 @@ public class ProcessManager : MonoBehaviour {
 
     public void Success()
     {
-        // Reset only runs when a callback is set, so with none the steps and index remain.
-        if (m_successCallback != null)
+        // Reset runs whether or not a callback is set, so no steps or index remain.
+        Action successCallback = m_successCallback;
+        Reset();
+        // Callbacks are cleared before the callback runs, so any it sets for a new process are kept.
+        RemoveCallbacks();
+        if (successCallback != null)
         {
             // Reset happens before the callback so the callback can queue and start a new process.
-            Reset();
-            m_successCallback.Invoke();
+            successCallback.Invoke();
         }
-        // This also drops callbacks the success callback may have just set for a new process.
-        RemoveCallbacks();
     }
 
     public void Failed()
