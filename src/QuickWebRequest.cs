@@ -107,7 +107,7 @@ public class QuickWebRequest
 
         // Set a POST or GET
         if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || 
-            p_method.Equals(QUICK_MATCH))
+            p_method.Equals(QUICK_MATCH) || p_method.Equals(QUICK_DELETE))
         {
             m_request.Method = p_method;
         }
@@ -139,7 +139,7 @@ public class QuickWebRequest
         }
 
         // Set a POST or GET
-        if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || p_method.Equals(QUICK_MATCH))
+        if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || p_method.Equals(QUICK_MATCH) || p_method.Equals(QUICK_DELETE))
         {
             m_request.Method = p_method;
         }
@@ -149,7 +149,7 @@ public class QuickWebRequest
         }
     }
     /// <summary>
-    /// A body needs POST or MATCH, because .NET refuses a request stream for GET. Method and
+    /// A body needs POST, MATCH or DELETE, because .NET refuses a request stream for GET. Method and
     /// ContentLength must be set before GetRequestStream.
     /// </summary>
     public void CreateWebRequest(string p_URL, string p_method, string p_data)
@@ -164,7 +164,7 @@ public class QuickWebRequest
         m_request.Timeout = TIMEOUT;
 
         // Set a POST or GET
-        if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || p_method.Equals(QUICK_MATCH))
+        if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || p_method.Equals(QUICK_MATCH) || p_method.Equals(QUICK_DELETE))
         {
             m_request.Method = p_method;
         }
@@ -212,7 +212,7 @@ public class QuickWebRequest
 
         // Set a POST or GET
         if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || 
-            p_method.Equals(QUICK_MATCH))
+            p_method.Equals(QUICK_MATCH) || p_method.Equals(QUICK_DELETE))
         {
             m_request.Method = p_method;
         }
@@ -258,7 +258,7 @@ public class QuickWebRequest
 
         // Set the method
         if (p_method.Equals(QUICK_GET) || p_method.Equals(QUICK_POST) || 
-            p_method.Equals(QUICK_MATCH))
+            p_method.Equals(QUICK_MATCH) || p_method.Equals(QUICK_DELETE))
         {
             request.Method = p_method;
         }
@@ -298,6 +298,7 @@ public class QuickWebRequest
         // WebRequest.Timeout does not cover BeginGetResponse, so a thread-pool wait aborts the
         // request after TIMEOUT ms. The abort ends the wait through the callback's RequestCanceled
         // branch, which reports "Abort" with code -1.
+        allDone.Reset();
         IAsyncResult result = request.BeginGetResponse(ResponseCallback, rs);
 
         // Setup Timeout callback
@@ -390,6 +391,12 @@ public class QuickWebRequest
                 allDone.Set();
                 CYVERAResponseListener.AddResponse("Generic Response", tag, 0, false);
             }
+        }
+        catch (Exception)
+        {
+            RequestState myRequestState = (RequestState)p_asyncResult.AsyncState;
+            allDone.Set();
+            CYVERAResponseListener.AddResponse("Generic Response", myRequestState.tag, 0, false);
         }
     }
 
