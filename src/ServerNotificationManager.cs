@@ -10,11 +10,15 @@ public class ServerNotificationManager : MonoBehaviour
 	/// </summary>
 	private static string[] m_processErrorMessages = {
 		string.Empty,
+		string.Empty,
+		string.Empty,
+		string.Empty,
 		"Login failed! \n Please try again later.",
 		string.Empty,
 		string.Empty,
-		"Upload failed! \n Please try again later.",
+		string.Empty,
 		"Download failed! \n Please try again later.",
+		"Upload failed! \n Please try again later.",
 	};
 
 	public static void SetProcess(ServerProcess p_process)
