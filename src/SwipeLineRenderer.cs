@@ -66,8 +66,6 @@ public class SwipeLineRenderer : MonoBehaviour {
 				vDiff = vThisPt - vPrevPt;
 				
 				if (vDiff.sqrMagnitude < fHiddenChangeSqr) {
-					--m_iVertexCount;
-					m_listLinePts.RemoveAt(m_iVertexCount);
 					break;
 				}
 			}
