@@ -64,6 +64,7 @@ public class TopBarHud : BaseCanvas<TopBarHud>
     {
         if (NonMonoManager<PlayerDataMngr>.Instance == null)
         {
+            base.OnDestroy();
             return;
         }
 
