@@ -24,6 +24,7 @@ public class WallObject : StadiumObject {
 		
 		// Base Awake overwrites the object type, so it is restored after the call.
 		base.Awake();
+		m_stadiumObjType = StadiumObjType.Wall;
 	}
 
 	protected override void OnTriggerObject(Collision2D p_collision) {
