@@ -590,9 +590,10 @@ public class Database
 		// Add a boost back to the player's inventory
 		if(m_pCurBoost == null) return;
 
-		// This returns the copy that consuming took. The new count is not passed to SetBoosters
+		// This returns the copy that consuming took. The new count is passed to SetBoosters
 		// here.
 		++m_pCurBoost.m_uiNumOwned;
+		SaveMngr.Instance.SetBoosters(m_pCurBoost.m_iNumber, m_pCurBoost.m_uiNumOwned);
 		m_pCurBoost = null;
 		SaveMngr.Instance.UnequipBooster();
 		
