@@ -346,6 +346,10 @@ namespace card
       {
         iSelectedCardID = plCards[(iRand)];
       }
+      else
+      {
+        return;
+      }
 
       PickCard(iSelectedCardID, p_pRarity, p_pRand, ref p_plCardNumbers_Out, ref p_plMaxCardNumbers_Out);
     }
