@@ -362,7 +362,7 @@ namespace challenge
                     }
 
                     // add the reward to the challenge data
-                    challengeData.AddReward(currency_type, value, float.Parse(weight));
+                    challengeData.AddReward(currency_type, value, float.Parse(weight, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 m_pmapChallengeDictionary.Add(challengeData.m_iID, challengeData);
             }
@@ -954,6 +954,10 @@ namespace challenge
                         Progress p = m_apCurrentChallenges[i];
                         m_apCurrentChallenges[i] = m_apCurrentChallenges[j];
                         m_apCurrentChallenges[j] = p;
+
+                        CachedReward r = m_cachedCurrentChallengesReward[i];
+                        m_cachedCurrentChallengesReward[i] = m_cachedCurrentChallengesReward[j];
+                        m_cachedCurrentChallengesReward[j] = r;
                     }
                 }
             }
