@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Extension that clears a trail without disabling it.
 /// </summary>
-public static class TrainRendererExtensions
+public static class TrailRendererExtensions
 {
     public static void Reset(this TrailRenderer trail, MonoBehaviour instance)
     {
