@@ -366,11 +366,11 @@ public class Analytics {
     }
     
     //STORE //STADIUM **
-    public static void StadiumBuyAttempt(int p_i) {
+    public static void StadiumBuyAttempt(int p_iStadium) {
         string strStadiumKeyword = null;
         // Same index-to-label mapping as UnlockStadium; keep the four copies in step when stadiums
         // change.
-        switch(p_i) {
+        switch(p_iStadium) {
             case (int)StadiumList.YANKEE:
                 strStadiumKeyword = "Yankee";
                 break;
@@ -399,9 +399,9 @@ public class Analytics {
             FlurryManager.logEvent("STADIUM: Buy Attempt", flurry_params);
         }
     }
-    public static void StadiumBuyConfirmed(int p_i) {
+    public static void StadiumBuyConfirmed(int p_iStadium) {
         string strStadiumKeyword = null;
-        switch(p_i) {
+        switch(p_iStadium) {
             case (int)StadiumList.YANKEE:
                 strStadiumKeyword = "Yankee";
                 break;
@@ -430,9 +430,9 @@ public class Analytics {
             FlurryManager.logEvent("STADIUM: Buy Confirmed", flurry_params);
         }
     }
-    public static void StadiumBuyCancelled(int p_i) {
+    public static void StadiumBuyCancelled(int p_iStadium) {
         string strStadiumKeyword = null;
-        switch(p_i) {    
+        switch(p_iStadium) {    
             case (int)StadiumList.YANKEE:
                 strStadiumKeyword = "Yankee";
                 break;
@@ -537,12 +537,12 @@ public class Analytics {
 	}
 
     private static string GetUser() {
-        string strFacebookID = SaveMngr.Instance.GetUsername();
+        string strUser = SaveMngr.Instance.GetUsername();
         // The save data may hold null, the text "NULL" or "0" for no user; all three map to
         // NULL_USER.
-        if(strFacebookID == null || strFacebookID.Equals("NULL") || strFacebookID.Equals("0")) {
-            strFacebookID = NULL_USER;
+        if(strUser == null || strUser.Equals("NULL") || strUser.Equals("0")) {
+            strUser = NULL_USER;
         }
-        return strFacebookID;
+        return strUser;
     }
 }

@@ -577,11 +577,11 @@ public class Ball : MonoBehaviour
 		Vector2 vVelocity = m_rigidbody2D.velocity;
 		
 		// start floor set from gravity
-		float minSpeed = Utilities.ConvertLength_OrigWorldToWorld(300.0f); // 100 for graphic length;  300 for gameplay (300 to be consistent with height limit
+		float heightPadding = Utilities.ConvertLength_OrigWorldToWorld(300.0f); // 100 for graphic length;  300 for gameplay (300 to be consistent with height limit
 		Vector2 vPos = initialPos;
 		// Upward speed is capped at what reaches a height limit under gravity 6.272: v = sqrt(2 *
 		// |d| * 6.272). This uses vPos.x, not y.
-		float distanceFromGround = Utilities.ConvertPosY_OrigWorldToWorld(-4000.0f * 4.0f) - vPos.x + minSpeed;
+		float distanceFromGround = Utilities.ConvertPosY_OrigWorldToWorld(-4000.0f * 4.0f) - vPos.x + heightPadding;
 		float yVel = Mathf.Sqrt(2.0f * Mathf.Abs(distanceFromGround) * 6.272f);
 		if (vVelocity.y > yVel)
 		{
@@ -791,10 +791,10 @@ public class Ball : MonoBehaviour
 		// Horizontal speed crosses the screen width in p_seconds (negative, right to left);
 		// vertical speed 3.136 * t is half of t * 6.272, so with that gravity it lands back at
 		// launch height after t.
-		float xDistance = (m_bottomLeftScreenPt.x - m_topRightScreenPt.x) / p_seconds;
-		float yHeight = 3.136f * p_seconds;
+		float xVelocity = (m_bottomLeftScreenPt.x - m_topRightScreenPt.x) / p_seconds;
+		float yVelocity = 3.136f * p_seconds;
 		
-		return new Vector2(xDistance, yHeight);
+		return new Vector2(xVelocity, yVelocity);
 	}
 	
 	IEnumerator ThrowBall()
@@ -817,9 +817,9 @@ public class Ball : MonoBehaviour
 	PitchType SelectRandomPitch()
 	{
 		// CurrentGamePerStage is 1-based; index 0 is the first game.
-		int stage = NonMonoManager<GameMngr>.Instance.CurrentGamePerStage - 1;
+		int gameIndex = NonMonoManager<GameMngr>.Instance.CurrentGamePerStage - 1;
 		int randomNum = UnityEngine.Random.Range(0, 100);
-		PitchChance[] pitches = m_pitchProgression.pitchFrequencies[stage].PitchChancePerGame;
+		PitchChance[] pitches = m_pitchProgression.pitchFrequencies[gameIndex].PitchChancePerGame;
 		int pitchesNum = pitches.Length;
 			
 		for(int i=0; i<pitchesNum; ++i)

@@ -25,17 +25,17 @@ public class BallTrail2 : MonoBehaviour {
 
 	void Start()
 	{
-		Transform or_parentTransform = transform.parent;
+		Transform parentTransform = transform.parent;
 		// Both "ParTrail" and "GParticle" must be siblings under the parent, or Start throws.
-		Transform particleTrail = or_parentTransform.FindChild ("ParTrail");
+		Transform particleTrail = parentTransform.FindChild ("ParTrail");
 		particleTrail.renderer.enabled = false;
 	
-		Transform particleGs = or_parentTransform.FindChild ("GParticle");
+		Transform particleGs = parentTransform.FindChild ("GParticle");
 		particleGs.renderer.enabled = false;
 		// trail_particle values..
 		for ( int i = 0; i < (kMAX_NUM_PARTICLES - 1); i++){
 			Transform newParticle = Instantiate(particleGs) as Transform;
-			newParticle.parent = or_parentTransform;
+			newParticle.parent = parentTransform;
 			newParticle.position = Vector3.zero;
 	
 			m_GParticles[i] = newParticle;

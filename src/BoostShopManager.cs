@@ -82,8 +82,8 @@ public class BoostShopManager : MonoBehaviour
         // ending the sort.
         int numBooster = mAllBoostInfos.Count;
 
-        int composite01 = 0;
-        int composite02 = 0;
+        int iPowerContactSlot = 0;
+        int iContactOnlySlot = 0;
         
         // Selection-style pass: slot i ends up holding the strongest boost of the later slots,
         // compared by power first, then contact, score and coins when the earlier fields are zero.
@@ -100,10 +100,10 @@ public class BoostShopManager : MonoBehaviour
                 if (boostInfo01.m_fBonusPower > 0 && boostInfo01.m_fBonusContact > 0){
                     // Records the last slot that holds a boost with both power and contact, and
                     // the last that holds contact only; both are used after the sort.
-                    composite01 = i;
+                    iPowerContactSlot = i;
                 }
                 else if (boostInfo01.m_fBonusContact > 0){
-                    composite02 = i;
+                    iContactOnlySlot = i;
                 }
 
                 if (boostInfo01.m_fBonusPower < boostInfo02.m_fBonusPower){
@@ -143,7 +143,7 @@ public class BoostShopManager : MonoBehaviour
 
         // Moves the contact-only boost into the position of the combined power-and-contact boost
         // after sorting; both stay 0 if no such boost was found.
-        instanceShopManager.GetChild(composite01).SetSiblingIndex(composite02);
+        instanceShopManager.GetChild(iPowerContactSlot).SetSiblingIndex(iContactOnlySlot);
     }
 
     public void ReloadBoostList()

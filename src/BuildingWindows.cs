@@ -7,14 +7,14 @@ public class BuildingWindows : MonoBehaviour {
 	
 	private Transform m_transform;
 	
-	private List<GameObject> m_bShards;
+	private List<GameObject> m_listShards;
 	
 	private bool m_bShattered;
 	
 	public void Awake()
 	{
 		m_transform = transform;
-		m_bShards = new List<GameObject>();
+		m_listShards = new List<GameObject>();
 	}
 	
 	/// <summary>
@@ -43,7 +43,7 @@ public class BuildingWindows : MonoBehaviour {
 			if(shard == null)
 				continue;
 			
-			m_bShards.Add(shard);
+			m_listShards.Add(shard);
 			
 			Transform tr = shard.transform;
 			Transform windowTransform = sr.transform;
@@ -51,29 +51,29 @@ public class BuildingWindows : MonoBehaviour {
 			Vector2 dirScale = Vector2.one;
 			
 			// 1사분면(오른쪽위), 2사분면(왼쪽위), 3사분면(왼쪽아래), 4사분면(오른쪽아래)
-			float _vSign = Random.Range(0,2) == 0 ? -1f : 1f;
-			float _hSign = Random.Range(0,2) == 0 ? -1f : 1f;
+			float xSign = Random.Range(0,2) == 0 ? -1f : 1f;
+			float ySign = Random.Range(0,2) == 0 ? -1f : 1f;
 			switch(index)
 			{
 			case 0: // 2사분면(왼쪽위)
-				dir = new Vector2(-_vSign, -_hSign);
+				dir = new Vector2(-xSign, -ySign);
 				break;
 			case 1: // 3 | 1
-				dir = new Vector2(_vSign, Random.Range(-0.85f, 0.65f) * _hSign);
+				dir = new Vector2(xSign, Random.Range(-0.85f, 0.65f) * ySign);
 				break;
 			case 2: // 4사분면(왼쪽아래)
-				dir = new Vector2(_vSign, _hSign);
+				dir = new Vector2(xSign, ySign);
 				break;
 			case 3 : // 4사분면(오른쪽아래)
-				dir = new Vector2(_vSign, -_hSign);
+				dir = new Vector2(xSign, -ySign);
 				break;
 			default :
 				break;
 			}
 			
 			// Mirrors the shard sprite on the same random signs used for its offset direction.
-			dirScale.x *= _vSign;
-			dirScale.y *= _hSign;
+			dirScale.x *= xSign;
+			dirScale.y *= ySign;
 			
 			tr.parent = m_transform;
 			tr.localScale = dirScale;
@@ -97,9 +97,9 @@ public class BuildingWindows : MonoBehaviour {
 		m_bShattered = false;
 		// The list is not cleared, so later calls also pass the already destroyed shards to
 		// Destroy.
-		foreach(GameObject tr in m_bShards)
+		foreach(GameObject shard in m_listShards)
 		{
-			Destroy(tr);
+			Destroy(shard);
 		}
 	}	
 	

@@ -24,9 +24,9 @@ public class BuyMorePitchOverlay : BaseAnimatedOverlay<BuyMorePitchOverlay>
 
     void UpdateGameState(int p_gameState)
     {
-        GameState m_gameState = (GameState)p_gameState;
+        GameState gameState = (GameState)p_gameState;
 
-        switch (m_gameState)
+        switch (gameState)
         {
             case GameState.Restart:
                 NonMonoManager<GameMngr>.Instance.ResetExtraPitchPrice();

@@ -17,11 +17,11 @@ public class CYVERAPushNotification
 	/// </summary>
 	public static string GetToken()
 	{
-		string p_token = PushNotification.GetPushToken();
-		if(string.Compare(p_token, string.Empty) == 0)
+		string token = PushNotification.GetPushToken();
+		if(string.Compare(token, string.Empty) == 0)
 		{
 			return string.Empty;
 		}
-		return p_token;
+		return token;
 	}
 }

@@ -840,10 +840,10 @@ public class CYVERAServer
 
 		XmlElement soapBody = loginXML.CreateElement("soapenv:Body", "http://schemas.xmlsoap.org/soap/envelope/");
 
-		XmlElement popupIdentify = loginXML.CreateElement(strExtension, s_strSoapNS);
+		XmlElement requestNode = loginXML.CreateElement(strExtension, s_strSoapNS);
 
-		XmlElement popupEmailPassText = loginXML.CreateElement("ns:identification", s_strSoapNS);
-		popupEmailPassText.SetAttribute("type","email-password");
+		XmlElement identificationNode = loginXML.CreateElement("ns:identification", s_strSoapNS);
+		identificationNode.SetAttribute("type","email-password");
 
 		XmlElement emailXMLNode = loginXML.CreateElement("ns:email", s_strSoapNS);
 
@@ -854,12 +854,12 @@ public class CYVERAServer
 		XmlElement passwordXMLNode = loginXML.CreateElement("ns:password", s_strSoapNS);
 		passwordXMLNode.InnerText = p_password;
 
-		popupEmailPassText.AppendChild(emailXMLNode);
-		popupEmailPassText.AppendChild(passwordXMLNode);
+		identificationNode.AppendChild(emailXMLNode);
+		identificationNode.AppendChild(passwordXMLNode);
 
-		popupIdentify.AppendChild(popupEmailPassText);
+		requestNode.AppendChild(identificationNode);
 
-		soapBody.AppendChild(popupIdentify);
+		soapBody.AppendChild(requestNode);
 
 
 		// Opting in adds a subscription element after the identify request inside the body, with
@@ -1172,18 +1172,18 @@ public class CYVERAServer
 		SetContentType(CYVERA_CONTENT_TYPE_URL_ENCONDED);
 	
 		string fbID = SaveMngr.Instance.GetFacebookLinkedID();
-		string p_load = string.Empty;
+		string load = string.Empty;
 		
 		if(!string.IsNullOrEmpty(fbID))
 		{
-			p_load = "data={\"facebook_id\":\"" + fbID + "\"}";
+			load = "data={\"facebook_id\":\"" + fbID + "\"}";
 		}
 		else
 		{
 			return ;
 		}
 		
-		SetLoad(p_load);
+		SetLoad(load);
 		SetHeaders(s_strValidateUser);
 		SendRequest(GetBaseURL() + s_strValidateUser, "POST", GetHeaders(), "validate_user", GetLoad());
 	}
@@ -1242,20 +1242,20 @@ public class CYVERAServer
 		SetContentType(CYVERA_CONTENT_TYPE_URL_ENCONDED);
 		
 		string fbID = SaveMngr.Instance.GetFacebookLinkedID();
-		string p_load = string.Empty;
+		string load = string.Empty;
 		
 		// Returns without sending when no Facebook id is linked. Inside a chain, no completion
 		// then arrives and the chain does not advance.
 		if(!string.IsNullOrEmpty(fbID))
 		{
-			p_load = "user={\"facebook_id\":\"" + fbID + "\"}";
+			load = "user={\"facebook_id\":\"" + fbID + "\"}";
 		}
 		else
 		{
 			return ;
 		}
 		
-		SetLoad(p_load);
+		SetLoad(load);
 		SetHeaders(s_strCreateUser);
 		SendRequest(GetBaseURL() + s_strCreateUser, "POST", GetHeaders(), "create_user", GetLoad());
 	}
@@ -1336,11 +1336,11 @@ public class CYVERAServer
 		strID = string.Compare(strID, string.Empty) != 0 ? strID : string.Empty;
 		strName = string.Compare(strName, string.Empty) != 0 ? strName : string.Empty;
 
-		string p_load = string.Empty;
+		string load = string.Empty;
 
-		p_load = "user={\"facebook_id\":\"" + strID + "\",\"first_name\":\"" + strName + "\"}";
+		load = "user={\"facebook_id\":\"" + strID + "\",\"first_name\":\"" + strName + "\"}";
 
-		SetLoad(p_load);
+		SetLoad(load);
 		SetHeaders(s_strUpdateUser);
 		SendRequest(GetBaseURL() + s_strUpdateUser, "POST", GetHeaders(), "update_user", GetLoad());
 	}
@@ -1362,18 +1362,18 @@ public class CYVERAServer
 		// sent as 1. The platform is fixed as android.
 		int bCanPush = strDevToken != null ? 1 : 0;
 
-		string deviceIDID = "\"device_id\":\"" + strDevID + "\"";
-		string deviceTokenID = "\"push_token\":\"" + strDevToken + "\"";
-		string canPushID = "\"can_receive_push\":\"" + bCanPush + "\"";
-		string platformID = "\"platform\":\"android\"";
+		string deviceIdPair = "\"device_id\":\"" + strDevID + "\"";
+		string pushTokenPair = "\"push_token\":\"" + strDevToken + "\"";
+		string canPushPair = "\"can_receive_push\":\"" + bCanPush + "\"";
+		string platformPair = "\"platform\":\"android\"";
 
-		string p_load = string.Empty;
-		p_load = "device={" + deviceIDID + "," 
-							+ deviceTokenID + "," 
-							+ canPushID + ","
-							+ platformID + "}";
+		string load = string.Empty;
+		load = "device={" + deviceIdPair + "," 
+							+ pushTokenPair + "," 
+							+ canPushPair + ","
+							+ platformPair + "}";
 
-		SetLoad(p_load);
+		SetLoad(load);
 		SetHeaders(s_strRegisterDeviceToken);
 		SendRequest(GetBaseURL() + s_strRegisterDeviceToken, "POST", GetHeaders(), "register_device", GetLoad());
 	}
@@ -1517,11 +1517,11 @@ public class CYVERAServer
 
 	public static void ClaimGift(int p_giftID)
 	{
-		string p_load = string.Empty;
+		string load = string.Empty;
 
-		p_load = "gift={\"gift_id\":\"" + p_giftID + "\"}";
+		load = "gift={\"gift_id\":\"" + p_giftID + "\"}";
 	
-		SetLoad(p_load);
+		SetLoad(load);
 		SetHeaders(s_strClaimGift);
 		SendRequest(GetBaseURL() + s_strClaimGift, "POST", GetHeaders(), "claim_gift", GetLoad());
 	}
@@ -1645,8 +1645,8 @@ public class CYVERAServer
 
 	private static void RetrieveStadiumCallback(string p_response)
 	{
-		List<string> aPPG = new List<string>();
-		List<string> aDPG = new List<string>();
+		List<string> listScorePerGame = new List<string>();
+		List<string> listDistancePerGame = new List<string>();
 		List<bool> aIsUnlock = new List<bool>();
 
 		JsonData jsonData = JsonMapper.ToObject(p_response);
@@ -1664,14 +1664,14 @@ public class CYVERAServer
 			string strDistPerGame = tempJson["distance_per_game"].ToString();
 			bool bIsUnlock = bool.Parse(tempJson["is_unlock"].ToString());
 
-			aPPG.Add(strScorePerGame);
-			aDPG.Add(strDistPerGame);
+			listScorePerGame.Add(strScorePerGame);
+			listDistancePerGame.Add(strDistPerGame);
 			aIsUnlock.Add(bIsUnlock);
 		}
 		
 		SaveMngr.Instance.ResetProgress();
 
-		for(int i = 0; i < aPPG.Count; i++)
+		for(int i = 0; i < listScorePerGame.Count; i++)
 		{
 			// Stadium numbers come from array position plus one, not from stage_id, so the server
 			// must return stages in order. Plays are likewise numbered from 1 by position in the
@@ -1680,13 +1680,13 @@ public class CYVERAServer
 			bool tempUnlock = aIsUnlock[i];
 
 
-			List<int> tempAPPG = QuickTool.ConvertToIntList(aPPG[i]);
-			List<int> tempADPG = QuickTool.ConvertToIntList(aDPG[i]);
+			List<int> aScores = QuickTool.ConvertToIntList(listScorePerGame[i]);
+			List<int> aDistances = QuickTool.ConvertToIntList(listDistancePerGame[i]);
 
-			for(int r = 0; r < tempAPPG.Count; r++)
+			for(int r = 0; r < aScores.Count; r++)
 			{
-				int temADPG = tempADPG[r];
-				int tempAPPG2 = tempAPPG[r];
+				int iDistance = aDistances[r];
+				int iScore = aScores[r];
 
 				int tempPlay = r + 1;
 
@@ -1694,8 +1694,8 @@ public class CYVERAServer
 				// is missing. After the reset above, that leaves the progress empty.
 				if(NonMonoManager<GameMngr>.Instance != null)
 				{
-					int tempStar = NonMonoManager<GameMngr>.Instance.GetStars(tempStadium, tempPlay, tempAPPG2);
-					SaveMngr.Instance.SetStadium(tempStadium, tempPlay, tempAPPG2, temADPG, tempStar, tempUnlock);
+					int tempStar = NonMonoManager<GameMngr>.Instance.GetStars(tempStadium, tempPlay, iScore);
+					SaveMngr.Instance.SetStadium(tempStadium, tempPlay, iScore, iDistance, tempStar, tempUnlock);
 				}
 			}
 		}
@@ -1884,11 +1884,11 @@ public class CYVERAServer
 	{
 		SetContentType(CYVERA_CONTENT_TYPE_URL_ENCONDED);
 
-		string p_load = string.Empty;
+		string load = string.Empty;
 
 		// Builds data={"coins":N,"bucks":M} from the current balances; for example 150 coins and
 		// 20 bucks give data={"coins":150,"bucks":20}.
-		p_load = string.Concat(new object[]
+		load = string.Concat(new object[]
 		                {
 							"data={\"coins\":",
 			                NonMonoManager<PlayerDataMngr>.Instance.Coins,
@@ -1897,7 +1897,7 @@ public class CYVERAServer
 			                "}"
 			            });
 
-		SetLoad(p_load);
+		SetLoad(load);
 		SetHeaders(s_strUploadCurrency);
 		SendRequest(GetBaseURL() + s_strUploadCurrency, "POST", GetHeaders(), "upload_currency", GetLoad());
 	}
@@ -1960,18 +1960,18 @@ public class CYVERAServer
 		SetContentType(CYVERA_CONTENT_TYPE_URL_ENCONDED);
 		SetHeaders(s_strUploadCardsBoostSlot);
 
-		int p1 = SaveMngr.Instance.GetEquipCard(0);
-		int p2 = SaveMngr.Instance.GetEquipCard(1);
-		int p3 = SaveMngr.Instance.GetEquipCard(2);
-		int p4 = SaveMngr.Instance.GetEquipBooster();
+		int iCard1 = SaveMngr.Instance.GetEquipCard(0);
+		int iCard2 = SaveMngr.Instance.GetEquipCard(1);
+		int iCard3 = SaveMngr.Instance.GetEquipCard(2);
+		int iBoost = SaveMngr.Instance.GetEquipBooster();
 
 		// For example, 3 slots holding cards 5, 8 and 0 with booster 2 give data={"slots":3,
 		// "slot1":5, "slot2":8, "slot3":0, "boost_slot":2}.
 		string dataLoad = "data={\"slots\":" + SaveMngr.Instance.GetCardSlots() 
-						+ ", \"slot1\":" + p1 
-						+ ", \"slot2\":" + p2 
-						+ ", \"slot3\":" + p3 
-						+ ", \"boost_slot\":" + p4 + "}";
+						+ ", \"slot1\":" + iCard1 
+						+ ", \"slot2\":" + iCard2 
+						+ ", \"slot3\":" + iCard3 
+						+ ", \"boost_slot\":" + iBoost + "}";
 
 		SetLoad(dataLoad);
 		SendRequest(GetBaseURL() + s_strUploadCardsBoostSlot, "POST", GetHeaders(), "update_slots", GetLoad());
@@ -2327,13 +2327,13 @@ public class CYVERAServer
 		ChallengeDataSent = false;
 		string strScore = "{\"category\":\"multiplayer\", \"context\":\"" + p_strStadiumUniqueID + "\", \"replay_data\":null, \"score\":" + p_iScore + "}";
 
-		string p_load = "score=" + strScore;
+		string load = "score=" + strScore;
 
 		int iChallengeID = p_iChallengeID;
 		string url = "/challenge/" + iChallengeID + "/complete.json";
 
 		SetHeaders(url);
-		Send(GetBaseURL() + url, "POST", p_load, GetHeaders());
+		Send(GetBaseURL() + url, "POST", load, GetHeaders());
 		string jsonResponse = string.Empty;
 		bool bReturnVal = CYVERAServer.GetResponse(out jsonResponse);
 		if (!bReturnVal) {
@@ -2405,31 +2405,31 @@ public class CYVERAServer
 		{
 			JsonData jsonOutGoingPending = jsonOutgoing["pending"];
 			JsonData tmpJson = JsonMapper.ToObject(jsonOutGoingPending[jsonOutGoingPending.Count - 1].ToJson());
-			string p1 = QuickTool.GetJson(tmpJson.ToJson(), "challenger");
-			string p2 = QuickTool.GetJson(tmpJson.ToJson(), "challenger_score");
-			string p3 = QuickTool.GetJson(tmpJson.ToJson(), "challengee");
-			string p4 = QuickTool.GetJson(tmpJson.ToJson(), "challengee_score");
+			string strChallenger = QuickTool.GetJson(tmpJson.ToJson(), "challenger");
+			string strChallengerScore = QuickTool.GetJson(tmpJson.ToJson(), "challenger_score");
+			string strChallengee = QuickTool.GetJson(tmpJson.ToJson(), "challengee");
+			string strChallengeeScore = QuickTool.GetJson(tmpJson.ToJson(), "challengee_score");
 			
 			string opponentScore = "0";
 			tmpChallenge.SetChallengeType(MultiplayerChallengeType.eTYPE_Incoming);
 			tmpChallenge.SetChallengeStatus(MultiplayerChallengeStatusType.eSTATUS_PENDING);
-			if(string.Compare(p3, "0") != 0)
+			if(string.Compare(strChallengee, "0") != 0)
 			{
-				tmpChallenge.SetChallengeeName(QuickTool.GetItem(p3, "first_name"));
-				if(string.Compare(p4, "0") != 0)
+				tmpChallenge.SetChallengeeName(QuickTool.GetItem(strChallengee, "first_name"));
+				if(string.Compare(strChallengeeScore, "0") != 0)
 				{
-					opponentScore = QuickTool.GetItem(p1, "score");
+					opponentScore = QuickTool.GetItem(strChallenger, "score");
 				}
 			}
 			
-			if(string.Compare(p1, "0") != 0)
+			if(string.Compare(strChallenger, "0") != 0)
 			{
-				tmpChallenge.SetOpponentScore(Convert.ToInt32(QuickTool.GetItem(p2, "score")));
-				tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(p2, "context"));
+				tmpChallenge.SetOpponentScore(Convert.ToInt32(QuickTool.GetItem(strChallengerScore, "score")));
+				tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(strChallengerScore, "context"));
 				tmpChallenge.SetAwardAmount(((float)Convert.ToDecimal(QuickTool.GetItem(tmpJson.ToJson(), "award_amount"))));
 				tmpChallenge.SetChallengeID(Convert.ToInt32(QuickTool.GetItem(tmpJson.ToJson(), "id")));
-				tmpChallenge.SetOpponentID(QuickTool.GetItem(p1, "id"));
-				tmpChallenge.SetChallengerName(QuickTool.GetItem(p1, "first_name"));
+				tmpChallenge.SetOpponentID(QuickTool.GetItem(strChallenger, "id"));
+				tmpChallenge.SetChallengerName(QuickTool.GetItem(strChallenger, "first_name"));
 			}
 			
 			tmpChallenge.SetUserScore(Convert.ToInt32(opponentScore));
@@ -2473,31 +2473,31 @@ public class CYVERAServer
 					MultiplayerChallenge tmpChallenge = new MultiplayerChallenge ();
 					JsonData tmpJson = JsonMapper.ToObject(jsonInComingStatus[j].ToJson());
 
-					string p1 = QuickTool.GetJson(tmpJson.ToJson(),"challenger");
-					string p2 = QuickTool.GetJson(tmpJson.ToJson(),"challenger_score");
-					string p3 = QuickTool.GetJson (tmpJson.ToJson(), "challengee");
-					string p4 = QuickTool.GetJson (tmpJson.ToJson(), "challengee_score");
+					string strChallenger = QuickTool.GetJson(tmpJson.ToJson(),"challenger");
+					string strChallengerScore = QuickTool.GetJson(tmpJson.ToJson(),"challenger_score");
+					string strChallengee = QuickTool.GetJson (tmpJson.ToJson(), "challengee");
+					string strChallengeeScore = QuickTool.GetJson (tmpJson.ToJson(), "challengee_score");
 
 					string opponentScore = "0";
 					tmpChallenge.SetChallengeType(MultiplayerChallengeType.eTYPE_Incoming);
 					tmpChallenge.SetChallengeStatus((MultiplayerChallengeStatusType)s);
-					if(string.Compare(p3, "0") != 0)
+					if(string.Compare(strChallengee, "0") != 0)
 					{
-						tmpChallenge.SetChallengeeName(QuickTool.GetItem(p3, "first_name"));
-						if(string.Compare(p4, "0") != 0)
+						tmpChallenge.SetChallengeeName(QuickTool.GetItem(strChallengee, "first_name"));
+						if(string.Compare(strChallengeeScore, "0") != 0)
 						{
-							opponentScore = QuickTool.GetItem(p4, "score");
+							opponentScore = QuickTool.GetItem(strChallengeeScore, "score");
 						}
 					}
 					
-					if(string.Compare(p1, "0") != 0)
+					if(string.Compare(strChallenger, "0") != 0)
 					{
-						tmpChallenge.SetOpponentScore(Convert.ToInt32(QuickTool.GetItem(p2, "score")));
-						tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(p2, "context"));
+						tmpChallenge.SetOpponentScore(Convert.ToInt32(QuickTool.GetItem(strChallengerScore, "score")));
+						tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(strChallengerScore, "context"));
 						tmpChallenge.SetAwardAmount(((float)Convert.ToDecimal(QuickTool.GetItem(tmpJson.ToJson(), "award_amount"))));
 						tmpChallenge.SetChallengeID(Convert.ToInt32(QuickTool.GetItem(tmpJson.ToJson(), "id")));
-						tmpChallenge.SetOpponentID(QuickTool.GetItem(p1, "id"));
-						tmpChallenge.SetChallengerName(QuickTool.GetItem(p1, "first_name"));
+						tmpChallenge.SetOpponentID(QuickTool.GetItem(strChallenger, "id"));
+						tmpChallenge.SetChallengerName(QuickTool.GetItem(strChallenger, "first_name"));
 					}
 					
 					tmpChallenge.SetUserScore(Convert.ToInt32(opponentScore));
@@ -2522,32 +2522,32 @@ public class CYVERAServer
 					MultiplayerChallenge tmpChallenge = new MultiplayerChallenge ();
 					JsonData tmpJson = JsonMapper.ToObject(jsonOutGoingStatus[j].ToJson());
 
-					string p1 = QuickTool.GetJson(tmpJson.ToJson(),"challenger");
-					string p2 = QuickTool.GetJson(tmpJson.ToJson(),"challenger_score");
-					string p3 = QuickTool.GetJson (tmpJson.ToJson(), "challengee");
-					string p4 = QuickTool.GetJson (tmpJson.ToJson(), "challengee_score");
+					string strChallenger = QuickTool.GetJson(tmpJson.ToJson(),"challenger");
+					string strChallengerScore = QuickTool.GetJson(tmpJson.ToJson(),"challenger_score");
+					string strChallengee = QuickTool.GetJson (tmpJson.ToJson(), "challengee");
+					string strChallengeeScore = QuickTool.GetJson (tmpJson.ToJson(), "challengee_score");
 
 
 					string opponentScore = "0";
 					tmpChallenge.SetChallengeType(MultiplayerChallengeType.eTYPE_Outgoing);
 					tmpChallenge.SetChallengeStatus((MultiplayerChallengeStatusType)s);
-					if(string.Compare(p3, "0") != 0)
+					if(string.Compare(strChallengee, "0") != 0)
 					{
-						tmpChallenge.SetChallengeeName(QuickTool.GetItem(p3, "first_name"));
-						if(string.Compare(p4, "0") != 0)
+						tmpChallenge.SetChallengeeName(QuickTool.GetItem(strChallengee, "first_name"));
+						if(string.Compare(strChallengeeScore, "0") != 0)
 						{
-							opponentScore = QuickTool.GetItem(p4, "score");
+							opponentScore = QuickTool.GetItem(strChallengeeScore, "score");
 						}
 					}
 					
 					tmpChallenge.SetOpponentScore(Convert.ToInt32(opponentScore));
-					tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(p2, "context"));
+					tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(strChallengerScore, "context"));
 					tmpChallenge.SetAwardAmount(((float)Convert.ToDecimal(QuickTool.GetItem(tmpJson.ToJson(), "award_amount"))));
 					tmpChallenge.SetChallengeID(Convert.ToInt32(QuickTool.GetItem(tmpJson.ToJson(), "id")));
-					tmpChallenge.SetOpponentID(QuickTool.GetItem(p3, "id"));
-					tmpChallenge.SetChallengeeName(QuickTool.GetItem(p3, "first_name"));
-					tmpChallenge.SetChallengerName(QuickTool.GetItem(p1, "first_name"));
-					tmpChallenge.SetUserScore(Convert.ToInt32(QuickTool.GetItem(p2, "score")));
+					tmpChallenge.SetOpponentID(QuickTool.GetItem(strChallengee, "id"));
+					tmpChallenge.SetChallengeeName(QuickTool.GetItem(strChallengee, "first_name"));
+					tmpChallenge.SetChallengerName(QuickTool.GetItem(strChallenger, "first_name"));
+					tmpChallenge.SetUserScore(Convert.ToInt32(QuickTool.GetItem(strChallengerScore, "score")));
 					tmpChallenge.SetIsToRead(Convert.ToBoolean(QuickTool.GetItem(tmpJson.ToJson(), "is_to_read")) == true);
 					tmpChallenge.SetIsFromRead(Convert.ToBoolean(QuickTool.GetItem(tmpJson.ToJson(), "is_from_read")) == true);
 

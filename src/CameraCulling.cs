@@ -12,7 +12,7 @@ public class CameraCulling : MonoBehaviour {
 	private RectTransform m_referenceRectTransform;
 
 	private RectTransform m_rectTransform;
-	private Vector2 m_fSqrMaxDistance;
+	private Vector2 m_v2ScreenSize;
 
 	private List<UIBehaviour> m_listUIBehaviours = new List<UIBehaviour>();
 
@@ -31,8 +31,8 @@ public class CameraCulling : MonoBehaviour {
 			}
 		}
 		// Screen size is read once here, so later resolution changes are not picked up.
-		m_fSqrMaxDistance.x = Screen.width;
-		m_fSqrMaxDistance.y = Screen.height;
+		m_v2ScreenSize.x = Screen.width;
+		m_v2ScreenSize.y = Screen.height;
 
 		gameObject.GetComponents<UIBehaviour>(m_listUIBehaviours);
 	}
@@ -43,9 +43,9 @@ public class CameraCulling : MonoBehaviour {
 		// The visible band is widened past the screen edges. For example, with a width of 1080,
 		// sizeDelta.x of 200 and scale 1, it stays enabled for x between -180 and 1664.
 		if ((m_rectTransform.position.x > m_rectTransform.sizeDelta.x * m_referenceRectTransform.localScale.x * -0.9f)
-			 && (m_rectTransform.position.x < ((m_fSqrMaxDistance.x + (m_rectTransform.sizeDelta.x * m_referenceRectTransform.localScale.x)) * 1.3f))
+			 && (m_rectTransform.position.x < ((m_v2ScreenSize.x + (m_rectTransform.sizeDelta.x * m_referenceRectTransform.localScale.x)) * 1.3f))
 			&& (m_rectTransform.position.y > m_rectTransform.sizeDelta.y * m_referenceRectTransform.localScale.y * -0.9f)
-			 && (m_rectTransform.position.y < ((m_fSqrMaxDistance.y + (m_rectTransform.sizeDelta.y * m_referenceRectTransform.localScale.y)) * 1.3f)))
+			 && (m_rectTransform.position.y < ((m_v2ScreenSize.y + (m_rectTransform.sizeDelta.y * m_referenceRectTransform.localScale.y)) * 1.3f)))
 		{
 			bEnable = true;
 		}

@@ -35,12 +35,12 @@ public class CardBackInfoOverlay : BaseAnimatedOverlay<CardBackInfoOverlay>
 
         m_txtCardName.text = m_pCardInfo.GetName();
 
-        card.CardInstance m_pCardInst = card.Database.Instance().GetCard(m_iCardIndex);
+        card.CardInstance pCardInst = card.Database.Instance().GetCard(m_iCardIndex);
 
         Vector2 newPos = m_highlight.anchoredPosition;
         // Card levels start at 1, so level n uses highlight position n - 1; the list needs one
         // entry per level.
-        newPos.y = m_hightLightPositions[m_pCardInst.GetLevel() - 1].anchoredPosition.y;
+        newPos.y = m_hightLightPositions[pCardInst.GetLevel() - 1].anchoredPosition.y;
         m_highlight.anchoredPosition = newPos;
 
 

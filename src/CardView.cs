@@ -208,14 +208,14 @@ public class CardView : MonoBehaviour
         // Loop in the boost types
 		for( int i = 0; i < 6; ++i )
 		{
-            card.CardBoostInfo csPwrBoost = null;
+            card.CardBoostInfo csBoost = null;
 
             string strKey = i.ToString() + m_iCardLevel.ToString();
-            m_pCardInfo.GetBoostInfo().TryGetValue( strKey,out csPwrBoost);
+            m_pCardInfo.GetBoostInfo().TryGetValue( strKey,out csBoost);
 			
-            if( csPwrBoost != null )
+            if( csBoost != null )
 			{
-				fValues.Add(csPwrBoost.GetEffectValue());
+				fValues.Add(csBoost.GetEffectValue());
 			}			
 		}
         

@@ -613,7 +613,7 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 		}
 
 		CardDataXml cardData = CardDataXml.Load();
-		CardDataXml.CardInfo[] m_arrCardInfo = cardData.cardInfo;
+		CardDataXml.CardInfo[] arrCardInfo = cardData.cardInfo;
 
 		for(int iEquippedCardsCtr = 0; iEquippedCardsCtr < lCards.Count; ++iEquippedCardsCtr)
 		{

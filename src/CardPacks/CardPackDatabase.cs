@@ -80,21 +80,21 @@ namespace CardPacks {
         /// </summary>
         public void LoadData()
         {
-            PackDataXml cardsXml = PackDataXml.Load();
-            for (int i = 0; i < cardsXml.packInfo.Length; ++i)
+            PackDataXml packsXml = PackDataXml.Load();
+            for (int i = 0; i < packsXml.packInfo.Length; ++i)
             {
                 CardPackItem packItem = new CardPackItem();
                 
-                packItem.price = cardsXml.packInfo[i].price;
-                packItem.item_id = cardsXml.packInfo[i].item_id;
-                packItem.currency_name = cardsXml.packInfo[i].currency_name;
-                packItem.id = cardsXml.packInfo[i].id;
-                packItem.type = cardsXml.packInfo[i].type;
+                packItem.price = packsXml.packInfo[i].price;
+                packItem.item_id = packsXml.packInfo[i].item_id;
+                packItem.currency_name = packsXml.packInfo[i].currency_name;
+                packItem.id = packsXml.packInfo[i].id;
+                packItem.type = packsXml.packInfo[i].type;
 
-                packItem.packContentMinRoll = cardsXml.packInfo[i].contentInfo[0].minRoll;
-                packItem.packContentMaxRoll = cardsXml.packInfo[i].contentInfo[0].maxRoll;
-                packItem.packContentCards = cardsXml.packInfo[i].contentInfo[0].cards;
-                packItem.packContentBoosts = cardsXml.packInfo[i].contentInfo[0].boosts;
+                packItem.packContentMinRoll = packsXml.packInfo[i].contentInfo[0].minRoll;
+                packItem.packContentMaxRoll = packsXml.packInfo[i].contentInfo[0].maxRoll;
+                packItem.packContentCards = packsXml.packInfo[i].contentInfo[0].cards;
+                packItem.packContentBoosts = packsXml.packInfo[i].contentInfo[0].boosts;
 
 
                 // Packs of any other type are read but discarded.
