@@ -240,7 +240,7 @@ public class AchievementsOverlay : BaseAnimatedOverlay<AchievementsOverlay>
             {
                 // The delay grows with the count: 3 completed gives 3 * 0.2 + 0.6 = 1.2 seconds
                 // before Next.
-                float fCloseDelay = (float) completeCount * 0.2f + 0.6f;
+                float fCloseDelay = completeCount * 0.2f + 0.6f;
                 m_challengeDisplayMngr.AutoClaimAllRewards();
                 Invoke("OnClickNext", fCloseDelay);
             }

@@ -49,7 +49,7 @@ public class BackgroundMngr : MonoBehaviour {
 		float screenHeight = Camera.main.orthographicSize * 2f;
 		// Orthographic size is half the view height in world units; width follows the aspect, e.g.
 		// size 5 on 1920x1080 gives 10 high and about 17.8 wide.
-		float screenWidth =  (screenHeight/(float)Screen.height) * Screen.width;
+		float screenWidth =  (screenHeight/Screen.height) * Screen.width;
 
 		// Get screen/sprite ratio
 		Vector2 minimumScale = new Vector2(screenWidth/spriteWidth, 

@@ -534,8 +534,6 @@ public class Ball : MonoBehaviour
 		float MASS_USER = 1.0f;
 		float MASS_PITCH = 0.3f;
 		
-		float angularVelocity = m_rigidbody2D.angularVelocity;
-		
 		// The incoming pitch adds only 30% of its speed (times mass) along the normal; the swipe
 		// dominates.
 		Vector2 collGround = initVGround * MASS * MASS_PITCH;

@@ -21,8 +21,6 @@ public class BlockerCanvas : BaseCanvas<BlockerCanvas>
     {
         m_toShow = p_bShow;
 
-        bool bAnimate = p_bAnimate;
-
         if (p_bShow)
         {
             // Fades in to 0.59 alpha in 0.25 seconds and out to zero in 0.16 seconds; p_bAnimate

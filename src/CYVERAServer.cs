@@ -810,8 +810,6 @@ public class CYVERAServer
 	/// </summary>
 	public static void CYVERALoginRegister(string p_email, string p_password, CYVERAUserAction p_userAction, bool p_bWillSubscribe)
 	{
-		CYVERA_LOGIN_REGISTER_RESULT m_cyveraLoginRegisterResult = CYVERA_LOGIN_REGISTER_RESULT.CYVERA_LOGIN_REGISTER_NULL;
-
 		string 	strExtension = string.Empty;
 		string 	strUrl = string.Empty;
 		string 	strTag = string.Empty;
@@ -1135,8 +1133,8 @@ public class CYVERAServer
 			DateTime serverDate = DateTime.Parse(dateString);
 			DateTime convertDate = serverDate.ToLocalTime();
 
-			int localCoins = int.Parse(NonMonoManager<PlayerDataMngr>.Instance.Coins.ToString());
-			int localBucks = int.Parse(NonMonoManager<PlayerDataMngr>.Instance.Bucks.ToString());
+			int localCoins = NonMonoManager<PlayerDataMngr>.Instance.Coins;
+			int localBucks = NonMonoManager<PlayerDataMngr>.Instance.Bucks;
 			int localCards = card.Database.Instance().GetNumCardsOwned();
 			LatestGameProgress latestProg = SaveMngr.Instance.GetLatestProgress();
 			string localStadiumText = Constants.STADIUM_NAME[latestProg.iStadium - 1] + " - Game " + latestProg.iGame;
@@ -2236,7 +2234,6 @@ public class CYVERAServer
 		}
 		data += "]";
 		Send(GetBaseURL() + "/user/friend/list.json", "POST", data, GetHeaders());
-		string jsonResponse = string.Empty;
 		bool bReturnValue = GetResponse (out strJsonResponse);
 
 		if (!bReturnValue) 
@@ -2300,7 +2297,7 @@ public class CYVERAServer
 			string strLoad = string.Empty;
 			// user_id is set first, overriding the stored payload, and the score is then appended
 			// without overriding it, so both fields are sent in one body.
-			strLoad = ("user_id=" + p_iUserID).ToString();
+			strLoad = ("user_id=" + p_iUserID);
 			
 			string strScore = "{\"category\":\"multiplayer\", \"context\":\"" + p_strStadiumUniqueID + "\", \"replay_data\":null, \"score\":" + p_iScore + "}";
 			
@@ -2329,8 +2326,7 @@ public class CYVERAServer
 
 		string load = "score=" + strScore;
 
-		int iChallengeID = p_iChallengeID;
-		string url = "/challenge/" + iChallengeID + "/complete.json";
+		string url = "/challenge/" + p_iChallengeID + "/complete.json";
 
 		SetHeaders(url);
 		Send(GetBaseURL() + url, "POST", load, GetHeaders());
@@ -2353,8 +2349,7 @@ public class CYVERAServer
 	{
 		if(p_bNeedsLoading)
 			BaseCanvas<LoadingOverlay>.Instance.Open();
-		int iChallengeID = p_iChallengeID;
-		string url = "/challenge/" + iChallengeID + "/decline.json";
+		string url = "/challenge/" + p_iChallengeID + "/decline.json";
 			
 		SetContentType(CYVERA_CONTENT_TYPE_URL_ENCONDED);
 		SetHeaders (url);

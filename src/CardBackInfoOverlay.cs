@@ -29,8 +29,6 @@ public class CardBackInfoOverlay : BaseAnimatedOverlay<CardBackInfoOverlay>
         List<float>     lCardStats      = new List<float>();
         List<string>    lCardStatNames  = new List<string>();
 
-        int count = m_pCardInfo.GetBoostInfo().Count;
-
         int iFirstLevel = 1;
 
         m_txtCardName.text = m_pCardInfo.GetName();

@@ -144,11 +144,9 @@ public class CardCollectionScrollSnap :MonoBehaviour {
 	{
 		int l_activeCount = 0;
 		int l_maxCardPerView = 4;
-		Transform currTrans;
 		foreach(Transform itemTrans in m_pnlContents)
 		{
-			currTrans = itemTrans;
-			if(currTrans.gameObject.activeSelf)
+			if(itemTrans.gameObject.activeSelf)
 			{
 				l_activeCount++;
 			}

@@ -202,9 +202,6 @@ public class CardView : MonoBehaviour
         List<float> fValues = new List<float>();
 
        
-        // Count the number of boosts
-        int iCount = m_pCardInfo.GetBoostInfo().Count; 
-
         // Loop in the boost types
 		for( int i = 0; i < 6; ++i )
 		{
@@ -552,7 +549,6 @@ public class CardView : MonoBehaviour
         m_pCardInstance.SetEquip(-1);
 
         // Save Index -1 for equip in slot 
-        int iEquipInSlotIndex = m_pCardInstance.GetEquip();
 		SaveMngr.Instance.SavePlayerData();
 	}
 
