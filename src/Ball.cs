@@ -274,7 +274,7 @@ public class Ball : MonoBehaviour
 			} 
 		}
 		
-		if (m_rigidbody2D.velocity.sqrMagnitude > 1.0f)
+		if (m_rigidbody2D.velocity.sqrMagnitude > Constants.MIN_SPEEDSQR)
 		{
 			m_fBallStopped = 0.0f;
 		}
@@ -287,7 +287,7 @@ public class Ball : MonoBehaviour
 				m_rigidbody2D.drag = 1.0f;
 				
 				// A huge contact time keeps the 0.2 s and 1 s contact checks true on later frames.
-				m_fContactTime = 1000000000.0f;
+				m_fContactTime = Constants.BALL_MAX_CONTACT_TIME;
 						
 				InGameEventListener.Instance.TapToContinue();
 			}

@@ -31,6 +31,6 @@ public abstract class BaseAnimatedOverlay<T> : BaseOverlay<T> where T : MonoBeha
 
         // The object stays active for 0.16 seconds so the Shrink animation can play before it is
         // hidden.
-        CloseWithDelay(0.16f);
+        CloseWithDelay(Constants.ANIMATED_OVERLAY_CLOSE_DURATION);
     }
 }

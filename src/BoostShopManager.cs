@@ -46,7 +46,7 @@ public class BoostShopManager : MonoBehaviour
 
         // Boost numbers run from 1 to 13 inclusive; each becomes m_BoosterIndex and is looked up
         // by that number later.
-        for (int i = 1; i <= 13; ++i){
+        for (int i = 1; i <= Constants.BOOST_COUNT; ++i){
             GameObject toCreate = Instantiate(Resources.Load(FPATH_BOOST_CONTENT)) as GameObject;
             // Children are appended in creation order, so child positions and boost numbers line
             // up before the sort below.

@@ -85,7 +85,7 @@ public class BuildingWindows : MonoBehaviour {
 			if(PfxPoolMngr.Instance != null)
 			{
 				// Picks impact type 9 or 10 with equal odds.
-				PfxPoolMngr.Instance.Play((PfxImpactType)(Random.Range(0,2) > 0 ? 9 : 10), windowTransform.position);
+				PfxPoolMngr.Instance.Play((Random.Range(0,2) > 0 ? PfxImpactType.Glass : PfxImpactType.GlassBig), windowTransform.position);
 				// 몸체 부딪혀 깨질때와 차이를 주기 위해 파편 이펙트 추가
 				PfxPoolMngr.Instance.Play(PfxImpactType.DestructionMedium, windowTransform.position);
 			}

@@ -121,8 +121,7 @@ public class CYVERALoginOverlay : BaseAnimatedOverlay<CYVERALoginOverlay>
 
 	public void PromptReward()
 	{
-		// The 5 here must match the amount granted in ClaimReward.
-		string message = "You have received " + 5 + " MLBucks.";
+		string message = "You have received " + (int)Constants.MiscCoinReward.LoginCyvera + " MLBucks.";
 		BaseCanvas<PromptOverlay>.Instance.Open("REWARD", message, ClaimReward);
 	}
 
@@ -149,7 +148,7 @@ public class CYVERALoginOverlay : BaseAnimatedOverlay<CYVERALoginOverlay>
 	/// </summary>
 	public void ClaimReward()
 	{
-		NonMonoManager<PlayerDataMngr>.Instance.AddPlayerBucks(5);
+		NonMonoManager<PlayerDataMngr>.Instance.AddPlayerBucks((int)Constants.MiscCoinReward.LoginCyvera);
 		SaveMngr.Instance.AddCurrency(Currency.eBUCKS);
 		SaveMngr.Instance.SavePlayerData();
 		Analytics.RecordRewards(Analytics.RewardType.RewardLoginCYVERA);

@@ -88,11 +88,11 @@ public class CYVERAServerFetchData
             case CardContext.eBOOSTER:
                 strType = "booster";
                 bIsExistNotUpdatedItemList = true;
-                iMaxItems = 13; // for now, server items are constantly 13!
+                iMaxItems = Constants.BOOSTER_MAX; // for now, server items are constantly 13!
                 break;
             case CardContext.eCARD:
                 strType = "card";
-                iMaxItems = 24;
+                iMaxItems = Constants.CARD_MAX;
                 break;
         }
         strItems = "items=[";

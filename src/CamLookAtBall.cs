@@ -105,7 +105,7 @@ public class CamLookAtBall : MonoBehaviour
         // zoom
         float fZoom = v2WorldScreenDim.y / (fMaxY - fMinY);
         // The floor 4/13 caps the ortho size at 4 / (4/13) = 13, which is CAM_MAX_ORTHOSIZE.
-        fZoom = Mathf.Max(fZoom, 4f / 13f);
+        fZoom = Mathf.Max(fZoom, 4f / CAM_MAX_ORTHOSIZE);
         
         Vector2 v2ZoomedScreenDim = v2WorldScreenDim / fZoom;
         

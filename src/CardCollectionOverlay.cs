@@ -126,7 +126,7 @@ public class CardCollectionOverlay : BaseAnimatedOverlay<CardCollectionOverlay>
         // Card indices run from 1 to 24 inclusive, so one view exists per possible card id. A card
         // id outside that range is never shown.
         int startIndex = 1;
-        int listCount = 24;
+        int listCount = Constants.CARD_COUNT;
         bool bIsTutorialRunning = Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.CollectCardsWindow);
 
         for (int i = startIndex; i < listCount + startIndex; i++)

@@ -188,7 +188,7 @@ public class CardCollectionScrollSnap :MonoBehaviour {
 				// Progress is counted per frame, not per second, so a slide takes 20 frames (20 ×
 				// 0.05 = 1) whatever the frame rate. timeTakenDuringLerp and m_timeStartedLerping
 				// have no effect here.
-				percentageComplete += 0.05f;
+				percentageComplete += Constants.LERP_DELTA;
 				
 				m_tSliderPanel.localPosition = Vector3.Lerp(m_startPosition, m_endPosition, Utilities.SmoothStep01(percentageComplete));
 				

@@ -107,7 +107,7 @@ public class CardPackShopOverlay : BaseAnimatedOverlay<CardPackShopOverlay>
         }
 
         // Four packs with indices 0..3, which must match the entries in the shop's pack tables.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Constants.PACK_COUNT; i++)
         {
             GameObject cardPackgameObj = Instantiate(Resources.Load(FPATH_CARD_CONTENT)) as GameObject;
             cardPackgameObj.GetComponent<SliderContentCardPack>().CardPackIndex = i;

@@ -334,7 +334,7 @@ public class CardView : MonoBehaviour
             // 0.5 s and then the view moves up one state.
             if (p_fEndVal > p_fStartVal)
             {
-                percentageComplete += 0.05f;
+                percentageComplete += Constants.LERP_DELTA;
 
                 m_imgBarLevelProgress.fillAmount = Mathf.Lerp(p_fStartVal, p_fEndVal, Utilities.SmoothStep01(percentageComplete));
 

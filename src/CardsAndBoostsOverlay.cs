@@ -109,13 +109,13 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 		base.Open();
 		if(UserSettingsManager.Instance.IsOnboardingDone) { return; }
 
-		if(Utilities.IsPreGameTutAvailable(0))
+		if(Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.PopupAwardThousandCoins))
 		{
 			// Tutorial page 0 gives its rewards 0.3s after opening; page 6 shows the stats arrow
 			// instead.
 			Invoke("InvokedGiveRewards", 0.3f);
 		}
-		else if(Utilities.IsPreGameTutAvailable(6))
+		else if(Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowPopupStats))
 		{
 			MonoManager<CardsBoostsTutorialMngr>.Instance.ActivatePulsingArrowPanel();
 			MonoManager<CardsBoostsTutorialMngr>.Instance.DeactivatePulsingArrow();
@@ -233,7 +233,7 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 			case OpenFrom.Default:
 				// During onboarding Next works only on tutorial page 12; earlier pages must go
 				// through their own steps first.
-				if(!UserSettingsManager.Instance.IsOnboardingDone && !Utilities.IsPreGameTutAvailable(12)) { return; }
+				if(!UserSettingsManager.Instance.IsOnboardingDone && !Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowPlay)) { return; }
 
 				if(Profile.GetGameMode()!=GameMode.SinglePlayer && !Utilities.CheckForInternet())
 				{
@@ -261,7 +261,7 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 					return;
 				}
 
-				if(Utilities.IsPreGameTutAvailable(12))
+				if(Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowPlay))
 				{
 					CardsBoostsTutorialSteps step = MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep;
 					GetComponent<CardsBoostsTutorialHelper>().DeactivatePulsingArrowPanel		(step);
@@ -310,7 +310,7 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 	{
 		// On tutorial page 8 tapping advances a step. Outside the tutorial the tap is ignored
 		// until onboarding is done.
-		if(Utilities.IsPreGameTutAvailable(8))
+		if(Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowAddBoost))
 		{
 			CardsBoostsTutorialSteps step = MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep;
 			GetComponent<CardsBoostsTutorialHelper>().DeactivatePulsingArrowPanel(step);
@@ -327,7 +327,7 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 
 	public void CallbackAddCard(int p_id)
 	{
-		if(Utilities.IsPreGameTutAvailable(5))
+		if(Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowEquipCard))
 		{
 			CardsBoostsTutorialSteps step = MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep;
 			GetComponent<CardsBoostsTutorialHelper>().DeactivatePulsingArrowPanel(step);
@@ -346,7 +346,7 @@ public class CardsAndBoostsOverlay : BaseAnimatedOverlay<CardsAndBoostsOverlay>
 
 	public void OnClickShop()
 	{
-		if(Utilities.IsPreGameTutAvailable(1))
+		if(Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowPackShop))
 		{
 			CardsBoostsTutorialSteps step = MonoManager<CardsBoostsTutorialMngr>.Instance.CurrentStep;
 			GetComponent<CardsBoostsTutorialHelper>().DeactivatePulsingArrowPanel(step);

@@ -70,7 +70,7 @@ public class ChallengeNotifDisplay : MonoBehaviour
     {
         m_animator.Play("SlideUp");
 
-        yield return new WaitForSeconds(3.0f);
+        yield return new WaitForSeconds(Constants.CHALLENGE_NOTIF_DISPLAY_TIME);
 
         m_animator.Play("SlideDown");
 
