@@ -35,12 +35,12 @@ public class CreditsRolling : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 	/// <summary>
 	/// Holding the pointer pauses the automatic scroll so the player can drag.
 	/// </summary>
-	public void OnPointerDown(PointerEventData eventDate)
+	public void OnPointerDown(PointerEventData eventData)
 	{
 		m_bIsDragged = true;
 	}
 
-	public void OnPointerUp(PointerEventData eventDate)
+	public void OnPointerUp(PointerEventData eventData)
 	{
 		m_bIsDragged = false;
 	}

@@ -62,10 +62,9 @@ public class DebugHitCanvas : BaseCanvas<DebugHitCanvas>
 	{
 		if (m_bDebug)
 		{
-			// Despite the name, this is the camera position, flattened to z 0.
-			Vector3 v3Mouse = Camera.main.transform.position;
-			v3Mouse.z = 0;
-			Ball.Instance.rigidbody2D.position = v3Mouse;
+			Vector3 v3CamPos = Camera.main.transform.position;
+			v3CamPos.z = 0;
+			Ball.Instance.rigidbody2D.position = v3CamPos;
 		}
 	}
 #endregion FUNCTIONS

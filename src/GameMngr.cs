@@ -123,8 +123,8 @@ public class GameMngr : NonMonoManager< GameMngr >
 						{
 							if(SaveMngr.Instance.IsGameUnlock(nStage + 1, nLevel))
 							{
-								SavedStadiumData XData = SaveMngr.Instance.GetSpecificGameData(nStage + 1, nLevel);
-								SaveMngr.Instance.SetStadium(nStage + 1, nLevel, XData.iScore, XData.iDistance, XData.iStars);
+								SavedStadiumData nextStadiumData = SaveMngr.Instance.GetSpecificGameData(nStage + 1, nLevel);
+								SaveMngr.Instance.SetStadium(nStage + 1, nLevel, nextStadiumData.iScore, nextStadiumData.iDistance, nextStadiumData.iStars);
 							}
 							else
 							{
@@ -146,8 +146,8 @@ public class GameMngr : NonMonoManager< GameMngr >
 
 					if(SaveMngr.Instance.IsGameUnlock(nStage + 1, nLevel))
 					{
-						SavedStadiumData YData = SaveMngr.Instance.GetSpecificGameData(nStage + 1, nLevel);
-						SaveMngr.Instance.SetStadium(nStage + 1, nLevel, YData.iScore, YData.iDistance, YData.iStars);
+						SavedStadiumData nextGameData = SaveMngr.Instance.GetSpecificGameData(nStage + 1, nLevel);
+						SaveMngr.Instance.SetStadium(nStage + 1, nLevel, nextGameData.iScore, nextGameData.iDistance, nextGameData.iStars);
 					}
 					else
 					{
@@ -168,8 +168,8 @@ public class GameMngr : NonMonoManager< GameMngr >
 					}
 					else if(SaveMngr.Instance.IsGameUnlock(m_iCurrentStage + 1, nLevel))
 					{
-						SavedStadiumData ZData = SaveMngr.Instance.GetSpecificGameData(m_iCurrentStage + 1, nLevel);
-						SaveMngr.Instance.SetStadium(m_iCurrentStage + 1, nLevel, ZData.iScore, ZData.iDistance, ZData.iStars);
+						SavedStadiumData nextGameData = SaveMngr.Instance.GetSpecificGameData(m_iCurrentStage + 1, nLevel);
+						SaveMngr.Instance.SetStadium(m_iCurrentStage + 1, nLevel, nextGameData.iScore, nextGameData.iDistance, nextGameData.iStars);
 					}
 					else
 					{
@@ -209,8 +209,8 @@ public class GameMngr : NonMonoManager< GameMngr >
 						{
 							if(SaveMngr.Instance.IsGameUnlock(nStage + 1, nLevel))
 							{
-								SavedStadiumData XData = SaveMngr.Instance.GetSpecificGameData(nStage + 1, nLevel);
-								SaveMngr.Instance.SetStadium(nStage + 1, nLevel, XData.iScore, XData.iDistance, XData.iStars);
+								SavedStadiumData nextStadiumData = SaveMngr.Instance.GetSpecificGameData(nStage + 1, nLevel);
+								SaveMngr.Instance.SetStadium(nStage + 1, nLevel, nextStadiumData.iScore, nextStadiumData.iDistance, nextStadiumData.iStars);
 							}
 							else
 							{

@@ -17,7 +17,7 @@ public class GameSelectCull : MonoBehaviour {
 	private RectTransform m_rectTransform;
 	private Toggle m_toggle;
 
-	private float m_fSqrMaxDistance;
+	private float m_fContainerWidth;
 
 	private List<GameObject> m_listChildren = new List<GameObject>();
 
@@ -45,7 +45,7 @@ public class GameSelectCull : MonoBehaviour {
 		m_toggle = gameObject.GetComponent<Toggle>();
 
 
-		m_fSqrMaxDistance = m_container.sizeDelta.x;
+		m_fContainerWidth = m_container.sizeDelta.x;
 		// Children are listed once here. Deactivating them, rather than this object, keeps Update
 		// running so they can be restored.
 		foreach (Transform child in m_rectTransform) {
@@ -58,8 +58,8 @@ public class GameSelectCull : MonoBehaviour {
 		bool bEnable;
 		// For example, with the container at x 0, width 800 and scale 1, the toggle stays live for
 		// x between -80 and 880.
-		if ((m_rectTransform.position.x > m_container.position.x - (m_fSqrMaxDistance * m_parentRectTransform.localScale.x * 0.1f))
-			 && (m_rectTransform.position.x < ((m_container.position.x + (m_fSqrMaxDistance * m_parentRectTransform.localScale.x)) * 1.1f)))
+		if ((m_rectTransform.position.x > m_container.position.x - (m_fContainerWidth * m_parentRectTransform.localScale.x * 0.1f))
+			 && (m_rectTransform.position.x < ((m_container.position.x + (m_fContainerWidth * m_parentRectTransform.localScale.x)) * 1.1f)))
 		{
 			bEnable = true;
 		}

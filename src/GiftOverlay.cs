@@ -180,9 +180,9 @@ public class GiftOverlay : BaseAnimatedOverlay<GiftOverlay>
         // Stops the scroll and puts the content at half of whichever is wider, the viewport or the
         // content. For example, a 800-wide view with 500-wide content gives x = 400.
         m_scrollRect.velocity = Vector3.zero;
-        float _width = ((RectTransform)m_scrollRect.transform).sizeDelta.x;
-        float _nodes = ((RectTransform)m_content).sizeDelta.x;
-        float _target = Mathf.Max(_width, _nodes);
+        float fViewWidth = ((RectTransform)m_scrollRect.transform).sizeDelta.x;
+        float fContentWidth = ((RectTransform)m_content).sizeDelta.x;
+        float _target = Mathf.Max(fViewWidth, fContentWidth);
         ((RectTransform)m_content).anchoredPosition = Vector2.right * _target * .5f;
         // A bundle with no active items moves straight on to the next one.
         CheckForDismissal();

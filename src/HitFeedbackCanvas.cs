@@ -131,15 +131,15 @@ public class HitFeedbackCanvas : BaseCanvas<HitFeedbackCanvas>
         if( m_camera == null ) return Vector3.zero;
         Vector3 normalizedPos = m_camera.WorldToViewportPoint(p_worldPosition);
         RectTransform rect = m_canvas.GetComponent<RectTransform>();
-        Vector3 proposition = new Vector3(
+        Vector3 canvasPos = new Vector3(
                 normalizedPos.x * rect.sizeDelta.x-rect.sizeDelta.x*.5f,
                 normalizedPos.y * rect.sizeDelta.y-rect.sizeDelta.y*.5f, 
                 0
             );
         // Kept inside ±45% horizontally, and between -45% and +25% vertically, so the top stays
         // clear.
-        proposition.x = Mathf.Clamp(proposition.x, rect.sizeDelta.x * -0.45f, rect.sizeDelta.x * 0.45f);
-        proposition.y = Mathf.Clamp(proposition.y, rect.sizeDelta.y * -0.45f, rect.sizeDelta.y * 0.25f);
-        return proposition;
+        canvasPos.x = Mathf.Clamp(canvasPos.x, rect.sizeDelta.x * -0.45f, rect.sizeDelta.x * 0.45f);
+        canvasPos.y = Mathf.Clamp(canvasPos.y, rect.sizeDelta.y * -0.45f, rect.sizeDelta.y * 0.25f);
+        return canvasPos;
     }
 }
