@@ -240,7 +240,7 @@ public class DebugBall : MonoBehaviour
         InputField[] listPowerBoostInfield = debug_transBoostInfo.FindChild("Power").GetComponentsInChildren<InputField>();
         if(listPowerBoostInfield.Length > 0)
         {
-            debug_infieldSwipePower = listPowerBoostInfield[0] as InputField;
+            debug_infieldSwipePower = listPowerBoostInfield[0];
             // "50" sets the power to 0.5, matching the field's default.
             debug_infieldSwipePower.text = "50";
             debug_infieldSwipePower.onValueChange.AddListener(UpdateSwipePower);
@@ -249,7 +249,7 @@ public class DebugBall : MonoBehaviour
         InputField[] listAccuracyBoostInfield = debug_transBoostInfo.FindChild("Accuracy").GetComponentsInChildren<InputField>();
         if(listAccuracyBoostInfield.Length > 0)
         {
-            debug_infieldSwipeAccuracy = listAccuracyBoostInfield[0] as InputField;
+            debug_infieldSwipeAccuracy = listAccuracyBoostInfield[0];
             debug_infieldSwipeAccuracy.text = "0";
             debug_infieldSwipeAccuracy.onValueChange.AddListener(UpdateSwipeAccuracy);
         }
@@ -258,7 +258,7 @@ public class DebugBall : MonoBehaviour
         InputField[] listScaleBoostInfield = debug_transBoostInfo.FindChild("Scale").GetComponentsInChildren<InputField>();
         if(listScaleBoostInfield.Length > 0)
         {
-            debug_infieldSwipeScale = listScaleBoostInfield[0] as InputField;
+            debug_infieldSwipeScale = listScaleBoostInfield[0];
             // "100" sets the scale to 1.0, matching the field's default.
             debug_infieldSwipeScale.text = "100";
             debug_infieldSwipeScale.onValueChange.AddListener(UpdateSwipeScale);

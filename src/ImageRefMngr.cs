@@ -40,8 +40,7 @@ public class ImageRefMngr : MonoManager<ImageRefMngr>
             return null;
 
         var _ref = m_references[_refIdx];
-        var sprite = _ref.GetSprite(p_name);
-        return sprite;
+        return _ref.GetSprite(p_name);
     }
 
     public Sprite GetCard(string p_name)
