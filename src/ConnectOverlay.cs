@@ -72,7 +72,7 @@ public class ConnectOverlay : BaseAnimatedOverlay<ConnectOverlay>
 		Profile.SetReceivedFbConnectReward();
 		if(NonMonoManager<PlayerDataMngr>.Instance != null)
 		{
-			NonMonoManager<PlayerDataMngr>.Instance.AddPlayerBucks(5);
+			NonMonoManager<PlayerDataMngr>.Instance.AddPlayerBucks((int)Constants.MiscCoinReward.LoginFb);
 		}
 
 		if(SaveMngr.Instance != null)

@@ -18,9 +18,9 @@ public class DebugSettingsOverlay : BaseOverlay<DebugSettingsOverlay>
 	{
 		SaveMngr.Instance.ResetProgress();
 
-		for (int index = 1; index <= 6; ++index)
+		for (int index = 1; index <= Constants.MAX_STADIUM; ++index)
 		{
-			for (int jIndex = 1; jIndex <= 20; ++jIndex)
+			for (int jIndex = 1; jIndex <= Constants.MAX_GAME_PER_STADIUM; ++jIndex)
 			{
 				SaveMngr.Instance.SetStadium(index, jIndex, 0, 0, 0, true);
 			}
@@ -89,7 +89,7 @@ public class DebugSettingsOverlay : BaseOverlay<DebugSettingsOverlay>
 
 	public void OnForceCompleteCardsTuts()
 	{
-		Profile.SetPreGameTutCurrPage(14);
+		Profile.SetPreGameTutCurrPage((int)CardsBoostsTutorialSteps.End);
 		UserSettingsManager.Instance.IsOnboardingDone = true;
 		PlayerPrefs.Save();
 		SaveMngr.Instance.SaveUserSettings();

@@ -82,7 +82,7 @@ public class GameLoopMngr : MonoBehaviour
 		m_loadingProgress	= 1.0f;
 		// Matches the 2.5 threshold in UpdateWaitStartup, so the splash screen is requested on the
 		// first frame and GameDataLoader after about 2.5 seconds.
-		m_timer				= 2.5f;
+		m_timer				= Constants.SPLASHSCREEN_TIMER;
 
 		// Load
 
@@ -181,7 +181,7 @@ public class GameLoopMngr : MonoBehaviour
 		{
 			// Also true on the first frame, while m_timer is still 2.5, so this block runs once at
 			// the start.
-			if( m_timer >= 2.5f )
+			if( m_timer >= Constants.SPLASHSCREEN_TIMER )
 			{
 				SwitchScreen( "SplashScreenLoader" );
 				LoadingScreenMngr.Instance.FadeOutCyveraLogo();

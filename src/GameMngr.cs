@@ -20,16 +20,16 @@ public class GameMngr : NonMonoManager< GameMngr >
 	private int m_cachedAchRewardBucks;
 
 	// for sutadium unlock
-	private int m_iMaxStage = 6;
+	private int m_iMaxStage = Constants.MAX_STADIUM;
 	private int m_iCurrentGamePerStage = 1;
-	private int m_iMaxGamePerStage = 20;
+	private int m_iMaxGamePerStage = Constants.MAX_GAME_PER_STADIUM;
 	private int m_iTargetScore = 1600;
 	private int m_iMaxPitch = 9;
 	/// <summary>
 	/// Indexed by 0-based stage, so m_iMaxStage and Constants.STAR_UNLOCK_STADIUM must match its
 	/// size.
 	/// </summary>
-	private int[] m_arrayTotalStarsPerStadium = new int[6]; //if add more stadium, array size need to be updated
+	private int[] m_arrayTotalStarsPerStadium = new int[Constants.MAX_STADIUM]; //if add more stadium, array size need to be updated
 	
 	//extra pitch
 	private int m_iExtraPitchPrice = 1;
@@ -91,7 +91,7 @@ public class GameMngr : NonMonoManager< GameMngr >
 
 			if( Utilities.IsMultiplayer() == true )
 				m_endGame = EndGameType.EGT_MULTIPLAYER;
-			else if( m_prevStars >= 3 || ScoreMngr.Instance.TotalScore() >= GameMngr.Instance.TargetScore )
+			else if( m_prevStars >= Constants.MAX_STARS || ScoreMngr.Instance.TotalScore() >= GameMngr.Instance.TargetScore )
 			{
 
 				m_endGame = EndGameType.EGT_NEXT_GAME;
@@ -286,7 +286,7 @@ public class GameMngr : NonMonoManager< GameMngr >
 	/// </summary>
 	public bool IsMilestoneLevel( int p_iLevel = -1 )
 	{
-		if( p_iLevel <= 0 || p_iLevel > 20 )
+		if( p_iLevel <= 0 || p_iLevel > Constants.MAX_GAME_PER_STADIUM )
 		{
 			return m_iCurrentGamePerStage % 10 == 0;
 		}
@@ -396,7 +396,7 @@ public class GameMngr : NonMonoManager< GameMngr >
 		int iCurrGame = GameMngr.Instance.CurrentGamePerStage;
 		// Only the star levels newly reached pay out, e.g. from 1 to 3 stars pays for levels 3 and
 		// 2.
-		if( iPrevStar < 3 )
+		if( iPrevStar < Constants.MAX_STARS )
 		{
 			// Add from prev star to curr star
 			for( int i=iCurrStar; i>iPrevStar; --i )

@@ -276,9 +276,9 @@ public class GameSelectMngr : MonoBehaviour
         fetcheddata.iBoosts = 0;
         fetcheddata.iPacks = 0;
 
-        if (p_starCount < 3)
+        if (p_starCount < Constants.MAX_STARS)
         {
-            for (int i = p_starCount + 1; i <= 3; ++i)
+            for (int i = p_starCount + 1; i <= Constants.MAX_STARS; ++i)
             {
                 LevelRewardDataPerStadium starRewardData;
                 starRewardData.iStadium = 0;
@@ -305,7 +305,7 @@ public class GameSelectMngr : MonoBehaviour
             if (NonMonoManager<GameMngr>.Instance.IsMilestoneLevel(p_idx))
                 realIdx -= 1;
 
-            for (int i = 1; i <= 3; ++i)
+            for (int i = 1; i <= Constants.MAX_STARS; ++i)
             {
                 LevelRewardDataPerStadium starRewardData;
                 starRewardData.iStadium = 0;
@@ -422,7 +422,7 @@ public class GameSelectMngr : MonoBehaviour
     /// </summary>
     public void SetupGames()
     {
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < Constants.MAX_GAME_PER_STADIUM; i++)
         {
             Toggle tgl;
             GameObject obj;

@@ -171,11 +171,11 @@ public class GameServiceHelper
 
         System.Collections.Generic.Dictionary<int, card.CardInstance> cards = card.Database.Instance().GetCards();
         // Qualifies only with at least 24 cards in the database, each at level 3 or higher.
-        if (cards.Count >= 24)
+        if (cards.Count >= Constants.CARD_COUNT)
         {
             foreach(System.Collections.Generic.KeyValuePair<int, card.CardInstance> kv in cards)
             {
-                if (kv.Value.GetLevel() < 3)
+                if (kv.Value.GetLevel() < Constants.CARD_LEVEL_MAX)
                 {
                     allUpgraded = false;
                     break;

@@ -120,7 +120,7 @@ public class HomeScreenLoader : MonoBehaviour
 
 		// Onboarding runs while the pre-game tutorial page is below 13 and onboarding is not
 		// marked done; it resets cards and saves both settings and player data.
-		if(Profile.GetPreGameTutCurrPage() < 13 && UserSettingsManager.Instance.IsOnboardingDone == false)
+		if(Profile.GetPreGameTutCurrPage() < (int)CardsBoostsTutorialSteps.Ongoing && UserSettingsManager.Instance.IsOnboardingDone == false)
 		{
 			Profile.ResetPreGameTutCurrPage();
 			SaveMngr.Instance.ResetCards();
@@ -133,7 +133,7 @@ public class HomeScreenLoader : MonoBehaviour
 		{
 			// Page 14 marks the pre-game tutorial as past its end, so this branch keeps being
 			// taken.
-			Profile.SetPreGameTutCurrPage(14);
+			Profile.SetPreGameTutCurrPage((int)CardsBoostsTutorialSteps.End);
 			UserSettingsManager.Instance.IsOnboardingDone = true;
 			PlayerPrefs.Save();
 			SaveMngr.Instance.SaveUserSettings();

@@ -73,7 +73,7 @@ public class InGameEventListener : BaseEventListener<InGameEventListener>
 
             // The codes passed are powers of two: 1 standby, 2 countdown, 4 pitch, 8 batted, 16
             // continue, 64 restart.
-            updateGameState(1);
+            updateGameState((int)GameState.StandbyPlay);
         }
     }
 
@@ -87,7 +87,7 @@ public class InGameEventListener : BaseEventListener<InGameEventListener>
             m_prevGameState = GameState.Paused;
             m_gameState = GameState.Restart;
 
-            updateGameState(64);
+            updateGameState((int)GameState.Restart);
         }
     }
 
@@ -97,7 +97,7 @@ public class InGameEventListener : BaseEventListener<InGameEventListener>
         {
             m_gameState = GameState.Countdown;
 
-            updateGameState(2);
+            updateGameState((int)GameState.Countdown);
         }
     }
 
@@ -107,7 +107,7 @@ public class InGameEventListener : BaseEventListener<InGameEventListener>
         {
 			m_gameState = GameState.PitchedBall;
 
-			updateGameState(4);
+			updateGameState((int)GameState.PitchedBall);
         }
     }
 
@@ -117,7 +117,7 @@ public class InGameEventListener : BaseEventListener<InGameEventListener>
         {
 			m_gameState = GameState.BattedBall;
 
-            updateGameState(8);
+            updateGameState((int)GameState.BattedBall);
         }
     }
 
@@ -134,7 +134,7 @@ public class InGameEventListener : BaseEventListener<InGameEventListener>
             m_prevGameState = m_gameState;
 			m_gameState = GameState.StandbyContinue;
 
-            updateGameState(16);
+            updateGameState((int)GameState.StandbyContinue);
         }
     }
 
