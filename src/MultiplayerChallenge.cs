@@ -10,10 +10,7 @@ public class MultiplayerChallenge
 	private string m_strOpponentID;
 	private int m_iUserScore;
 	private int m_iOpponentScore;
-	/// <summary>
-	/// Holds a float award even though its prefix suggests an int.
-	/// </summary>
-	private float m_iAwardAmount;
+	private float m_fAwardAmount;
 	private string m_strLevelID;
 
 	private MultiplayerChallengeType m_eMultiplayerType;
@@ -49,8 +46,8 @@ public class MultiplayerChallenge
 	public void SetIsToRead(bool p_bool) {m_bIsToRead = p_bool;}
 	public bool IsToRead() {return m_bIsToRead;}
 
-	public void SetAwardAmount(float p_iAmount) {m_iAwardAmount = p_iAmount;}
-	public float GetAwardAmount() {return m_iAwardAmount;}	
+	public void SetAwardAmount(float p_fAmount) {m_fAwardAmount = p_fAmount;}
+	public float GetAwardAmount() {return m_fAwardAmount;}	
 
 	public void SetChallengeID(int p_iChallengeID) {m_iChallengeID= p_iChallengeID;}
 	public int GetChallengeID() {return m_iChallengeID;}

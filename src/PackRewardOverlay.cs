@@ -59,19 +59,19 @@ public class PackRewardOverlay : BaseAnimatedOverlay<PackRewardOverlay>
 	//	Select random card contents in a card pack
 	public void PickPackContents()
 	{
-		List<int> p_pick_results = new List<int>();
-		List<int> p_upgrade_results = new List<int>();
+		List<int> listPickResults = new List<int>();
+		List<int> listUpgradeResults = new List<int>();
 
-		card.Database.Instance().PickPackContents(m_cardPack.m_CardPackIndex, ref p_pick_results, ref p_upgrade_results);
+		card.Database.Instance().PickPackContents(m_cardPack.m_CardPackIndex, ref listPickResults, ref listUpgradeResults);
 
 		//	RESET CARD PROGRESS UPON GETTING THE SAME CARD
-		card.Database.Instance().ProcessLevelledUpCards(p_pick_results, p_upgrade_results);		
+		card.Database.Instance().ProcessLevelledUpCards(listPickResults, listUpgradeResults);		
 
 		//	ADD PICKED CARDS INTO THE PLAYER'S INVENTORY
-		card.Database.Instance().AddContentsToInventory(p_pick_results, p_upgrade_results);		
+		card.Database.Instance().AddContentsToInventory(listPickResults, listUpgradeResults);		
 
 		//	SET CARD INFO INTO THE CARD LIST
-		BaseCanvas<CardPackOpenOverlay>.Instance.SetPackContents(p_pick_results, p_upgrade_results);
+		BaseCanvas<CardPackOpenOverlay>.Instance.SetPackContents(listPickResults, listUpgradeResults);
 	}
 
 	//------------------------------- CARD LIST METHODS -----------------------------------//

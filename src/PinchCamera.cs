@@ -282,13 +282,13 @@ public class PinchCamera : MonoBehaviour
 			
 			case TouchPhase.Moved:
 				{
-					Vector2 touchDeltaPosForMove = touch.position;
+					Vector2 v2TouchPos = touch.position;
 					
 					// Starts moving
 					if(m_eMoveStat != MoveStat.MOVING)
 					{
 						// The finger must travel 80 px from where it began before panning starts.
-						if((touchDeltaPosForMove - m_startPos0).sqrMagnitude >= kRADIUS_SQR_TO_MOVE)
+						if((v2TouchPos - m_startPos0).sqrMagnitude >= kRADIUS_SQR_TO_MOVE)
 						{
 							m_eMoveStat = MoveStat.MOVING;
 						}
@@ -299,9 +299,9 @@ public class PinchCamera : MonoBehaviour
 					{
 						Vector2 v2DragThisFrame = touch.deltaPosition;
 						
-						Vector2 v2CurPos = touchDeltaPosForMove * kPAN_FACTOR;
+						Vector2 v2CurPos = v2TouchPos * kPAN_FACTOR;
 						// The previous position is rebuilt from this frame's delta.
-						Vector2 v2PrevPos = (touchDeltaPosForMove - v2DragThisFrame) * kPAN_FACTOR;
+						Vector2 v2PrevPos = (v2TouchPos - v2DragThisFrame) * kPAN_FACTOR;
 
 						Vector3 vMovedPosInWorld = GetWorldMove(v2CurPos, v2PrevPos);
 						
@@ -353,10 +353,10 @@ public class PinchCamera : MonoBehaviour
 			Vector2 v2CurPos0 = touch0.position;
 			Vector2 v2CurPos1 = touch1.position;
 
-			Vector2 v2Stretch = (touch0.deltaPosition + touch1.deltaPosition) * 0.5f;
+			Vector2 v2CenterDelta = (touch0.deltaPosition + touch1.deltaPosition) * 0.5f;
 			
 			Vector2 v2CurCenter = (v2CurPos0 + v2CurPos1) * 0.5f;
-			Vector2 v2PrevCenter = v2CurCenter - v2Stretch;
+			Vector2 v2PrevCenter = v2CurCenter - v2CenterDelta;
 
 			// Start Zooming
 			bool canKeepInside = false;
@@ -437,9 +437,9 @@ public class PinchCamera : MonoBehaviour
 			// Do pinch animation
 			if(m_eMoveStat == MoveStat.MOVING)
 			{
-				Vector2 v2Stretch = (touch0.deltaPosition + touch1.deltaPosition) * 0.5f;
+				Vector2 v2CenterDelta = (touch0.deltaPosition + touch1.deltaPosition) * 0.5f;
 				Vector2 v2CurCenter = (touch0.position + touch1.position) * 0.5f;
-				Vector2 v2PrevCenter = v2CurCenter - v2Stretch;
+				Vector2 v2PrevCenter = v2CurCenter - v2CenterDelta;
 				
 				// Uses unscaled centres, unlike pinch panning.
 				Vector3 v3MouseAnimVel = GetWorldMove(v2CurCenter, v2PrevCenter) / Time.deltaTime;
@@ -463,9 +463,9 @@ public class PinchCamera : MonoBehaviour
 	
 	private Vector3 GetWorldMove(Vector2 p_vCurPos, Vector2 p_vPrevPos)
 	{
-		Vector3 v3From = Camera.main.ScreenToWorldPoint(new Vector3(p_vCurPos.x, p_vCurPos.y, 0));
-		Vector3 v3To = Camera.main.ScreenToWorldPoint(new Vector3(p_vPrevPos.x, p_vPrevPos.y, 0));
-		Vector3 delta = v3From - v3To;
+		Vector3 v3Cur = Camera.main.ScreenToWorldPoint(new Vector3(p_vCurPos.x, p_vCurPos.y, 0));
+		Vector3 v3Prev = Camera.main.ScreenToWorldPoint(new Vector3(p_vPrevPos.x, p_vPrevPos.y, 0));
+		Vector3 delta = v3Cur - v3Prev;
 		// Negated so the camera moves opposite the finger and the world follows the drag.
 		return -delta;
 	}

@@ -37,10 +37,10 @@ public struct PitchChance
 	[XmlIgnore]
 	public int iUpperBound;
 
-	public PitchChance(int p_iChance, PitchType p_iPitchType)
+	public PitchChance(int p_iChance, PitchType p_ePitchType)
 	{
 		iChance = p_iChance;
-		Pitch = p_iPitchType;
+		Pitch = p_ePitchType;
 		iLowerBound = 0;
 		iUpperBound = 0;
 	}

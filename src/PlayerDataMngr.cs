@@ -29,18 +29,18 @@ public class PlayerDataMngr : NonMonoManager<PlayerDataMngr> {
 	/// <summary>
 	/// The player's total cash.
 	/// </summary>
-	private int m_fCoins;
+	private int m_iCoins;
 	/// <summary>
 	/// The player's total cash.
 	/// </summary>
-	private int m_fBucks;
+	private int m_iBucks;
 	
 	/// <summary>
 	/// The player's total cash.
 	/// Read only.
 	/// </summary>
-	public int Coins { get { return m_fCoins; } }
-	public int Bucks { get { return m_fBucks; } }
+	public int Coins { get { return m_iCoins; } }
+	public int Bucks { get { return m_iBucks; } }
 	
 	/// <summary>
 	/// Initializes a new instance of the <see cref="PlayerDataMngr"/> class.
@@ -56,92 +56,92 @@ public class PlayerDataMngr : NonMonoManager<PlayerDataMngr> {
 	/// </summary>
 	public void LoadPlayerData()
 	{
-		m_fCoins = SaveMngr.Instance.GetCurrency(Currency.eCOINS);
-		m_fBucks = SaveMngr.Instance.GetCurrency(Currency.eBUCKS);
+		m_iCoins = SaveMngr.Instance.GetCurrency(Currency.eCOINS);
+		m_iBucks = SaveMngr.Instance.GetCurrency(Currency.eBUCKS);
 	}
 	
-	public void ForceSetCoins(int p_fCoin)
+	public void ForceSetCoins(int p_iCoins)
 	{
 		// Listeners receive the same value as old and new, with no animation. SaveMngr is told
 		// only after the field changes.
-		m_fCoins = p_fCoin;
+		m_iCoins = p_iCoins;
 		// let save mngr update deposited coins
 		SaveMngr.Instance.AddCurrency(Currency.eCOINS);
 		if (updateCoins != null)
 		{
-			updateCoins(m_fCoins, m_fCoins, false);
+			updateCoins(m_iCoins, m_iCoins, false);
 		}
 	}
 
-	public void ForceSetBucks(int p_fBucks)
+	public void ForceSetBucks(int p_iBucks)
 	{
-		m_fBucks = p_fBucks;
+		m_iBucks = p_iBucks;
 		// let save mngr update deposited bucks
 		SaveMngr.Instance.AddCurrency(Currency.eBUCKS);
 		if (updateBucks != null)
 		{
-			updateBucks(m_fBucks, m_fBucks, false);
+			updateBucks(m_iBucks, m_iBucks, false);
 		}
 	}
 
 	/// <summary>
 	/// Adds the cash.
 	/// </summary>
-	/// <param name="p_fCoin">The amount to add to player's coins.</param>
-	public void AddPlayerCoins(int p_fCoin, bool p_bSfx = true)
+	/// <param name="p_iCoins">The amount to add to player's coins.</param>
+	public void AddPlayerCoins(int p_iCoins, bool p_bSfx = true)
 	{
 		if (p_bSfx) {
 			SfxMngr.PlaySfxUI(SfxUiType.Coin);
 		}
 
-		int oldScore = m_fCoins;
-		m_fCoins += p_fCoin;
+		int oldScore = m_iCoins;
+		m_iCoins += p_iCoins;
 		if (updateCoins != null) {
-			updateCoins(oldScore, m_fCoins, true);
+			updateCoins(oldScore, m_iCoins, true);
 		}
 
-		GameServiceHelper.ReportCoins(m_fCoins);
+		GameServiceHelper.ReportCoins(m_iCoins);
 	}
 
 	/// <summary>
 	/// Deducts the cash.
 	/// </summary>
-	/// <param name="p_fCoin">Amount to deduct.</param>
-	public void DeductPlayerCoins(int p_fCoin)
+	/// <param name="p_iCoins">Amount to deduct.</param>
+	public void DeductPlayerCoins(int p_iCoins)
 	{
 		SfxMngr.PlaySfxUI(SfxUiType.Coin);
-		int oldScore = m_fCoins;
-		m_fCoins -= p_fCoin;
+		int oldScore = m_iCoins;
+		m_iCoins -= p_iCoins;
 		if (updateCoins != null)
 		{
-			updateCoins(oldScore, m_fCoins, true);
+			updateCoins(oldScore, m_iCoins, true);
 		}
 	}
 
 	/// <summary>
 	/// Adds the cash.
 	/// </summary>
-	/// <param name="p_fBucks">The amount to add to player's cash.</param>
-	public void AddPlayerBucks(int p_fBucks)
+	/// <param name="p_iBucks">The amount to add to player's cash.</param>
+	public void AddPlayerBucks(int p_iBucks)
 	{
 		SfxMngr.PlaySfxUI(SfxUiType.Buck);
-		int oldScore = m_fBucks;
-		m_fBucks += p_fBucks;
-		if (updateBucks != null) { updateBucks(oldScore, m_fBucks, true); }
+		int oldScore = m_iBucks;
+		m_iBucks += p_iBucks;
+		if (updateBucks != null) { updateBucks(oldScore, m_iBucks, true); }
 	}
 
 	/// <summary>
 	/// Deducts the cash.
 	/// </summary>
-	/// <param name="p_fBucks">Amount to deduct.</param>
-	public void DeductPlayerBucks(int p_fBucks)
+	/// <param name="p_iBucks">Amount to deduct.</param>
+	public void DeductPlayerBucks(int p_iBucks)
 	{
 		SfxMngr.PlaySfxUI(SfxUiType.Buck);
-		int oldScore = m_fBucks;
-		m_fBucks -= p_fBucks;
+		int oldScore = m_iBucks;
+		m_iBucks -= p_iBucks;
 		if (updateBucks != null)
 		{
-			updateBucks(oldScore, m_fBucks, true);
+			updateBucks(oldScore, m_iBucks, true);
 		}
 	}
 	

@@ -287,9 +287,9 @@ public class ScoreMngr : NonMonoManager<ScoreMngr>
         m_listScorePerInning.Clear();
     }
 
-	public void AddToCoinsCollected(int p_fCoins)
+	public void AddToCoinsCollected(int p_iCoins)
 	{
-		NonMonoManager<PlayerDataMngr>.Instance.AddPlayerCoins(p_fCoins, false);
+		NonMonoManager<PlayerDataMngr>.Instance.AddPlayerCoins(p_iCoins, false);
 		SaveMngr.Instance.AddCurrency(Currency.eCOINS);
 	}
 }

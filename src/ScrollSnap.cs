@@ -196,7 +196,7 @@ public class ScrollSnap : MonoBehaviour,IEventSystemHandler, IDragHandler, IBegi
         float fDist = Mathf.Infinity; 
 
         int iIndex = 0;
-        int iClostestIndex = 0;
+        int iClosestIndex = 0;
         foreach (Vector2 v2Pos in m_lv2SnapPos)
         {
             float fTmpDist = Vector2.Distance(p_v2ScrollRectContentPos, v2Pos);
@@ -204,14 +204,14 @@ public class ScrollSnap : MonoBehaviour,IEventSystemHandler, IDragHandler, IBegi
             {
                 fDist = fTmpDist;
                 v2ClosestPos = v2Pos;
-                iClostestIndex = iIndex;
+                iClosestIndex = iIndex;
             }
             ++iIndex;
         }
 
         if (p_bWillUpdatePage)
         {
-            UpdatePage(iClostestIndex);
+            UpdatePage(iClosestIndex);
         }
        
 

@@ -54,10 +54,10 @@ public class ServerNotificationManager : MonoBehaviour
     /// <summary>
     /// Display response from the web server.
     /// </summary>
-	public static void DisplayResponse(int p_statudCode, string p_response)
+	public static void DisplayResponse(int p_statusCode, string p_response)
 	{
 		// Codes not listed in the enum match no case and show nothing.
-		switch((HTTPStatusCode)p_statudCode)
+		switch((HTTPStatusCode)p_statusCode)
 		{
 		case HTTPStatusCode.RESPONSE_OK:
 			break;
