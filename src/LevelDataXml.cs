@@ -38,8 +38,7 @@ public class LevelDataXml
     public static LevelDataXml Load(string p_filename)
     {
 		// p_filename is used as given, while PitchProgression adds a "PitchProgressions/" prefix.
-		LevelDataXml instance = (LevelDataXml)XmlHelper.Load(p_filename, typeof(LevelDataXml));
-        return instance;
+		return (LevelDataXml)XmlHelper.Load(p_filename, typeof(LevelDataXml));
     }
 
     public static void Save(string p_filename, LevelDataXml p_instance)

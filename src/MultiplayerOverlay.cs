@@ -66,8 +66,7 @@ public class MultiplayerOverlay : BaseAnimatedOverlay<MultiplayerOverlay>
 		m_iCountUnlockedStadium = 0;
 		for (int idx = 1 ; idx <= 6 ; idx++)
 		{
-			SavedStadiumInfo stadiumInfo = new SavedStadiumInfo();
-			stadiumInfo = SaveMngr.Instance.GetCurrentStadiumData(idx);
+			SavedStadiumInfo stadiumInfo = SaveMngr.Instance.GetCurrentStadiumData(idx);
 
 			if (stadiumInfo.bUnlock)
 			{

@@ -80,7 +80,6 @@ public class PackDataXml
 
     public static PackDataXml Load()
     {
-        PackDataXml instance = (PackDataXml)XmlHelper.Load("Cards/cardpacks_data", typeof(PackDataXml));
-        return instance;
+        return (PackDataXml)XmlHelper.Load("Cards/cardpacks_data", typeof(PackDataXml));
     }
 }

@@ -35,7 +35,7 @@ public class ProcessManager : MonoBehaviour {
                 if (m_instance == null)
                 {
                     GameObject goProcessMngr = new GameObject("ProcessManager");
-                    m_instance = goProcessMngr.AddComponent<ProcessManager>() as ProcessManager;
+                    m_instance = goProcessMngr.AddComponent<ProcessManager>();
                 }
             }
             return m_instance;

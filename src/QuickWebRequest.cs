@@ -174,9 +174,7 @@ public class QuickWebRequest
         }
 
         // The request stream takes a byte array, so convert our string
-        string postData = p_data;
-
-        byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+        byte[] byteArray = Encoding.UTF8.GetBytes(p_data);
 
         // m_strContentType stays null until SetContentType is called.
         m_request.ContentType = m_strContentType;
@@ -222,9 +220,7 @@ public class QuickWebRequest
         }
 
         // The request stream takes a byte array, so convert our string
-        string postData = p_data;
-
-        byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+        byte[] byteArray = Encoding.UTF8.GetBytes(p_data);
 
         m_request.ContentType = m_strContentType;
         m_request.ContentLength = byteArray.Length;
@@ -271,9 +267,7 @@ public class QuickWebRequest
         if(!string.IsNullOrEmpty(p_data))
         {
             request.ContentType = m_strContentType;
-            string postData = p_data;
-
-            byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+            byte[] byteArray = Encoding.UTF8.GetBytes(p_data);
             request.ContentLength = byteArray.Length;
             try
             {

@@ -107,8 +107,7 @@ public class ScoreBoard : MonoBehaviour
 
 	public GameObject GetPitchBallUIAt(int p_index)
 	{
-		GameObject go = m_listBallPitch[p_index];
-		return go;
+		return m_listBallPitch[p_index];
 	}
 
 	public void PitchThrown()

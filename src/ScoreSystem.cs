@@ -102,9 +102,7 @@ public class ScoreSystem
 	{
 		// Example: base 10, scale 2, additions 3 and 2, multipliers 2 and 1.5 give (20 + 5) * 3 =
 		// 75.
-		float fTmpBaseScore = (BaseScore() + TotalAdditions()) * TotalMultipliers();
-
-		return fTmpBaseScore;
+		return (BaseScore() + TotalAdditions()) * TotalMultipliers();
 	}
 
 	/// <summary>
