@@ -43,7 +43,7 @@ public class LevelRewardMngr
 		for(int i = 0; i < rewards.Count; ++i)
 		{
 			JsonData reward = rewards[i];
-			for(int j = 0; j < 3; ++j)
+			for(int j = 0; j < Constants.MAX_STARS; ++j)
 			{
 				LevelRewardDataPerStadium data;
 				data.iStadium = int.Parse(reward["stadium"].ToString());

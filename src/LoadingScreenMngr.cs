@@ -46,7 +46,7 @@ public class LoadingScreenMngr : MonoBehaviour
 		m_canvas = GetComponent<Canvas>();
 		// Sorting order 300 keeps this canvas above the overlay stack, which is sorted from 100
 		// upward.
-		m_canvas.sortingOrder = 300;
+		m_canvas.sortingOrder = Constants.SORTORDER_LOADING;
 	}
 
 	private IEnumerator AnimFadeOutCyveraLogo()
@@ -123,7 +123,7 @@ public class LoadingScreenMngr : MonoBehaviour
 		m_goLoadScreen.SetActive(p_bActivate);
 		// The canvas is turned off and on around the order change so it is applied again at 300.
 		m_canvas.enabled = false;
-		m_canvas.sortingOrder = 300;
+		m_canvas.sortingOrder = Constants.SORTORDER_LOADING;
 		m_canvas.enabled = true;
 	}
 
@@ -131,7 +131,7 @@ public class LoadingScreenMngr : MonoBehaviour
 	{
 		m_goSkyBackground.SetActive(p_bActivate);
 		m_canvas.enabled = false;
-		m_canvas.sortingOrder = 300;
+		m_canvas.sortingOrder = Constants.SORTORDER_LOADING;
 		m_canvas.enabled = true;
 		if (!p_bActivate)
 		{

@@ -64,7 +64,7 @@ public class MultiplayerOverlay : BaseAnimatedOverlay<MultiplayerOverlay>
 		base.Open();
 
 		m_iCountUnlockedStadium = 0;
-		for (int idx = 1 ; idx <= 6 ; idx++)
+		for (int idx = 1 ; idx <= Constants.MAX_STADIUM ; idx++)
 		{
 			SavedStadiumInfo stadiumInfo = SaveMngr.Instance.GetCurrentStadiumData(idx);
 

@@ -111,7 +111,7 @@ public class OverlayMngr : MonoManager<OverlayMngr>
 		}
 		// Sits two below the top overlay: with 3 overlays at 100, 103 and 106 the blocker is at
 		// 104, above all but the top. With none it is at 97.
-		BaseCanvas<BlockerCanvas>.Instance.SetOrder(100 + (count - 1) * 3 - 2);
+		BaseCanvas<BlockerCanvas>.Instance.SetOrder(Constants.SORTORDER_OVERLAY + (count - 1) * 3 - 2);
 	}
 	
 	public void UpdateSorting()
@@ -120,7 +120,7 @@ public class OverlayMngr : MonoManager<OverlayMngr>
 		for(int i = 0; i < count; i++)
 		{
 			// Steps of 3 leave room for the blocker between layers.
-			m_listOverlay[ i ].SetSortingOrder(100 + i * 3);
+			m_listOverlay[ i ].SetSortingOrder(Constants.SORTORDER_OVERLAY + i * 3);
 		}
 	}
 

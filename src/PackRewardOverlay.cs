@@ -14,8 +14,8 @@ public class PackRewardOverlay : BaseAnimatedOverlay<PackRewardOverlay>
 	public static bool HasCardPackReward()
 	{
 		if(NonMonoManager<GameMngr>.Instance.IsMilestoneLevel(-1)
-		&& NonMonoManager<GameMngr>.Instance.GetStars() >= 3 
-		&& NonMonoManager<GameMngr>.Instance.PrevStars < 3)
+		&& NonMonoManager<GameMngr>.Instance.GetStars() >= Constants.MAX_STARS 
+		&& NonMonoManager<GameMngr>.Instance.PrevStars < Constants.MAX_STARS)
 		{
 			return true;
 		}

@@ -154,7 +154,7 @@ public class PurchaseBoosterOverlay : BaseAnimatedOverlay<PurchaseBoosterOverlay
                     }
                 }
 
-                Analytics.BoostBuyAttempt(m_iBoostIdx, m_boostInfo.m_strName, 1);
+                Analytics.BoostBuyAttempt(m_iBoostIdx, m_boostInfo.m_strName, AMOUNT_ONE);
                 break;
             case AMOUNT_FIVE:
                 string str5 = "Are you sure you want to buy " + m_boostInfo.m_strName + " x5?";
@@ -180,7 +180,7 @@ public class PurchaseBoosterOverlay : BaseAnimatedOverlay<PurchaseBoosterOverlay
                         ShowWarningOverlay(true);
                     }
                 }
-                Analytics.BoostBuyAttempt(m_iBoostIdx, m_boostInfo.m_strName, 5);
+                Analytics.BoostBuyAttempt(m_iBoostIdx, m_boostInfo.m_strName, AMOUNT_FIVE);
                 break;
         }
     }
@@ -209,7 +209,7 @@ public class PurchaseBoosterOverlay : BaseAnimatedOverlay<PurchaseBoosterOverlay
 
 		ShowBoughtConfirmPanel(AMOUNT_ONE);		// Show the successful purchase
         SaveMngr.Instance.SavePlayerData();		// Save the entire player data last, this save includes the booster inventory
-        Analytics.BoostBuyConfirmed(m_iBoostIdx, m_boostInfo.m_strName, 1);
+        Analytics.BoostBuyConfirmed(m_iBoostIdx, m_boostInfo.m_strName, AMOUNT_ONE);
     }
 
 	// Buy 5x boosts, same process as buying 1x
@@ -236,19 +236,19 @@ public class PurchaseBoosterOverlay : BaseAnimatedOverlay<PurchaseBoosterOverlay
 
 		ShowBoughtConfirmPanel(AMOUNT_FIVE);	// Show the successful purchase
         SaveMngr.Instance.SavePlayerData();		// Save the entire player data last, this save includes the booster inventory
-        Analytics.BoostBuyConfirmed(m_iBoostIdx, m_boostInfo.m_strName, 5);
+        Analytics.BoostBuyConfirmed(m_iBoostIdx, m_boostInfo.m_strName, AMOUNT_FIVE);
     }
 
 	// The user cancelled the action
     void BuyCancel1()
     {
-        Analytics.BoostBuyCancelled(m_iBoostIdx, m_boostInfo.m_strName, 1);
+        Analytics.BoostBuyCancelled(m_iBoostIdx, m_boostInfo.m_strName, AMOUNT_ONE);
     }
 
 	// The user cancelled the action
     void BuyCancel5()
     {
-        Analytics.BoostBuyCancelled(m_iBoostIdx, m_boostInfo.m_strName, 5);
+        Analytics.BoostBuyCancelled(m_iBoostIdx, m_boostInfo.m_strName, AMOUNT_FIVE);
     }
 
 	// Fired after a successful purchase where the AddAmount function is clicked

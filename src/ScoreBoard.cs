@@ -27,7 +27,7 @@ public class ScoreBoard : MonoBehaviour
 	private Color 	COLOR_ACTIVE = new Color(1f, 1f, 1f, 1);
 
 	private List<GameObject> m_listBallPitch = new List<GameObject>();
-	private float[] m_scores = new float[3];
+	private float[] m_scores = new float[Constants.MAX_STARS];
 	/// <summary>
 	/// Stays true until the first target-score animation finishes; Start animates only then, and
 	/// later restarts animate from ResetPitchedBall.

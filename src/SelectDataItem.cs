@@ -29,7 +29,7 @@ public class SelectDataItem : MonoBehaviour
         m_txtDate.text = p_date;
         m_txtStage.text = p_stage;
         // Card count is shown out of a fixed total of 24.
-        m_txtCards.text = p_cardCount + " / " + 24;
+        m_txtCards.text = p_cardCount + " / " + Constants.CARD_COUNT;
         m_txtCoins.text = p_coinCount.ToString("n0");
         m_txtBucks.text = p_buckCount.ToString("n0");
     }
