@@ -186,26 +186,26 @@ public class SwipeLineController : MonoBehaviour {
 		Vector2 vSwipeVelocity = NormalizedSwipe(p_nextPos - p_lastPos) / Time.deltaTime;
 		Vector2 vSwipePos = Utilities.ConvertVec_WorldToOrigWorld(p_nextPos - p_lastPos);
 
-		float fSpawnWorldVelocity = NormalizedSwipe(
+		float fCapWorldVelocity = NormalizedSwipe(
 			new Vector2(Utilities.ConvertLength_OrigWorldToWorld(200f), 0)).magnitude / Time.deltaTime;
 		
 		Vector2 vOrigSwipeVelocity = Utilities.ConvertVec_WorldToOrigWorld(vSwipeVelocity);
-		float fSpawnOrigWorldVelocity = Utilities.ConvertLength_WorldToOrigWorld(fSpawnWorldVelocity);
+		float fSpawnOrigWorldVelocity = Utilities.ConvertLength_WorldToOrigWorld(fCapWorldVelocity);
 		
-		if (vSwipeVelocity.magnitude > fSpawnWorldVelocity) {
+		if (vSwipeVelocity.magnitude > fCapWorldVelocity) {
 			vSwipeVelocity = vSwipeVelocity.normalized * fMaxWorld;
 		} else {
-			vSwipeVelocity = (vSwipeVelocity) / fSpawnWorldVelocity * fMaxWorld;
+			vSwipeVelocity = (vSwipeVelocity) / fCapWorldVelocity * fMaxWorld;
 		}
 
 		return vSwipeVelocity;
 	}
 	
 	private void ProcessContact(ref Vector2 p_vNormal, Vector2 p_vVelocity) {
-		float fPowerPct = m_fSwipeAccuracy;
+		float fAccuracy = m_fSwipeAccuracy;
 		// Reduces to the accuracy itself: 1 aims fully along the swipe, 0 keeps the geometric
 		// contact normal.
-		float fContactMixed = (1 - fPowerPct) * 0 + (fPowerPct);
+		float fContactMixed = (1 - fAccuracy) * 0 + (fAccuracy);
 		p_vNormal = (p_vVelocity.normalized * fContactMixed + p_vNormal * (1 - fContactMixed)).normalized;
 	}
 

@@ -14,8 +14,8 @@ public class UnequipCard : MonoBehaviour
 
     public void UpdateBoosterView()
     {
-        Transform ucbCard = this.gameObject.transform.FindChild("card");
-        ucbCard.gameObject.SetActive(false);
+        Transform cardChild = this.gameObject.transform.FindChild("card");
+        cardChild.gameObject.SetActive(false);
 
         BaseCanvas<CardsAndBoostsOverlay>.Instance.UpdateBars();
     }

@@ -131,11 +131,11 @@ public class Database
 		string savedBoostsPath = SaveConstants.APP_DATAPATH + "/SaveData/Ym9vc3RzRGF0YQ==.bin";
 		
 		bool saveDataExists = File.Exists(savedBoostsPath);
-		bool encryptionSame = SaveUtils.ValidateHash("HashKeyBoost", savedBoostsPath);
+		bool isHashValid = SaveUtils.ValidateHash("HashKeyBoost", savedBoostsPath);
 		
 		// A missing file or a failed hash check rewrites the save from the bundled text, then
 		// reloads. That way the code below only ever parses the saved file.
-		if (!saveDataExists || !encryptionSame) {
+		if (!saveDataExists || !isHashValid) {
 			TextAsset SaveData = Resources.Load<TextAsset>("SaveDataTextFiles/Ym9vc3RzRGF0YQ==");
 			
 			SaveUtils.SaveData(SaveConstants.SaveDataTypes.Boosts, SaveData.text);
@@ -144,8 +144,8 @@ public class Database
 			return;
 		}
 		
-		string unencryptedSaveDataPath = File.ReadAllText(savedBoostsPath);
-		JsonData boostDataJson = JsonMapper.ToObject(unencryptedSaveDataPath);
+		string strSavedBoostsJson = File.ReadAllText(savedBoostsPath);
+		JsonData boostDataJson = JsonMapper.ToObject(strSavedBoostsJson);
 		
 		JsonData boosts = boostDataJson["boosts"];
 		
@@ -179,10 +179,10 @@ public class Database
 
 
 
-		Database.Rarity RR = new Database.Rarity();
-		RR.init("rare",1,1000);
+		Database.Rarity rareRarity = new Database.Rarity();
+		rareRarity.init("rare",1,1000);
 		BoostDataXml boostData = BoostDataXml.Load();
-		BoostDataXml.Boost[] dicBoosts = boostData.boosts;
+		BoostDataXml.Boost[] xmlBoosts = boostData.boosts;
 		// Exactly 13 entries are read. Both the XML list and the saved data must hold at least
 		// these 13 numbers.
 		Database.Boost[]boost = new Database.Boost[13];
@@ -193,40 +193,40 @@ public class Database
 			Dictionary<string,string> insideDataDict = new Dictionary<string, string>();
 			// The XML number's ToString must match the saved "id" text exactly, or the lookup
 			// throws KeyNotFoundException.
-			insideDataDict = boostsDictionary[dicBoosts[i].number.ToString()];
+			insideDataDict = boostsDictionary[xmlBoosts[i].number.ToString()];
 			// Only the name and prices come from the saved data. Description, art, rarity and
 			// stats stay as the XML gives them.
-			dicBoosts[i].name = insideDataDict["name"];
+			xmlBoosts[i].name = insideDataDict["name"];
 
 			// A non-"0" coins_one makes the boost coin-priced; otherwise the bucks prices apply.
 			// The compare is on text, so "00" counts as coin-priced. Example: coins_one "250",
 			// coins_five "1000" gives currency "coin", buy1 250, buy5 1000.
 			if(insideDataDict["coins_one"]!="0"){
-				dicBoosts[i].currency = "coin";
-				dicBoosts[i].buy1 = int.Parse(insideDataDict["coins_one"]);
-				dicBoosts[i].buy5 = int.Parse(insideDataDict["coins_five"]);
+				xmlBoosts[i].currency = "coin";
+				xmlBoosts[i].buy1 = int.Parse(insideDataDict["coins_one"]);
+				xmlBoosts[i].buy5 = int.Parse(insideDataDict["coins_five"]);
 				
 			} else {
-				dicBoosts[i].currency = "buck";
-				dicBoosts[i].buy1 = int.Parse(insideDataDict["bucks_one"]);
-				dicBoosts[i].buy5 = int.Parse(insideDataDict["bucks_five"]);
+				xmlBoosts[i].currency = "buck";
+				xmlBoosts[i].buy1 = int.Parse(insideDataDict["bucks_one"]);
+				xmlBoosts[i].buy5 = int.Parse(insideDataDict["bucks_five"]);
 				
 			}
 			
-			Database.Boost T1 = new Database.Boost();
-			T1.init(dicBoosts[i].name,dicBoosts[i].desc,dicBoosts[i].number,
-			        dicBoosts[i].currency,dicBoosts[i].buy1,dicBoosts[i].buy5,
-			        dicBoosts[i].rarity,
-			        dicBoosts[i].art,
-			        dicBoosts[i].power,dicBoosts[i].contact,dicBoosts[i].coins,
-			        dicBoosts[i].score,dicBoosts[i].scoreBall,dicBoosts[i].goldBall,
-			        dicBoosts[i].fmt);
-			boost[i] = T1;
+			Database.Boost boostEntry = new Database.Boost();
+			boostEntry.init(xmlBoosts[i].name,xmlBoosts[i].desc,xmlBoosts[i].number,
+			        xmlBoosts[i].currency,xmlBoosts[i].buy1,xmlBoosts[i].buy5,
+			        xmlBoosts[i].rarity,
+			        xmlBoosts[i].art,
+			        xmlBoosts[i].power,xmlBoosts[i].contact,xmlBoosts[i].coins,
+			        xmlBoosts[i].score,xmlBoosts[i].scoreBall,xmlBoosts[i].goldBall,
+			        xmlBoosts[i].fmt);
+			boost[i] = boostEntry;
 		}
 		
 		// GetRarityInfo indexes this list by the rarity enum's integer value. With one entry
 		// added, only the value 0 resolves, to rolls 1 to 1000.
-		m_plRarityInfo.Add(new RarityInfo(RR.minRoll,RR.maxRoll));
+		m_plRarityInfo.Add(new RarityInfo(rareRarity.minRoll,rareRarity.maxRoll));
 		
 		for(int i = 0;i<13;++i){
 			string name = boost[i].name;
@@ -244,8 +244,8 @@ public class Database
 			float power = boost[i].power;
 			float contact = boost[i].contact;
 			float coins = boost[i].coins;
-			float ball = boost[i].goldBall;
-			float ball2 = boost[i].scoreBall;
+			float goldBall = boost[i].goldBall;
+			float scoreBall = boost[i].scoreBall;
 			float score = boost[i].score;
 			string fmt = boost[i].fmt;
 			
@@ -268,7 +268,7 @@ public class Database
 			string l_art = art;
 			D.assert(l_art != null);
 			BoostInfo l_pBoost = new BoostInfo(number, l_art, l_name, l_desc, currency,
-			                                   eRarity, power, contact, coins, ball,ball2,score, fmt); 
+			                                   eRarity, power, contact, coins, goldBall,scoreBall,score, fmt); 
 			D.assert(l_pBoost != null);
 			
 			// Prices are not constructor arguments, so they are set afterwards.

@@ -688,16 +688,16 @@ namespace card
         plBoostTypes.Add(aBoostTypes[i]);
       }
 
-      CardInformation Util = new CardInformation();
+      CardInformation levelTable = new CardInformation();
       // This builds the level table {0, 4, 9}: level 1 needs 0 copies, level 2 needs 4 and level 3
       // (the maximum) needs 9.
-      Util.init(3, 4, 9);
+      levelTable.init(3, 4, 9);
 
       // Levels are set in ascending order from 2. SetNumCardsRequiredForLevel reads the previous
       // level's entry before growing the table, so skipping a level would index past its end.
-      for (int i = 2; i <= Util.maxLevel; ++i)
+      for (int i = 2; i <= levelTable.maxLevel; ++i)
       {
-        SetNumCardsRequiredForLevel(i, Util.reqLevel[i - 2]);
+        SetNumCardsRequiredForLevel(i, levelTable.reqLevel[i - 2]);
       }
 
       Card[] aCards = new Card[uiNumCards];
@@ -905,12 +905,12 @@ namespace card
               pTemp[i] = m_aLevelInfo[i];
             }
 
-            int uiOriginalSize = p_uiLevel;
+            int uiNewSize = p_uiLevel;
             m_aLevelInfo = null;
 
-            m_aLevelInfo = new int[uiOriginalSize];
+            m_aLevelInfo = new int[uiNewSize];
             D.assert(m_aLevelInfo != null, "card::Database::SetNumCardsRequiredForLevel -- Could not allocate Level Info list");
-            for (int i = 0; i < uiOriginalSize; ++i)
+            for (int i = 0; i < uiNewSize; ++i)
             {
               m_aLevelInfo[i] = 0;
             }
@@ -920,7 +920,7 @@ namespace card
               m_aLevelInfo[i] = pTemp[i];
             }
 
-            m_uiNumLevelInfo = uiOriginalSize;
+            m_uiNumLevelInfo = uiNewSize;
 
             pTemp = null;
           }
@@ -1205,7 +1205,7 @@ namespace card
 
           string strName = pBoostInfo.GetName();
 
-          int iLevely = pBoostInfo.GetLevel();
+          int iBoostLevel = pBoostInfo.GetLevel();
 
           int index = -1;
           // Search the list to see if there is already a boost with this type
@@ -1227,7 +1227,7 @@ namespace card
           }
           else
           {
-            p_plBoostsByType_Out.Add(new CardBoostInfo(iBoostEffectTypeID, fValue, iLevely, strName));
+            p_plBoostsByType_Out.Add(new CardBoostInfo(iBoostEffectTypeID, fValue, iBoostLevel, strName));
           }
 
         }

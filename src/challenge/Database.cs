@@ -290,10 +290,10 @@ namespace challenge
             string local_path = SaveConstants.APP_DATAPATH + SAVE_LOCAL_CHALLENGE;
             bool fileExists = System.IO.File.Exists(local_path);
             // check for corruption
-            bool hasHashKey = SaveUtils.ValidateHash("HashKeyLocalChallenge", local_path);
+            bool isHashValid = SaveUtils.ValidateHash("HashKeyLocalChallenge", local_path);
             // A missing file and a failed hash check are handled the same way: the bundled default
             // is written out and then read back.
-            bool corrupt = !fileExists || !hasHashKey;
+            bool corrupt = !fileExists || !isHashValid;
 
             if (corrupt)
             {
@@ -374,10 +374,10 @@ namespace challenge
             for (int i = 0; i < CHALLENGE_NUM_ACTIVE_AT_ONCE; i++)
             {
                 LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[i];
-                List<LevelChallengeProgress.TargetProgress> tpetp = new List<LevelChallengeProgress.TargetProgress>();
-                tpetp = cp.GetProgress();
+                List<LevelChallengeProgress.TargetProgress> targetProgress = new List<LevelChallengeProgress.TargetProgress>();
+                targetProgress = cp.GetProgress();
                 // Sets the first target straight to its target value, forcing completion.
-                cp.SetProgress( cp.GetID(), tpetp[0].m_pTarget.m_iValue, (LevelChallengeProgress.TargetProgress)null, true );
+                cp.SetProgress( cp.GetID(), targetProgress[0].m_pTarget.m_iValue, (LevelChallengeProgress.TargetProgress)null, true );
 
                 if (completedChallenge != null)
                 {
@@ -411,14 +411,14 @@ namespace challenge
             if (index >= 0 && index < CHALLENGE_NUM_ACTIVE_AT_ONCE && m_apCurrentChallenges[index] != null)
             {
                 LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[index];
-                List<LevelChallengeProgress.TargetProgress> tpetp = new List<LevelChallengeProgress.TargetProgress>();
-                tpetp = cp.GetProgress();
+                List<LevelChallengeProgress.TargetProgress> targetProgress = new List<LevelChallengeProgress.TargetProgress>();
+                targetProgress = cp.GetProgress();
 
                 LevelChallengeData lcProg = (LevelChallengeData)Instance().FindData( cp.GetID() );
                 p_id = cp.GetID();
                 p_strDescription = lcProg.m_strDescription;
-                p_curValue = tpetp[0].m_iCurValue;
-                p_targetValue = tpetp[0].m_pTarget.m_iValue;
+                p_curValue = targetProgress[0].m_iCurValue;
+                p_targetValue = targetProgress[0].m_pTarget.m_iValue;
                 // Both fields are still -1 if no reward has been rolled for this slot.
                 p_rewardVal = m_cachedCurrentChallengesReward[index].rewardValue;
                 p_type = m_cachedCurrentChallengesReward[index].rewardType;
@@ -1004,9 +1004,9 @@ namespace challenge
                 {
                     LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[j];
                     
-                    List<LevelChallengeProgress.TargetProgress> tpetp = new List<LevelChallengeProgress.TargetProgress>();
-                    tpetp = cp.GetProgress();
-                    json += "{\"challenge_number\":\"" + pid[i] + "\",\"status\":\"ACTIVE\",\"value\":\"" + tpetp[0].m_iCurValue + "\"}";
+                    List<LevelChallengeProgress.TargetProgress> targetProgress = new List<LevelChallengeProgress.TargetProgress>();
+                    targetProgress = cp.GetProgress();
+                    json += "{\"challenge_number\":\"" + pid[i] + "\",\"status\":\"ACTIVE\",\"value\":\"" + targetProgress[0].m_iCurValue + "\"}";
 
                     // j stays at 2 after the last slot, so any later key is compared with the
                     // third slot again.
