@@ -188,9 +188,7 @@ public class StadiumSelectMngr : MonoBehaviour
     {
         for (int i = 0; i < 6; ++i)
         {
-            SavedStadiumInfo tempSavedStadiumInfo = new SavedStadiumInfo();
-            // The new instance is replaced by the returned data straight away.
-            tempSavedStadiumInfo = SaveMngr.Instance.GetCurrentStadiumData(i + 1);
+            SavedStadiumInfo tempSavedStadiumInfo = SaveMngr.Instance.GetCurrentStadiumData(i + 1);
             m_listStadiumData.Add(tempSavedStadiumInfo);
         }
     }

@@ -223,9 +223,7 @@ public class SwipeLineController : MonoBehaviour {
 		var sVel = m_vLastVelocity * 0.7f + p_vel * 0.3f;
 		m_vLastVelocity = sVel;
 		sVel = sVel.normalized;
-		Vector2 lowerVel = (sVel * (lastPower + p_vel.magnitude)/2);
-
-		return lowerVel;
+		return sVel * (lastPower + p_vel.magnitude)/2;
 	}
 
 	/// <summary>

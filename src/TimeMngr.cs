@@ -73,9 +73,7 @@ public class TimeMngr
 
     public static DateTime GetCurrentDateTime()
     {
-        DateTime dtNow;
-        dtNow = DateTime.Now;
-        return dtNow;
+        return DateTime.Now;
     }
 
     /// <summary>

@@ -190,10 +190,9 @@ public class Database
 
 
 		for(int i = 0;i<13;++i) {
-			Dictionary<string,string> insideDataDict = new Dictionary<string, string>();
 			// The XML number's ToString must match the saved "id" text exactly, or the lookup
 			// throws KeyNotFoundException.
-			insideDataDict = boostsDictionary[xmlBoosts[i].number.ToString()];
+			Dictionary<string,string> insideDataDict = boostsDictionary[xmlBoosts[i].number.ToString()];
 			// Only the name and prices come from the saved data. Description, art, rarity and
 			// stats stay as the XML gives them.
 			xmlBoosts[i].name = insideDataDict["name"];
@@ -556,7 +555,7 @@ public class Database
 		{
 			if(pair.Value != null)
 			{
-				uiNumBoostsOwned += (int)pair.Value.m_uiNumOwned;
+				uiNumBoostsOwned += pair.Value.m_uiNumOwned;
 			}
 		}
 		

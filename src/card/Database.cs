@@ -1481,13 +1481,11 @@ namespace card
         
         for (int i = 0; i < pPackData.packInfo.Length; ++i)
         {
-          Dictionary<string, string> packData = new Dictionary<string, string>();
-
           PackDataXml.PackInfo pPackInfo = pPackData.packInfo[i];
 
           // Every pack id in the pack definitions needs a matching "id" entry in the saved price
           // data, or this indexer throws KeyNotFoundException.
-          packData = packPriceData[pPackInfo.id.ToString()];
+          Dictionary<string, string> packData = packPriceData[pPackInfo.id.ToString()];
 
           pPackInfo.name = packData["name"];
 

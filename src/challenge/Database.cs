@@ -374,10 +374,9 @@ namespace challenge
             for (int i = 0; i < CHALLENGE_NUM_ACTIVE_AT_ONCE; i++)
             {
                 LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[i];
-                List<LevelChallengeProgress.TargetProgress> targetProgress = new List<LevelChallengeProgress.TargetProgress>();
-                targetProgress = cp.GetProgress();
+                List<LevelChallengeProgress.TargetProgress> targetProgress = cp.GetProgress();
                 // Sets the first target straight to its target value, forcing completion.
-                cp.SetProgress( cp.GetID(), targetProgress[0].m_pTarget.m_iValue, (LevelChallengeProgress.TargetProgress)null, true );
+                cp.SetProgress( cp.GetID(), targetProgress[0].m_pTarget.m_iValue, null, true );
 
                 if (completedChallenge != null)
                 {
@@ -411,8 +410,7 @@ namespace challenge
             if (index >= 0 && index < CHALLENGE_NUM_ACTIVE_AT_ONCE && m_apCurrentChallenges[index] != null)
             {
                 LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[index];
-                List<LevelChallengeProgress.TargetProgress> targetProgress = new List<LevelChallengeProgress.TargetProgress>();
-                targetProgress = cp.GetProgress();
+                List<LevelChallengeProgress.TargetProgress> targetProgress = cp.GetProgress();
 
                 LevelChallengeData lcProg = (LevelChallengeData)Instance().FindData( cp.GetID() );
                 p_id = cp.GetID();
@@ -1004,8 +1002,7 @@ namespace challenge
                 {
                     LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[j];
                     
-                    List<LevelChallengeProgress.TargetProgress> targetProgress = new List<LevelChallengeProgress.TargetProgress>();
-                    targetProgress = cp.GetProgress();
+                    List<LevelChallengeProgress.TargetProgress> targetProgress = cp.GetProgress();
                     json += "{\"challenge_number\":\"" + pid[i] + "\",\"status\":\"ACTIVE\",\"value\":\"" + targetProgress[0].m_iCurValue + "\"}";
 
                     // j stays at 2 after the last slot, so any later key is compared with the

@@ -265,8 +265,7 @@ namespace challenge
                 eType = TargetType.TT_UFO_HIT;
             }
 
-            Target tMyTarget = new Target(p_iId, eMode, eType, p_iValue);
-            m_plTargets.Add( tMyTarget );
+            m_plTargets.Add( new Target(p_iId, eMode, eType, p_iValue) );
         }
     }
 }

@@ -40,11 +40,8 @@ namespace challenge
             this.m_plCurTargetProgress = new List<TargetProgress>();
             D.assert(this.m_plCurTargetProgress != null);
 
-            // Init to default
-            LevelChallengeData pData = new LevelChallengeData { m_plTargets = new List<LevelChallengeData.Target>() };
-
             // Attempt to cast p_pDefinition as a Level Challenge
-            pData = (LevelChallengeData)GetDefinition();
+            LevelChallengeData pData = (LevelChallengeData)GetDefinition();
 
             // Sets the Targets
             for (int i = 0; i < pData.m_plTargets.Count; ++i)
@@ -55,8 +52,7 @@ namespace challenge
                 LevelChallengeData.Target pNewTarget = pData.m_plTargets[i];
                 pNewTarget.m_iID = pData.m_iID;
 
-                TargetProgress pTargetProgress = new TargetProgress(pNewTarget, 0);
-                this.m_plCurTargetProgress.Add(pTargetProgress);
+                this.m_plCurTargetProgress.Add(new TargetProgress(pNewTarget, 0));
             }
         }
 
@@ -112,10 +108,9 @@ namespace challenge
             // the type and mode match.
             bool hasCompleted       = true; 
             // Copy data
-            WeeklyChallengeData updatedActiveWeek = new WeeklyChallengeData();
-            // The week from the caller replaces the fresh object, so any change SetProgress makes
-            // to its fields is visible through p_week as well as the out value.
-            updatedActiveWeek = p_week;
+            // The caller's week is used as is, so any change SetProgress makes to its fields is
+            // visible through p_week as well as the out value.
+            WeeklyChallengeData updatedActiveWeek = p_week;
 
             // Update progress of Level Challenge
             if (p_week.p_eType == p_eType)
