@@ -68,7 +68,7 @@ public class SliderContentBoost : MonoBehaviour
     public void ShowPanelBuy(){
         // Tutorial step 9 grants a boost for one buck, equips it and advances the tutorial instead
         // of opening the purchase overlay.
-        if (Utilities.IsPreGameTutAvailable(9))
+        if (Utilities.IsPreGameTutAvailable((int)CardsBoostsTutorialSteps.ArrowHeavyHitter))
         {
             NonMonoManager<PlayerDataMngr>.Instance.DeductPlayerBucks(1);
             boost.Database.Instance().AddAnotherCopy(m_pBoostInfo.m_iNumber,1);

@@ -43,8 +43,8 @@ public class StadiumDataMngr
 		for(int i = 0; i < ratings.Count; ++i)
 		{
 			JsonData rating = ratings[i];
-			int[] aScores = new int[3];
-			for(int j = 0; j < 3; ++j)
+			int[] aScores = new int[Constants.MAX_STARS];
+			for(int j = 0; j < Constants.MAX_STARS; ++j)
 			{
 				aScores[j] = int.Parse(rating["stars"][j].ToString());
 			}

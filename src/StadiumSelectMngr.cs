@@ -80,7 +80,7 @@ public class StadiumSelectMngr : MonoBehaviour
         // Content width is one wide first slot plus five narrower ones: 3000 + 1950 * 5 = 12750.
         GetComponent<RectTransform>().sizeDelta = new Vector2(fPrevBar_Width + (fBar_Width * 5), 0);
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < Constants.MAX_STADIUM; ++i)
         {
             if (i > 0)
             {
@@ -186,7 +186,7 @@ public class StadiumSelectMngr : MonoBehaviour
 
     private void FetchProgressData()
     {
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < Constants.MAX_STADIUM; ++i)
         {
             SavedStadiumInfo tempSavedStadiumInfo = SaveMngr.Instance.GetCurrentStadiumData(i + 1);
             m_listStadiumData.Add(tempSavedStadiumInfo);

@@ -32,7 +32,7 @@ public class StarDisplayMngr : MonoBehaviour {
     public void DisplayStars(int p_iCount)
     {
         // Always touches exactly three images, whatever the list length.
-        for(int iCounter = 0;iCounter<3;++iCounter)
+        for(int iCounter = 0;iCounter<Constants.MAX_STARS;++iCounter)
         {
             m_listStarImages[iCounter].gameObject.SetActive((iCounter < p_iCount));
         }

@@ -220,7 +220,7 @@ public class SwipeLineController : MonoBehaviour {
 		//balance power
 		lastPower = Mathf.Max(lastPower, p_vel.magnitude);
 		
-		var sVel = m_vLastVelocity * 0.7f + p_vel * 0.3f;
+		var sVel = m_vLastVelocity * Constants.SWIPE_SMOOTH_FACTOR + p_vel * 0.3f;
 		m_vLastVelocity = sVel;
 		sVel = sVel.normalized;
 		return sVel * (lastPower + p_vel.magnitude)/2;

@@ -71,9 +71,8 @@ public class SwipeLineRenderer : MonoBehaviour {
 			}
 		}
 
-		const int fLimitLength = 20;
 		// Keeps only the newest 20 points, dropping the oldest first.
-		while (m_iVertexCount > fLimitLength) {
+		while (m_iVertexCount > Constants.MAX_SWIPELINE_PTS) {
 			m_listLinePts.RemoveAt(0);
 			--m_iVertexCount;
 		}

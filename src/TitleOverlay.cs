@@ -123,7 +123,7 @@ public class TitleOverlay : BaseOverlay<TitleOverlay>
         }
 
         // Offers a backup once the tick count reaches 5, where each title entry adds one tick.
-        if (Profile.GetSyncOfferTickCount() >= 5)
+        if (Profile.GetSyncOfferTickCount() >= Constants.SYNC_OFFER_TICK_MAX)
         {
             Profile.SetSyncOfferSettingsTickCount(1);
 

@@ -40,7 +40,7 @@ public class TopBarHud : BaseCanvas<TopBarHud>
         base.Awake();
         m_animator = GetComponent<Animator>();
 		// Sorting order 200 keeps the bar drawn above other canvases with lower orders.
-		m_canvas.sortingOrder = 200;
+		m_canvas.sortingOrder = Constants.SORTORDER_HUD;
 
         UpdateCards();
         UpdateCoins();

@@ -142,7 +142,7 @@ public class UserSettingsManager : MonoBehaviour {
         {
             // A finished onboarding or tutorial jumps its page counter to the end value; otherwise
             // the counter is reset.
-            Profile.SetPreGameTutCurrPage(14);
+            Profile.SetPreGameTutCurrPage((int)CardsBoostsTutorialSteps.End);
         }
         else
         {

@@ -185,11 +185,11 @@ public class Database
 		BoostDataXml.Boost[] xmlBoosts = boostData.boosts;
 		// Exactly 13 entries are read. Both the XML list and the saved data must hold at least
 		// these 13 numbers.
-		Database.Boost[]boost = new Database.Boost[13];
+		Database.Boost[]boost = new Database.Boost[Constants.BOOST_COUNT];
 
 
 
-		for(int i = 0;i<13;++i) {
+		for(int i = 0;i<Constants.BOOST_COUNT;++i) {
 			// The XML number's ToString must match the saved "id" text exactly, or the lookup
 			// throws KeyNotFoundException.
 			Dictionary<string,string> insideDataDict = boostsDictionary[xmlBoosts[i].number.ToString()];
@@ -227,7 +227,7 @@ public class Database
 		// added, only the value 0 resolves, to rolls 1 to 1000.
 		m_plRarityInfo.Add(new RarityInfo(rareRarity.minRoll,rareRarity.maxRoll));
 		
-		for(int i = 0;i<13;++i){
+		for(int i = 0;i<Constants.BOOST_COUNT;++i){
 			string name = boost[i].name;
 			D.assert(name != null);
 			string art = boost[i].art;

@@ -691,7 +691,7 @@ namespace card
       CardInformation levelTable = new CardInformation();
       // This builds the level table {0, 4, 9}: level 1 needs 0 copies, level 2 needs 4 and level 3
       // (the maximum) needs 9.
-      levelTable.init(3, 4, 9);
+      levelTable.init(Constants.CARD_LEVEL_MAX, 4, 9);
 
       // Levels are set in ascending order from 2. SetNumCardsRequiredForLevel reads the previous
       // level's entry before growing the table, so skipping a level would index past its end.
@@ -716,7 +716,7 @@ namespace card
 
         // Each card carries exactly six boost slots. Slots beyond the card's own boosts keep level
         // 0 and value 0.
-        for (int j = 0; j < 6; ++j)
+        for (int j = 0; j < Constants.CARD_BOOST_COUNT; ++j)
         {
           int numBoosts = aCardInfoXml[i].boosts.Length;
           
@@ -1051,7 +1051,7 @@ namespace card
           pCurCard.IsNew = false;
           // This is true when the card held one copy short of the level-3 count before this copy.
           // With the threshold of 9, that means 8 copies.
-          pCurCard.WasPreviouslyLevelMax = (pCurCard.GetNumCopiesOwned() == (GetNumCardsRequiredForLevel(3) - 1));
+          pCurCard.WasPreviouslyLevelMax = (pCurCard.GetNumCopiesOwned() == (GetNumCardsRequiredForLevel(Constants.CARD_LEVEL_MAX) - 1));
           pCurCard.AddAnotherCopy();
           int iCurLevel = pCurCard.GetLevel();
 
@@ -1541,7 +1541,7 @@ namespace card
       public string art;
       public string fmt;
 
-      public BoostInfo[] boosts = new BoostInfo[6];
+      public BoostInfo[] boosts = new BoostInfo[Constants.CARD_BOOST_COUNT];
 
       public Card()
       {

@@ -37,8 +37,8 @@ namespace challenge
     public class Database
     {
         /// <summary>
-        /// Number of challenge slots. The arrays below are sized by it, but SortCurrentChallenge
-        /// and ConvertChallengeProgToJson use a literal 3 and must change with it.
+        /// Number of challenge slots. The arrays below and SortCurrentChallenge use it, but
+        /// ConvertChallengeProgToJson uses a literal and must change with it.
         /// </summary>
         public const int CHALLENGE_NUM_ACTIVE_AT_ONCE = 3;
         Dictionary<int, Data> m_pmapChallengeDictionary; // load from an xml   
@@ -943,9 +943,9 @@ namespace challenge
         void SortCurrentChallenge()
         {
             // Requires all three slots to be non-null.
-            for(int i=0;i<3;i++)
+            for(int i=0;i<CHALLENGE_NUM_ACTIVE_AT_ONCE;i++)
             {
-                for(int j=i+1; j<3; j++)
+                for(int j=i+1; j<CHALLENGE_NUM_ACTIVE_AT_ONCE; j++)
                 {
                     if(m_apCurrentChallenges[i].GetID() > m_apCurrentChallenges[j].GetID())
                     {                        
