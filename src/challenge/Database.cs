@@ -37,8 +37,8 @@ namespace challenge
     public class Database
     {
         /// <summary>
-        /// Number of challenge slots. The arrays below are sized by it, but SortCurrentChallenge
-        /// and ConvertChallengeProgToJson use a literal 3 and must change with it.
+        /// Number of challenge slots. The arrays below and SortCurrentChallenge use it, but
+        /// ConvertChallengeProgToJson uses a literal and must change with it.
         /// </summary>
         public const int CHALLENGE_NUM_ACTIVE_AT_ONCE = 3;
         Dictionary<int, Data> m_pmapChallengeDictionary; // load from an xml   
@@ -290,10 +290,10 @@ namespace challenge
             string local_path = SaveConstants.APP_DATAPATH + SAVE_LOCAL_CHALLENGE;
             bool fileExists = System.IO.File.Exists(local_path);
             // check for corruption
-            bool hasHashKey = SaveUtils.ValidateHash("HashKeyLocalChallenge", local_path);
+            bool isHashValid = SaveUtils.ValidateHash("HashKeyLocalChallenge", local_path);
             // A missing file and a failed hash check are handled the same way: the bundled default
             // is written out and then read back.
-            bool corrupt = !fileExists || !hasHashKey;
+            bool corrupt = !fileExists || !isHashValid;
 
             if (corrupt)
             {
@@ -374,10 +374,9 @@ namespace challenge
             for (int i = 0; i < CHALLENGE_NUM_ACTIVE_AT_ONCE; i++)
             {
                 LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[i];
-                List<LevelChallengeProgress.TargetProgress> tpetp = new List<LevelChallengeProgress.TargetProgress>();
-                tpetp = cp.GetProgress();
+                List<LevelChallengeProgress.TargetProgress> targetProgress = cp.GetProgress();
                 // Sets the first target straight to its target value, forcing completion.
-                cp.SetProgress( cp.GetID(), tpetp[0].m_pTarget.m_iValue, (LevelChallengeProgress.TargetProgress)null, true );
+                cp.SetProgress( cp.GetID(), targetProgress[0].m_pTarget.m_iValue, null, true );
 
                 if (completedChallenge != null)
                 {
@@ -411,14 +410,13 @@ namespace challenge
             if (index >= 0 && index < CHALLENGE_NUM_ACTIVE_AT_ONCE && m_apCurrentChallenges[index] != null)
             {
                 LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[index];
-                List<LevelChallengeProgress.TargetProgress> tpetp = new List<LevelChallengeProgress.TargetProgress>();
-                tpetp = cp.GetProgress();
+                List<LevelChallengeProgress.TargetProgress> targetProgress = cp.GetProgress();
 
                 LevelChallengeData lcProg = (LevelChallengeData)Instance().FindData( cp.GetID() );
                 p_id = cp.GetID();
                 p_strDescription = lcProg.m_strDescription;
-                p_curValue = tpetp[0].m_iCurValue;
-                p_targetValue = tpetp[0].m_pTarget.m_iValue;
+                p_curValue = targetProgress[0].m_iCurValue;
+                p_targetValue = targetProgress[0].m_pTarget.m_iValue;
                 // Both fields are still -1 if no reward has been rolled for this slot.
                 p_rewardVal = m_cachedCurrentChallengesReward[index].rewardValue;
                 p_type = m_cachedCurrentChallengesReward[index].rewardType;
@@ -945,9 +943,9 @@ namespace challenge
         void SortCurrentChallenge()
         {
             // Requires all three slots to be non-null.
-            for(int i=0;i<3;i++)
+            for(int i=0;i<CHALLENGE_NUM_ACTIVE_AT_ONCE;i++)
             {
-                for(int j=i+1; j<3; j++)
+                for(int j=i+1; j<CHALLENGE_NUM_ACTIVE_AT_ONCE; j++)
                 {
                     if(m_apCurrentChallenges[i].GetID() > m_apCurrentChallenges[j].GetID())
                     {                        
@@ -1004,9 +1002,8 @@ namespace challenge
                 {
                     LevelChallengeProgress cp = (LevelChallengeProgress)m_apCurrentChallenges[j];
                     
-                    List<LevelChallengeProgress.TargetProgress> tpetp = new List<LevelChallengeProgress.TargetProgress>();
-                    tpetp = cp.GetProgress();
-                    json += "{\"challenge_number\":\"" + pid[i] + "\",\"status\":\"ACTIVE\",\"value\":\"" + tpetp[0].m_iCurValue + "\"}";
+                    List<LevelChallengeProgress.TargetProgress> targetProgress = cp.GetProgress();
+                    json += "{\"challenge_number\":\"" + pid[i] + "\",\"status\":\"ACTIVE\",\"value\":\"" + targetProgress[0].m_iCurValue + "\"}";
 
                     // j stays at 2 after the last slot, so any later key is compared with the
                     // third slot again.
