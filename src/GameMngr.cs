@@ -401,7 +401,7 @@ public class GameMngr : NonMonoManager< GameMngr >
 			// Add from prev star to curr star
 			for( int i=iCurrStar; i>iPrevStar; --i )
 			{
-				if(LevelRewardMngr.Instance.GetRewardData2( 
+				if(LevelRewardMngr.Instance.GetRewardData( 
 					iStadium,
 					iCurrGame,
 					i,
@@ -423,7 +423,7 @@ public class GameMngr : NonMonoManager< GameMngr >
 			for( int i = 0; i<iCurrStar; ++i )
 			{
 				// add for 3 star
-				if(LevelRewardMngr.Instance.GetRewardData2( 
+				if(LevelRewardMngr.Instance.GetRewardData( 
 					iStadium,
 					iCurrGame,
 					i+1,

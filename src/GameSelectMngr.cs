@@ -290,7 +290,7 @@ public class GameSelectMngr : MonoBehaviour
                 starRewardData.iBoosts = 0;
                 starRewardData.iPacks = 0;
 
-                if (LevelRewardMngr.Instance.GetRewardData2((int)m_selectedStadium + 1, p_idx, i, out starRewardData))
+                if (LevelRewardMngr.Instance.GetRewardData((int)m_selectedStadium + 1, p_idx, i, out starRewardData))
                 {
                     fetcheddata.iCoin += starRewardData.iCoin;
                     fetcheddata.iBucks += starRewardData.iBucks;
@@ -317,7 +317,7 @@ public class GameSelectMngr : MonoBehaviour
                 starRewardData.iBoosts = 0;
                 starRewardData.iPacks = 0;
 
-                if (LevelRewardMngr.Instance.GetRewardData2((int)m_selectedStadium + 1, realIdx, i, out starRewardData))
+                if (LevelRewardMngr.Instance.GetRewardData((int)m_selectedStadium + 1, realIdx, i, out starRewardData))
                 {
                     fetcheddata.iCoin += starRewardData.iCoin;
                 }

@@ -62,7 +62,7 @@ public class LevelRewardMngr
 	/// <summary>
 	/// False, with p_data zeroed, when the game has no reward for that star.
 	/// </summary>
-	public bool GetRewardData2(int p_iStadium, int p_iGame, int p_iStar, out LevelRewardDataPerStadium p_data)
+	public bool GetRewardData(int p_iStadium, int p_iGame, int p_iStar, out LevelRewardDataPerStadium p_data)
 	{
 		return m_mapRewards.TryGetValue((p_iStadium * 100 + p_iGame) * 10 + p_iStar, out p_data);
 	}

@@ -112,7 +112,7 @@ public class PlayGameTests
 		Assert.True(BaseCanvas<EndGameRewardOverlay>.Instance.IsOpen);
 		int reward = 0;
 		LevelRewardDataPerStadium r;
-		for (int i = 1; i <= stars; i++) if (LevelRewardMngr.Instance.GetRewardData2(1, 1, i, out r)) reward += r.iCoin;
+		for (int i = 1; i <= stars; i++) if (LevelRewardMngr.Instance.GetRewardData(1, 1, i, out r)) reward += r.iCoin;
 		Assert.True(reward > 0);
 		Assert.Equal(coins + reward, Wallet.Coins);
 		Assert.Equal(coins + reward, SaveMngr.Instance.GetCurrency(Currency.eCOINS));
