@@ -754,7 +754,7 @@ public class CYVERAServer
 		
 		// The local deadline is the change marker. The same end time means the same event, so it
 		// is only re-set. Any other end time replaces the event and resets the done flag below.
-		TimeSpan timeRemaining = deadline.Subtract(localWeeklyChallengeData.iDeadline);
+		TimeSpan timeRemaining = deadline.Subtract(localWeeklyChallengeData.dtDeadline);
 		if(timeRemaining.TotalSeconds == 0)
 		{
 			// challenge has not been updated
@@ -779,8 +779,8 @@ public class CYVERAServer
 		weeklyChallenge.strBooster = jsonData["boosters"].ToString();
 		weeklyChallenge.iCoins = System.Convert.ToInt32(jsonData["coins"].ToString());
 		weeklyChallenge.iBucks = System.Convert.ToInt32(jsonData["bucks"].ToString());
-		weeklyChallenge.iDeadline = deadline;
-		weeklyChallenge.iTime = DateTime.Parse(jsonData["time"].ToString());
+		weeklyChallenge.dtDeadline = deadline;
+		weeklyChallenge.dtTime = DateTime.Parse(jsonData["time"].ToString());
 		
 		challenge.Database.Instance().SetWeeklyChallenge(weeklyChallenge, false);
 		

@@ -41,8 +41,8 @@ public class EventChallengeCanvas : BaseCanvas<EventChallengeCanvas>
 
     private void ComputeRemainingTime()
     {
-        System.DateTime dtDeadline = BaseCanvas<EventChallengeOverlay>.Instance.EventData.iDeadline;
-        System.DateTime dtCurrentTime = BaseCanvas<EventChallengeOverlay>.Instance.EventData.iTime;
+        System.DateTime dtDeadline = BaseCanvas<EventChallengeOverlay>.Instance.EventData.dtDeadline;
+        System.DateTime dtCurrentTime = BaseCanvas<EventChallengeOverlay>.Instance.EventData.dtTime;
 
         // Adds the time since the server reply to the server time, so the countdown starts from
         // the current moment.

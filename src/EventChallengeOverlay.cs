@@ -59,7 +59,7 @@ public class EventChallengeOverlay : BaseAnimatedOverlay<EventChallengeOverlay>
 
         // A negative event type means there is no event today; the flag is reset so the overlay
         // counts as not yet shown.
-        if (EventData.p_eType < 0)
+        if (EventData.eType < 0)
         {
             m_textDesc.text             = "No new event today.";
             m_textCoinRewards.text      = "0";
@@ -115,7 +115,7 @@ public class EventChallengeOverlay : BaseAnimatedOverlay<EventChallengeOverlay>
             return;
         }
 
-        LevelChallengeData.TargetType  eType       = EventData.p_eType;
+        LevelChallengeData.TargetType  eType       = EventData.eType;
         
         if (eType < 0)
         {

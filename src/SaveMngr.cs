@@ -255,8 +255,8 @@ public class SaveMngr
 		weekly.strDescription = save.description;
 		weekly.strCards = save.cards;
 		weekly.strBooster = save.booster;
-		weekly.iDeadline = DateTime.Parse(save.deadline, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-		weekly.iTime = DateTime.Parse(save.time, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+		weekly.dtDeadline = DateTime.Parse(save.deadline, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+		weekly.dtTime = DateTime.Parse(save.time, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 		p_weekly = weekly;
 	}
 
@@ -286,8 +286,8 @@ public class SaveMngr
 		save.description = p_weekly.strDescription;
 		save.cards = p_weekly.strCards;
 		save.booster = p_weekly.strBooster;
-		save.deadline = p_weekly.iDeadline.ToString("o", CultureInfo.InvariantCulture);
-		save.time = p_weekly.iTime.ToString("o", CultureInfo.InvariantCulture);
+		save.deadline = p_weekly.dtDeadline.ToString("o", CultureInfo.InvariantCulture);
+		save.time = p_weekly.dtTime.ToString("o", CultureInfo.InvariantCulture);
 		WritePart(SAVE_CHALLENGE, SaveConstants.PK_HASHKEY_SAVE_CHALLENGE, JsonMapper.ToJson(save));
 	}
 

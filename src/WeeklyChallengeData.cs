@@ -11,14 +11,14 @@ public class WeeklyChallengeData
     /// </summary>
     public int iUniqueID;
     /// <summary>
-    /// The challenge type id, cast to p_eType.
+    /// The challenge type id, cast to eType.
     /// </summary>
     public int iChallengeID;
     /// <summary>
     /// Below zero while no event was set: the event overlay reads that as "no event".
     /// </summary>
-    public LevelChallengeData.TargetType p_eType = LevelChallengeData.TargetType.TT_INVALID;
-    public LevelChallengeData.TargetMode p_eMode;
+    public LevelChallengeData.TargetType eType = LevelChallengeData.TargetType.TT_INVALID;
+    public LevelChallengeData.TargetMode eMode;
     public int iTargetValue;
     public int iCurrentValue;
     public string strDescription;
@@ -26,6 +26,6 @@ public class WeeklyChallengeData
     public string strBooster;
     public int iCoins;
     public int iBucks;
-    public DateTime iDeadline;
-    public DateTime iTime;
+    public DateTime dtDeadline;
+    public DateTime dtTime;
 }

@@ -226,8 +226,8 @@ namespace challenge
             m_weeklyChallenge = p_WeekData;
             // The challenge id is cast straight to a target type, so event ids must line up with
             // the TargetType values.
-            m_weeklyChallenge.p_eType = (LevelChallengeData.TargetType)m_weeklyChallenge.iChallengeID;
-            m_weeklyChallenge.p_eMode = LevelChallengeData.TargetMode.TM_STANDARD;
+            m_weeklyChallenge.eType = (LevelChallengeData.TargetType)m_weeklyChallenge.iChallengeID;
+            m_weeklyChallenge.eMode = LevelChallengeData.TargetMode.TM_STANDARD;
         }
 
         /// <summary>

@@ -113,10 +113,10 @@ namespace challenge
             WeeklyChallengeData updatedActiveWeek = p_week;
 
             // Update progress of Level Challenge
-            if (p_week.p_eType == p_eType)
+            if (p_week.eType == p_eType)
             {
                 // Either mode is standard or set mode is equal to desired mode
-                if(p_week.p_eMode == LevelChallengeData.TargetMode.TM_STANDARD || p_week.p_eMode == p_eMode)
+                if(p_week.eMode == LevelChallengeData.TargetMode.TM_STANDARD || p_week.eMode == p_eMode)
                 {
                     // A target in standard mode accepts updates from any mode; otherwise the modes
                     // must match exactly.
