@@ -182,8 +182,8 @@ public class GiftOverlay : BaseAnimatedOverlay<GiftOverlay>
         m_scrollRect.velocity = Vector3.zero;
         float fViewWidth = ((RectTransform)m_scrollRect.transform).sizeDelta.x;
         float fContentWidth = ((RectTransform)m_content).sizeDelta.x;
-        float _target = Mathf.Max(fViewWidth, fContentWidth);
-        ((RectTransform)m_content).anchoredPosition = Vector2.right * _target * .5f;
+        float fWiderWidth = Mathf.Max(fViewWidth, fContentWidth);
+        ((RectTransform)m_content).anchoredPosition = Vector2.right * fWiderWidth * .5f;
         // A bundle with no active items moves straight on to the next one.
         CheckForDismissal();
 

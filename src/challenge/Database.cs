@@ -253,7 +253,7 @@ namespace challenge
         /// <summary>
         /// Load from an xml file
         /// </summary>
-        public void LoadData2(string o = null)
+        public void LoadDataFromXml(string o = null)
         {
             ChallengeDataXml levelData = ChallengeDataXml.Load();
             if (levelData == null)
