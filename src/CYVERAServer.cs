@@ -297,7 +297,8 @@ public class CYVERAServer
     /// <summary>
     /// Central completion handler for every request sent through SendRequest, dispatched by tag.
     /// After the tag-specific handler runs, the result is fed to the request queue, except for the
-    /// tags below that return early.
+    /// tags below that return early. Every request that is no step of a chain returns early, so its
+    /// completion neither advances nor aborts a chain that is running at the time.
     /// </summary>
     public static void RequestDone(string p_response, string p_tag, bool p_bIsSuccessful)
 	{
@@ -307,7 +308,7 @@ public class CYVERAServer
 			{
 				case "check_app_version":
 					CheckAppVersionCallback(p_response);
-				break;
+				return;
 				// The game data version check returns before the queue is advanced. Its response
 				// decides which download steps to queue, and the download chain is started
 				// separately.
@@ -337,10 +338,10 @@ public class CYVERAServer
 				break;
 				case "download_rating_reward":
 					DownloadRatingRewardCallback(p_response);
-				break;
+				return;
 				case "get_event_challenge":
 					GetEventChallengeCallback(p_response);
-				break;
+				return;
 				// User validation returns early because its callback starts a fresh login chain
 				// itself. Advancing the queue here would run that chain's first step twice.
 				case "validate_user":
@@ -354,10 +355,10 @@ public class CYVERAServer
 				break;
 				case "get_gifts":
 					GetGiftsCallback(p_response);
-				break;
+				return;
 				case "claim_gift":
 					ClaimGiftCallback(p_response);
-				break;
+				return;
 				// The try_to_* checks return early because their callbacks either open a prompt or
 				// start a new upload or download chain. They are not steps of a running chain.
 				case "try_to_upload":
@@ -401,39 +402,51 @@ public class CYVERAServer
 				break;
 				case "cyvera_register":
 					CYVERARegisterCallback(p_response);
-				break;
+				return;
 				case "cyvera_login":
 					CYVERALoginCallback(p_response);
-				break;
+				return;
 			}
 		}
 		else
 		{
-			// Only the tags with a listed failure handler notify the UI. Every failure still
-			// reaches CheckForNextProcess below, which aborts any active chain.
+			// Only the tags with a listed failure handler notify the UI. A failed progress check
+			// fails the upload, restore or sync it was made for. The requests that are no chain
+			// step return here; a failed chain step reaches CheckForNextProcess below, which aborts
+			// the chain.
 			switch(p_tag)
 			{
+				case "try_to_upload":
+					UploadFailed();
+				return;
+				case "try_to_download":
+				case "try_to_sync":
+					DownloadFailed();
+				return;
+				case "download_rating_reward":
+				case "validate_user":
+				return;
 				case "check_app_version":
 					CheckAppVersionFailed();
-				break;
+				return;
 				case "check_game_data_version":
 					CheckGameDataVersionFailed();
-				break;
+				return;
 				case "get_event_challenge":
 					GetEventChallengeFailed();
-				break;
+				return;
 				case "get_gifts":
 					GetGiftsFailed();
-				break;
+				return;
 				case "claim_gift":
 					ClaimGiftFailed();
-				break;
+				return;
 				case "cyvera_register":
 					CYVERARegisterFailed();
-				break;
+				return;
 				case "cyvera_login":
 					CYVERALoginFailed();
-				break;
+				return;
 			}
 		}
 		CheckForNextProcess(p_bIsSuccessful);
@@ -1301,7 +1314,7 @@ public class CYVERAServer
 		JsonData jsonData = JsonMapper.ToObject(p_response);
 		// An error reply means the account is active on another device. The chain is paused rather
 		// than failed so the remaining steps stay queued while the prompt is open. The player
-		// either forces a new login or logs out softly.
+		// either forces a new login, or declines, which fails the paused chain and logs out softly.
 		if(jsonData.Keys.Contains("error"))
 		{
 			PauseProcess();
@@ -1309,7 +1322,7 @@ public class CYVERAServer
 			BaseCanvas<LoadingOverlay>.Instance.Close();
 			BaseCanvas<ConfirmationOverlay>.Instance.Open("Server", 
 			                                              "You are still logged on to another device. If you continue, you will be logged off on that device. Proceed?",
-			                                              ForceLogin, SoftLogout, false);
+			                                              ForceLogin, delegate() { ProcessFailed(); SoftLogout(); }, false);
 			return ;
 		}
 
@@ -2236,10 +2249,10 @@ public class CYVERAServer
 		Send(GetBaseURL() + "/user/friend/list.json", "POST", data, GetHeaders());
 		bool bReturnValue = GetResponse (out strJsonResponse);
 
-		if (!bReturnValue) 
+		if (!bReturnValue && GetRetries() < GetMaxRetries()) 
 		{
 			SaveMngr.Instance.ResetReefUUID ();
-			FetchFriendsUserIDs (out strJsonResponse, p_strFBIDs);
+			bReturnValue = FetchFriendsUserIDs (out strJsonResponse, p_strFBIDs);
 		}
 		return bReturnValue;
 	}
@@ -2406,28 +2419,28 @@ public class CYVERAServer
 			string strChallengeeScore = QuickTool.GetJson(tmpJson.ToJson(), "challengee_score");
 			
 			string opponentScore = "0";
-			tmpChallenge.SetChallengeType(MultiplayerChallengeType.eTYPE_Incoming);
+			tmpChallenge.SetChallengeType(MultiplayerChallengeType.eTYPE_Outgoing);
 			tmpChallenge.SetChallengeStatus(MultiplayerChallengeStatusType.eSTATUS_PENDING);
 			if(string.Compare(strChallengee, "0") != 0)
 			{
 				tmpChallenge.SetChallengeeName(QuickTool.GetItem(strChallengee, "first_name"));
 				if(string.Compare(strChallengeeScore, "0") != 0)
 				{
-					opponentScore = QuickTool.GetItem(strChallenger, "score");
+					opponentScore = QuickTool.GetItem(strChallengeeScore, "score");
 				}
 			}
 			
 			if(string.Compare(strChallenger, "0") != 0)
 			{
-				tmpChallenge.SetOpponentScore(Convert.ToInt32(QuickTool.GetItem(strChallengerScore, "score")));
+				tmpChallenge.SetUserScore(Convert.ToInt32(QuickTool.GetItem(strChallengerScore, "score")));
 				tmpChallenge.SetLevelUniqueId(QuickTool.GetItem(strChallengerScore, "context"));
 				tmpChallenge.SetAwardAmount(((float)Convert.ToDecimal(QuickTool.GetItem(tmpJson.ToJson(), "award_amount"))));
 				tmpChallenge.SetChallengeID(Convert.ToInt32(QuickTool.GetItem(tmpJson.ToJson(), "id")));
-				tmpChallenge.SetOpponentID(QuickTool.GetItem(strChallenger, "id"));
+				tmpChallenge.SetOpponentID(QuickTool.GetItem(strChallengee, "id"));
 				tmpChallenge.SetChallengerName(QuickTool.GetItem(strChallenger, "first_name"));
 			}
 			
-			tmpChallenge.SetUserScore(Convert.ToInt32(opponentScore));
+			tmpChallenge.SetOpponentScore(Convert.ToInt32(opponentScore));
 		}
 		UnsetProcessBusy ();
 		return tmpChallenge;

@@ -63,6 +63,7 @@ public class GameServer
 	public readonly List<string> Messages = new List<string>();	// "<kind> <from> -> <to>"
 	public readonly Dictionary<string, string> Accounts = new Dictionary<string, string>();	// e-mail -> password
 	public readonly List<string> Requests = new List<string>();		// "METHOD /path body", in order
+	public readonly Dictionary<string, int> Busy = new Dictionary<string, int>();	// path -> how many more requests to it are answered 500
 
 	public int Port { get; private set; }
 	public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
@@ -202,6 +203,7 @@ public class GameServer
 	{
 		p_iCode = 200;
 		var form = Form(p_strBody);
+		if (Busy.TryGetValue(p_strPath, out int iBusy) && iBusy > 0) { Busy[p_strPath] = iBusy - 1; p_iCode = 500; return "{\"message\":\"server is busy\"}"; }
 		foreach (string[] set in DataSets) if (p_strPath == set[1]) return Data[set[0]];
 		switch (p_strPath)
 		{

@@ -76,6 +76,17 @@ public class GameServerTests
 			// The app version check ran and its answer (a forced update) reached AppVersionHandler.
 			Assert.Contains(server.Requests, r => r.StartsWith("POST /application_version/get_ios_version.json"));
 			Assert.Equal("Important Update", Prompt());
+
+			// The next start finds newer data again while the rating reward's server is busy: that
+			// request is no download step, so every data set still comes.
+			foreach (string[] set in GameServer.DataSets) server.SetData(set[0], "3.0");
+			server.SetData("swipe_settings", "3.0", "{\"power\":4.5}");
+			server.Busy["/rating_reward/get_reward.json"] = 1;
+			Boot.ToTitle(dir);
+			TitleIntroEnds();
+			Assert.Equal(0, server.Busy["/rating_reward/get_reward.json"]);
+			Assert.Equal(4.5f, SaveMngr.Instance.GetSwipePower());
+			Assert.Equal("3.0", SaveMngr.Instance.GetSwipeDataVersion());
 		}
 		finally { Offline(server); }
 	}
@@ -107,6 +118,34 @@ public class GameServerTests
 			Assert.Contains("POST /user/create_user.json", server.Requests.Select(r => r.Split(' ')[0] + " " + r.Split(' ')[1]));
 			// The sync after a manual login found no backup and uploaded, with the token.
 			Assert.Equal(SaveMngr.Instance.GetCurrency(Currency.eCOINS), (int)user.Progress["currency"]["coins"]);
+
+			// The account is then in use on another device. A fresh install logs in; the player first
+			// declines to log that device off, then tries again and accepts.
+			user.Device = "another device";
+			Facebook.FB.Reset();
+			Boot.ToTitle(Boot.NewDataFolder());
+			TitleIntroEnds();
+			BaseCanvas<TitleOverlay>.Instance.OnClickFacebook();
+			Boot.RunUntil(() => BaseCanvas<ConfirmationOverlay>.Instance.IsOpen, 5f);
+			BaseCanvas<ConfirmationOverlay>.Instance.OnClickNo();
+			Boot.RunUntil(() => !BaseCanvas<ConfirmationOverlay>.Instance.IsOpen, 5f);
+			Assert.False(CYVERAServer.IsLogin);
+			BaseCanvas<TitleOverlay>.Instance.OnClickFacebook();
+			Boot.RunUntil(() => BaseCanvas<ConfirmationOverlay>.Instance.IsOpen, 5f);
+			BaseCanvas<ConfirmationOverlay>.Instance.OnClickYes();
+			Boot.RunUntil(() => CYVERAServer.IsLogin && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+			Assert.Equal(user.Token, SaveMngr.Instance.ReefToken);
+
+			// A login whose progress check then fails (the server busy) does not stay half done.
+			Facebook.FB.Reset();
+			Boot.ToTitle(Boot.NewDataFolder());
+			TitleIntroEnds();
+			server.Busy["/user_data_version/check_progress.json"] = 1;
+			BaseCanvas<TitleOverlay>.Instance.OnClickFacebook();
+			Boot.RunUntil(() => server.Busy["/user_data_version/check_progress.json"] == 0 && !BaseCanvas<LoadingOverlay>.Instance.IsOpen, 10f);
+			Player.RunSeconds(0.5f);
+			Assert.False(CYVERAServer.IsLogin);
+			Assert.False(Facebook.FB.IsLoggedIn);
 		}
 		finally { Offline(server); }
 	}

@@ -121,9 +121,12 @@ public class MultiplayerTests
 			Serve();
 			GameServer.User friend = s_server.AddUser("200000000000002", "Friend");
 			GameServer.User me = ToMultiplayer();
+			// The first ask for the friends' server ids finds the server busy; the retry gets them.
+			s_server.Busy["/user/friend/list.json"] = 1;
 			BaseCanvas<MultiplayerOverlay>.Instance.OnClickFriends();
 			FBFriendsOverlay friends = BaseCanvas<FBFriendsOverlay>.Instance;
 			Wait(0.5f);
+			BaseCanvas<PromptOverlay>.Instance.OnClickOkay();
 			FBFriendDataDisplay row = Boot.Field<GameObject>(friends, "m_objFriendData").GetComponent<FBFriendDataDisplay>();
 			Assert.Equal(friend.Id, row.FBFriend.GetUserID());
 			row.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
